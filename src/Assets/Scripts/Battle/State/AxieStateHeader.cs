@@ -1,0 +1,37 @@
+using System;
+using Newtonsoft.Json;
+
+[Serializable]
+public class AxieStateHeader
+{
+    public Axie axie;
+
+    public string axieId;
+
+    public int initialHealth;
+    public int initialSpeed;
+    public int initialSkill;
+    public int initialMorale;
+
+    public int finalHealth;
+    public int finalSpeed;
+    public int finalSkill;
+    public int finalMorale;
+
+    public int maxHealth;
+    public int damagePower;
+    public int healingPower;
+    public int shieldingPower;
+
+    public float skillAffinity;
+
+    public float dodgeFactor;
+    public float accuracyFactor;
+    public float criticalFactor;
+    public float defenseFactor;
+
+    public BoardModifier initialSkillRequirement;
+    public BoardModifier finalSkillRequirement;
+
+    public PrimalCoreStateHeader primalCore;
+}

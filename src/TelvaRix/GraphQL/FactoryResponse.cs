@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class ResponseHolder {
+  public ResultHolder data;
+}
