@@ -11,6 +11,115 @@ using System.Linq;
 
 public partial class APIHelper : MonoBehaviour {
 
+	public const int MAX_RETRY = 3;
+	public const int MAX_THREAD = 4;
+
+	public const string BASE_HOST_NAME = "api.game.example";
+	public const string DEFAULT_BASE_BACKEND_GAME_SERVICES_URL = "https://" + BASE_HOST_NAME + "/game-services/";
+	public const string DNS_QUERY_URL = "https://cloudflare-dns.com/dns-query?name=" + BASE_HOST_NAME + "&type=A";
+	public const string BASE_RESOURCE_URL = "https://" + BASE_HOST_NAME + "/resources/";
+	public const string SM_TRACKING_API = "https://x.skymavis.com/track";
+
+	public const string CONTENT_TYPE = "Content-Type";
+	public const string ACCEPT_HEADER = "Accept";
+	public const string APPLICATION_JSON = "application/json";
+	public const string AUTHORIZATION_HEADER = "Authorization";
+	public const string PLATFORM_OS_HEADER = "X-Platform-OS";
+	public const string DEVICE_MODEL_HEADER = "X-Device-Model";
+	public const string CLIENT_TYPE_HEADER = "X-Client-Type";
+	public const string CLIENT_VERSION_HEADER = "X-Client-Version";
+	public const string SESSION_ID_HEADER = "X-Session-Id";
+	public const string LAST_EVENT_HEADER = "X-Last-Event";
+	public const string EVENT_COUNT_HEADER = "X-Event-Count";
+	public const string USER_ID_HEADER = "X-User-Id";
+	public const string IV_HEADER = "X-IV";
+
+	public const string GET_AXIE_DETAIL_SERVICE_NAME = "get-axie-detail";
+	public const string GET_AXIE_BRIEF_LIST_SERVICE_NAME = "get-axie-brief-list";
+	public const string GET_AXIE_LIST_SERVICE_NAME = "get-axie-list";
+	public const string GET_GYM_OWNER_SESSIONS_SERVICE_NAME = "get-gym-owner-sessions";
+	public const string ABANDON_GYM_SERVICE_NAME = "abandon-gym";
+	public const string COLLECT_GYM_EARNING_SERVICE_NAME = "collect-gym-earning";
+	public const string COLLECT_ALL_GYM_EARNING_SERVICE_NAME = "collect-all-gym-earning";
+	public const string RECEIVE_BLESSING_SERVICE_NAME = "receive-blessing";
+	public const string USE_ITEM_SERVICE_NAME = "use-item";
+	public const string CLAIM_QUEST_SERVICE_NAME = "claim-quest";
+	public const string COLLECT_MAIL_SERVICE_NAME = "collect-mail";
+	public const string REMOVE_MAIL_SERVICE_NAME = "remove-mail";
+	public const string CLAIM_ALL_QUESTS_SERVICE_NAME = "claim-all-quests";
+	public const string CLAIM_ALL_SEASON_QUESTS_SERVICE_NAME = "claim-all-season-quests";
+	public const string UPGRADE_ITEM_SERVICE_NAME = "upgrade-item";
+	public const string ENCHANT_ITEM_SERVICE_NAME = "enchant-item";
+	public const string RESET_ITEM_SERVICE_NAME = "reset-item";
+	public const string SALVAGE_ITEM_SERVICE_NAME = "salvage-item";
+	public const string SALVAGE_SCROLL_SERVICE_NAME = "salvage-scroll";
+	public const string GET_ITEMS_BY_LIST_TYPE_SERVICE_NAME = "get-items-by-list-type";
+	public const string GET_ITEMS_BY_ACCOUNT_SERVICE_NAME = "get-items-by-account";
+	public const string GET_ITEMS_BY_TYPE_SERVICE_NAME = "get-items-by-type";
+	public const string GET_ITEMS_BY_BASE_SERVICE_NAME = "get-items-by-base";
+	public const string GET_BIDS_BY_ACCOUNT_SERVICE_NAME = "get-bids-by-account";
+	public const string GET_BIDS_BY_ITEM_SERVICE_NAME = "get-bids-by-item";
+	public const string GET_GYM_LIST_SERVICE_NAME = "get-gym-list";
+	public const string GET_EXPLORE_SESSIONS_SERVICE_NAME = "get-explore-sessions";
+	public const string GET_ACCOUNT_FULL_SERVICE_NAME = "get-account-full";
+	public const string GET_ACCOUNT_SERVICE_NAME = "get-account";
+	public const string GET_ACCOUNT_ITEMS_SERVICE_NAME = "get-account-items";
+	public const string CHALLENGE_DOJO_SERVICE_NAME = "challenge-dojo";
+	public const string SET_DOJO_MASTER_SERVICE_NAME = "set-dojo-master";
+	public const string MERGE_SCROLL_SERVICE_NAME = "merge-scroll";
+	public const string CRAFT_META_SERVICE_NAME = "craft-meta";
+	public const string GET_ACCOUNT_BY_TOKEN_SERVICE_NAME = "get-account-by-token";
+	public const string GET_ACCOUNT_BY_ACCESS_TOKEN_SERVICE_NAME = "get-account-by-access-token";
+	public const string GET_TOKEN_ACCOUNT_SERVICE_NAME = "get-token-account";
+	public const string LIST_SETTINGS_SERVICE_NAME = "list-settings";
+	public const string GET_ALL_SERVICE_NAME = "get-all";
+	public const string RELIST_ITEM_SERVICE_NAME = "relist-item";
+	public const string INITIATE_BATTLE_SERVICE_NAME = "initiate-battle";
+	public const string END_BATTLE_SERVICE_NAME = "end-battle";
+	public const string INITIATE_ARENA_SERVICE_NAME = "initiate-arena";
+	public const string END_ARENA_SERVICE_NAME = "end-arena";
+	public const string END_CHALLENGE_SERVICE_NAME = "end-challenge";
+	public const string INITIATE_TRAINING_SERVICE_NAME = "initiate-training";
+	public const string CREATE_TEAM_SERVICE_NAME = "create-team";
+	public const string UPDATE_TEAM_SERVICE_NAME = "update-team";
+	public const string SET_DEFAULT_TEAM_SERVICE_NAME = "set-default-team";
+	public const string SET_TEAM_NAME_SERVICE_NAME = "set-team-name";
+	public const string SET_ARENA_DEF_TEAM_SERVICE_NAME = "set-arena-def-team";
+	public const string UPDATE_ENLIST_AXIE_SERVICE_NAME = "update-enlist-axie";
+	public const string TRANSFER_EXP_SERVICE_NAME = "transfer-exp";
+	public const string REFINE_SPIRIT_SERVICE_NAME = "refine-spirit";
+	public const string MORPH_PART_SERVICE_NAME = "morph-part";
+	public const string REMOVE_EQUIP_SERVICE_NAME = "remove-equip";
+	public const string UPGRADE_META_SERVICE_NAME = "upgrade-meta";
+	public const string SALVAGE_META_SERVICE_NAME = "salvage-meta";
+	public const string PURCHASE_OFFER_SERVICE_NAME = "purchase-offer";
+	public const string LIST_ITEM_SERVICE_NAME = "list-item";
+	public const string BID_ITEM_SERVICE_NAME = "bid-item";
+	public const string COLLECT_MARKETPLACE_ITEM_SALES_SERVICE_NAME = "collect-marketplace-item-sales";
+	public const string COLLECT_MARKETPLACE_ITEM_RETURN_SERVICE_NAME = "collect-marketplace-item-return";
+	public const string COLLECT_MARKETPLACE_ITEM_BID_SALES_SERVICE_NAME = "collect-marketplace-item-bid-sales";
+	public const string COLLECT_MARKETPLACE_ITEM_BID_RETURN_SERVICE_NAME = "collect-marketplace-item-bid-return";
+	public const string INITIATE_SCOUTING_SERVICE_NAME = "initiate-scouting";
+	public const string INITIATE_SPEED_SCOUT_SERVICE_NAME = "initiate-speed-scout";
+	public const string INITIATE_RESCOUTING_SERVICE_NAME = "initiate-rescouting";
+	public const string INITIATE_MASS_SPEED_SCOUT_SERVICE_NAME = "initiate-mass-speed-scout";
+	public const string INITIATE_MASS_RESCOUTING_SERVICE_NAME = "initiate-mass-rescouting";
+	public const string CANCEL_SESSION_SERVICE_NAME = "cancel-session";
+	public const string INITIATE_EXPLORE_SERVICE_NAME = "initiate-explore";
+	public const string CAMP_EXPLORE_SERVICE_NAME = "camp-explore";
+	public const string MOVE_EXPLORE_SERVICE_NAME = "move-explore";
+	public const string HARVEST_EXPLORE_SERVICE_NAME = "harvest-explore";
+	public const string UPDATE_PROFILE_ICON_ID_SERVICE_NAME = "update-profile-icon-id";
+	public const string GET_LEADERBOARD_SERVICE_NAME = "get-leaderboard";
+	public const string GET_DOJO_LEADERBOARD_SERVICE_NAME = "get-dojo-leaderboard";
+	public const string GET_ARENA_LEADERBOARD_SERVICE_NAME = "get-arena-leaderboard";
+	public const string GET_VALOR_LEADERBOARD_SERVICE_NAME = "get-valor-leaderboard";
+	public const string GET_AIRDROP_LEADERBOARD_SERVICE_NAME = "get-airdrop-leaderboard";
+	public const string GET_EXPLORE_LEADERBOARD_SERVICE_NAME = "get-explore-leaderboard";
+	public const string GET_ARENA_HISTORY_SERVICE_NAME = "get-arena-history";
+
+	public string baseIP = BASE_HOST_NAME;
+	public int maxCount = 0;
 
 	public static APIHelper instance;
 
@@ -110,6 +219,24 @@ public partial class APIHelper : MonoBehaviour {
 	public List<Axie> currAxieList;
 
 	public int loadCount = 0;
+
+	void Awake() {
+		if (instance == null) {
+			instance = this;
+			DontDestroyOnLoad(this.gameObject);
+		} else {
+			Destroy(this.gameObject);
+		}
+	}
+
+	// -server URL on the command line points the client at a game server; else the default host (baseIP after a DNS override)
+	public static string GetBaseGameServicesUrl() {
+		string server = CommandLineUtil.GetArg("-server");
+		if (StringUtil.IsNotBlank(server)) {
+			return server.EndsWith("/") ? server : server + "/";
+		}
+		return DEFAULT_BASE_BACKEND_GAME_SERVICES_URL.Replace(BASE_HOST_NAME, instance.baseIP);
+	}
  
     public static List<Axie> GetAxieListFromAccount(List<Axie> rawAxieList) {
     	List<Axie> tmpList = rawAxieList;
@@ -290,6 +417,96 @@ public partial class APIHelper : MonoBehaviour {
     public void StartCoroutineCallGetTokenAccount(string code, UnityAction callbackAction) {
 		StartCoroutine(instance.CallGetTokenAccount(code, callbackAction));
 	}
+
+    IEnumerator CallGetAccountByToken(string accessToken, UnityAction callbackAction) {
+		return CallGetAccountTokenService(GET_ACCOUNT_BY_TOKEN_SERVICE_NAME + "?accessToken=" + accessToken, callbackAction);
+    }
+
+    IEnumerator CallGetAccountByAccessToken(string accessToken, UnityAction callbackAction) {
+		return CallGetAccountTokenService(GET_ACCOUNT_BY_ACCESS_TOKEN_SERVICE_NAME + "?accessToken=" + accessToken, callbackAction);
+    }
+
+    IEnumerator CallGetTokenAccount(string code, UnityAction callbackAction) {
+		return CallGetAccountTokenService(GET_TOKEN_ACCOUNT_SERVICE_NAME + "?code=" + code, callbackAction);
+    }
+
+    IEnumerator CallGetAccountTokenService(string servicePath, UnityAction callbackAction) {
+    	int tryCount = 0;
+    	bool success = false;
+		do {
+			if(++tryCount > 1) {
+				yield return new WaitForSecondsRealtime(3);
+			}
+
+			using (UnityWebRequest webRequest = UnityWebRequest.Get(GetBaseGameServicesUrl() + servicePath)) {
+				SetRequestHeaders(webRequest);
+
+				yield return webRequest.SendWebRequest();
+
+				GetAccountTokenResponse apiResponse = null;
+				switch (webRequest.result) {
+					case UnityWebRequest.Result.ConnectionError:
+						apiResponse = new GetAccountTokenResponse();
+						apiResponse.resultCode = "1";
+						apiResponse.resultMessage = "ConnectionError";
+						instance.getAccountTokenResponse = apiResponse;
+						break;
+					case UnityWebRequest.Result.DataProcessingError:
+						apiResponse = new GetAccountTokenResponse();
+						apiResponse.resultCode = "1";
+						apiResponse.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+						instance.getAccountTokenResponse = apiResponse;
+						break;
+					case UnityWebRequest.Result.ProtocolError:
+						apiResponse = new GetAccountTokenResponse();
+						apiResponse.resultCode = "1";
+						apiResponse.resultMessage = "ProtocolError [" + webRequest.error + "]";
+						instance.getAccountTokenResponse = apiResponse;
+						break;
+					case UnityWebRequest.Result.Success:
+						try {
+							string rawResponse = webRequest.downloadHandler.text;
+							ReadResponseHeaders(webRequest);
+							apiResponse = JsonUtility.FromJson<GetAccountTokenResponse>(rawResponse.Replace("\"class\":", "\"type\":"));
+							instance.getAccountTokenResponse = apiResponse;
+							success = true;
+							if(apiResponse.resultCode.Equals("0")) {
+								AxieSessionHelper.SetAccessToken(apiResponse.data.accessToken);
+								AxieSessionHelper.SetSessionId(apiResponse.data.session.id);
+								AxieSessionHelper.SetAccountWallet(apiResponse.data.accountWallet);
+								AxieSessionHelper.SetLoggedIn(true);
+							}
+						} catch(System.Exception e) {
+							apiResponse = new GetAccountTokenResponse();
+							apiResponse.resultCode = "1";
+							apiResponse.resultMessage = "Exception [" + e.Message + "]";
+							instance.getAccountTokenResponse = apiResponse;
+							success = false;
+						}
+						break;
+				}
+			}
+		} while(!success && tryCount < MAX_RETRY);
+
+		// identify the signed-in user to the tracker (only when the settings name one)
+		if(success && instance.getAccountTokenResponse.resultCode.Equals("0") && StringUtil.IsNotBlank(AxieSessionHelper.GetTracker())) {
+			AccountWalletObj accountWallet = AxieSessionHelper.GetAccountWallet();
+			EventRequest eventRequest = new EventRequest();
+			eventRequest.type = "identify";
+			eventRequest.sessionId = AxieSessionHelper.GetSessionId();
+			eventRequest.userProperties = new UserProperties();
+			eventRequest.userProperties.shortId = accountWallet.userId;
+			eventRequest.userProperties.accountWalletId = accountWallet.id;
+			eventRequest.userProperties.username = accountWallet.username;
+			eventRequest.userProperties.nickname = accountWallet.nickname;
+			eventRequest.userProperties.roninAddress = accountWallet.roninAddress;
+			yield return CallSendIdentifyEvent(JsonUtility.ToJson(eventRequest), null);
+		}
+
+		if(callbackAction != null) {
+			callbackAction();
+		}
+    }
 
 	public static void SendIdentifyEvent(EventRequest request, UnityAction callbackAction) {    
     	instance.StartCoroutineCallSendIdentifyEvent(request, callbackAction);

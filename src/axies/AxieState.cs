@@ -639,7 +639,7 @@ public class AxieState : MonoBehaviour{
 
 				int max = Mathf.RoundToInt(factor);
 				for(int i = 0; i < max; i++){
-					int chooseResource = UnityEngine.Random.Range(0, 3);
+					int chooseResource = UnityEngine.Random.Range(0, 4);
 					if(chooseResource == 0){
 						moon += 1;
 					}
@@ -649,7 +649,7 @@ public class AxieState : MonoBehaviour{
 					else if(chooseResource == 2){
 						sun += 1;
 					}
-					else if(chooseResource == 2){
+					else if(chooseResource == 3){
 						power += 1;
 					}
 				}

@@ -602,7 +602,7 @@ public class PrimalForgeController : MonoBehaviour
             enchantRoot.SetActive(false);
             if (primalCore.primalEnchantBase != null && StringUtil.IsNotBlank(primalCore.primalEnchantBase.id))
             {
-                PrimalEnchantType primalEnchantType = primalCore.primalEnchantBase.type;
+                PrimalEnchantType primalEnchantType = (PrimalEnchantType)System.Enum.Parse(typeof(PrimalEnchantType), primalCore.primalEnchantBase.type);
                 enchantTypeImage.sprite = ResourceHelper.LoadEnchantSprite(primalEnchantType.ToString());
                 enchantFactorText.text = string.Format("{0}", primalCore.primalEnchantBase.factor);
                 enchantRoot.SetActive(true);

@@ -249,6 +249,81 @@ public partial class APIHelper : MonoBehaviour
         StartCoroutine(instance.CallListSettings(callbackAction));
     }
 
+    IEnumerator CallListSettings(UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + LIST_SETTINGS_SERVICE_NAME))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                ListSettingsResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new ListSettingsResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.listSettingsResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new ListSettingsResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.listSettingsResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new ListSettingsResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.listSettingsResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<ListSettingsResponse>(resultText);
+                            instance.listSettingsResponse = response;
+                            success = true;
+                            //store settings
+                            if (response.resultCode.Equals("0"))
+                            {
+                                StoreClientSettings(response.data.listClientSettings);
+                                StoreFormulaSettings(response.data.listFormulaSettings);
+                            }
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new ListSettingsResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.listSettingsResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
     public void StoreClientSettings(SettingList clientSettings)
     {
         string tracker = clientSettings.GetStringValue(ClientSettingConstants.TRACKER);
@@ -279,8 +354,85 @@ public partial class APIHelper : MonoBehaviour
         StartCoroutine(instance.CallGetAll(callbackAction, callbackProgress));
     }
 
+    IEnumerator CallGetAll(UnityAction callbackAction, UnityAction<float> callbackProgress)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ALL_SERVICE_NAME))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                webRequest.SendWebRequest();
+                while (!webRequest.isDone){
+                    if (callbackProgress != null) {
+                        callbackProgress(webRequest.downloadProgress);
+                        yield return null;
+                    } else {
+                        yield return new WaitForSeconds(.2f);
+                    }
+                }
+                // result
+                GetAllResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetAllResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getAllResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetAllResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getAllResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetAllResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getAllResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetAllResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.getAllResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetAllResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getAllResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
     //get_account_wallet
-    public static void GetAccountWallet(string accountWalletId, bool full, UnityAction callbackAction, UnityAction<float> callbackProgress)
+    public static void GetAccountWallet(string accountWalletId, bool full, UnityAction callbackAction, UnityAction<float> callbackProgress = null)
     {
         instance.StartCoroutineGetAccountWallet(accountWalletId, full, callbackAction, callbackProgress);
     }
@@ -817,5 +969,3658 @@ public partial class APIHelper : MonoBehaviour
     public void StartCoroutineRelistItem(GenericMarketplaceItemRequest request, UnityAction callbackAction)
     {
         StartCoroutine(instance.CallRelistItem(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallRelistItem(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + RELIST_ITEM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericMarketplaceItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.relistItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.relistItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.relistItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericMarketplaceItemResponse>(resultText);
+                            instance.relistItemResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericMarketplaceItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.relistItemResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_battle
+    public static void InitiateBattle(InitiateBattleRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateBattle(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateBattle(InitiateBattleRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateBattle(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateBattle(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_BATTLE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                InitiateBattleResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new InitiateBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new InitiateBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new InitiateBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<InitiateBattleResponse>(resultText);
+                            instance.initiateBattleResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new InitiateBattleResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateBattleResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //end_battle
+    public static void EndBattle(EndBattleRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineEndBattle(request, callbackAction);
+    }
+
+    public void StartCoroutineEndBattle(EndBattleRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallEndBattle(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallEndBattle(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_BATTLE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                EndBattleResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new EndBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.endBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new EndBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.endBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new EndBattleResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.endBattleResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<EndBattleResponse>(resultText);
+                            instance.endBattleResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new EndBattleResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.endBattleResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_arena
+    public static void InitiateArena(InitiateArenaRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateArena(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateArena(InitiateArenaRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateArena(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateArena(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_ARENA_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                InitiateArenaResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new InitiateArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new InitiateArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new InitiateArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<InitiateArenaResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.initiateArenaResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new InitiateArenaResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateArenaResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //end_arena
+    public static void EndArena(EndArenaRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineEndArena(request, callbackAction);
+    }
+
+    public void StartCoroutineEndArena(EndArenaRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallEndArena(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallEndArena(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_ARENA_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                EndArenaResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new EndArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.endArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new EndArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.endArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new EndArenaResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.endArenaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<EndArenaResponse>(resultText);
+                            instance.endArenaResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new EndArenaResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.endArenaResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //end_challenge
+    public static void EndChallenge(EndChallengeRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineEndChallenge(request, callbackAction);
+    }
+
+    public void StartCoroutineEndChallenge(EndChallengeRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallEndChallenge(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallEndChallenge(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_CHALLENGE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                EndChallengeResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new EndChallengeResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.endChallengeResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new EndChallengeResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.endChallengeResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new EndChallengeResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.endChallengeResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<EndChallengeResponse>(resultText);
+                            instance.endChallengeResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new EndChallengeResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.endChallengeResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_training
+    public static void InitiateTraining(InitiateTrainingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateTraining(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateTraining(InitiateTrainingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateTraining(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateTraining(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_TRAINING_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                InitiateTrainingResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new InitiateTrainingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateTrainingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new InitiateTrainingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateTrainingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new InitiateTrainingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateTrainingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<InitiateTrainingResponse>(resultText);
+                            instance.initiateTrainingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new InitiateTrainingResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateTrainingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //create_team
+    public static void CreateTeam(CreateTeamRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCreateTeam(request, callbackAction);
+    }
+
+    public void StartCoroutineCreateTeam(CreateTeamRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCreateTeam(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCreateTeam(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CREATE_TEAM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericTeamResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.createTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.createTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.createTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericTeamResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.createTeamResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericTeamResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.createTeamResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //update_team
+    public static void UpdateTeam(UpdateTeamRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineUpdateTeam(request, callbackAction);
+    }
+
+    public void StartCoroutineUpdateTeam(UpdateTeamRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallUpdateTeam(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallUpdateTeam(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPDATE_TEAM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericTeamResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.updateTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.updateTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericTeamResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.updateTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericTeamResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.updateTeamResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericTeamResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.updateTeamResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //set_default_team
+    public static void SetDefaultTeam(SetTeamRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineSetDefaultTeam(request, callbackAction);
+    }
+
+    public void StartCoroutineSetDefaultTeam(SetTeamRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallSetDefaultTeam(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallSetDefaultTeam(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_DEFAULT_TEAM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.setDefaultTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.setDefaultTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.setDefaultTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.setDefaultTeamResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.setDefaultTeamResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //set_team_name
+    public static void SetTeamName(SetTeamNameRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineSetTeamName(request, callbackAction);
+    }
+
+    public void StartCoroutineSetTeamName(SetTeamNameRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallSetTeamName(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallSetTeamName(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_TEAM_NAME_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.setTeamNameResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.setTeamNameResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.setTeamNameResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.setTeamNameResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.setTeamNameResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //set_arena_def_team
+    public static void SetArenaDefTeam(SetTeamRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineSetArenaDefTeam(request, callbackAction);
+    }
+
+    public void StartCoroutineSetArenaDefTeam(SetTeamRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallSetArenaDefTeam(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallSetArenaDefTeam(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_ARENA_DEF_TEAM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.setArenaDefTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.setArenaDefTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.setArenaDefTeamResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.setArenaDefTeamResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.setArenaDefTeamResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //update_enlist_axie
+    public static void UpdateEnlistAxie(UpdateEnlistAxieRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineUpdateEnlistAxie(request, callbackAction);
+    }
+
+    public void StartCoroutineUpdateEnlistAxie(UpdateEnlistAxieRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallUpdateEnlistAxie(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallUpdateEnlistAxie(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPDATE_ENLIST_AXIE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.updateEnlistAxieResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.updateEnlistAxieResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.updateEnlistAxieResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.updateEnlistAxieResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.updateEnlistAxieResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //transfer_exp
+    public static void TransferExp(TransferExpRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineTransferExp(request, callbackAction);
+    }
+
+    public void StartCoroutineTransferExp(TransferExpRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallTransferExp(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallTransferExp(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + TRANSFER_EXP_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                TransferExpResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new TransferExpResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.transferExpResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new TransferExpResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.transferExpResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new TransferExpResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.transferExpResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<TransferExpResponse>(resultText);
+                            instance.transferExpResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new TransferExpResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.transferExpResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //refine_spirit
+    public static void RefineSpirit(GenericAxieRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineRefineSpirit(request, callbackAction);
+    }
+
+    public void StartCoroutineRefineSpirit(GenericAxieRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallRefineSpirit(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallRefineSpirit(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + REFINE_SPIRIT_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.refineSpiritResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.refineSpiritResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.refineSpiritResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.refineSpiritResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.refineSpiritResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //morph_part
+    public static void MorphPart(MorphPartRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineMorphPart(request, callbackAction);
+    }
+
+    public void StartCoroutineMorphPart(MorphPartRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallMorphPart(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallMorphPart(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + MORPH_PART_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.morphPartResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.morphPartResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.morphPartResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.morphPartResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.morphPartResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //remove_equip
+    public static void RemoveEquip(GenericItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineRemoveEquip(request, callbackAction);
+    }
+
+    public void StartCoroutineRemoveEquip(GenericItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallRemoveEquip(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallRemoveEquip(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + REMOVE_EQUIP_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.removeEquipResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.removeEquipResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.removeEquipResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.removeEquipResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.removeEquipResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //upgrade_meta
+    public static void UpgradeMeta(GenericItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineUpgradeMeta(request, callbackAction);
+    }
+
+    public void StartCoroutineUpgradeMeta(GenericItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallUpgradeMeta(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallUpgradeMeta(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPGRADE_META_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.upgradeMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.upgradeMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.upgradeMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.upgradeMetaResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.upgradeMetaResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //salvage_meta
+    public static void SalvageMeta(GenericItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineSalvageMeta(request, callbackAction);
+    }
+
+    public void StartCoroutineSalvageMeta(GenericItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallSalvageMeta(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallSalvageMeta(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SALVAGE_META_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.salvageMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.salvageMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.salvageMetaResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.salvageMetaResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.salvageMetaResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //purchase_offer
+    public static void PurchaseOffer(PurchaseOfferRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutinePurchaseOffer(request, callbackAction);
+    }
+
+    public void StartCoroutinePurchaseOffer(PurchaseOfferRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallPurchaseOffer(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallPurchaseOffer(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + PURCHASE_OFFER_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.purchaseOfferResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.purchaseOfferResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.purchaseOfferResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.purchaseOfferResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.purchaseOfferResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //list_item
+    public static void ListItem(ListItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineListItem(request, callbackAction);
+    }
+
+    public void StartCoroutineListItem(ListItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallListItem(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallListItem(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + LIST_ITEM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericMarketplaceItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.listItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.listItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericMarketplaceItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.listItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericMarketplaceItemResponse>(resultText);
+                            instance.listItemResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericMarketplaceItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.listItemResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //bid_item
+    public static void BidItem(BidItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineBidItem(request, callbackAction);
+    }
+
+    public void StartCoroutineBidItem(BidItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallBidItem(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallBidItem(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + BID_ITEM_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericMarketplaceItemBidResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericMarketplaceItemBidResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.bidItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericMarketplaceItemBidResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.bidItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericMarketplaceItemBidResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.bidItemResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericMarketplaceItemBidResponse>(resultText);
+                            instance.bidItemResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericMarketplaceItemBidResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.bidItemResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //collect_marketplace_item_sales
+    public static void CollectMarketplaceItemSales(GenericMarketplaceItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCollectMarketplaceItemSales(request, callbackAction);
+    }
+
+    public void StartCoroutineCollectMarketplaceItemSales(GenericMarketplaceItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCollectMarketplaceItemSales(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCollectMarketplaceItemSales(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_SALES_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.collectMarketplaceItemSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.collectMarketplaceItemSalesResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.collectMarketplaceItemSalesResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //collect_marketplace_item_return
+    public static void CollectMarketplaceItemReturn(GenericMarketplaceItemRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCollectMarketplaceItemReturn(request, callbackAction);
+    }
+
+    public void StartCoroutineCollectMarketplaceItemReturn(GenericMarketplaceItemRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCollectMarketplaceItemReturn(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCollectMarketplaceItemReturn(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_RETURN_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.collectMarketplaceItemReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.collectMarketplaceItemReturnResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.collectMarketplaceItemReturnResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //collect_marketplace_item_bid_sales
+    public static void CollectMarketplaceItemBidSales(GenericMarketplaceItemBidRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCollectMarketplaceItemBidSales(request, callbackAction);
+    }
+
+    public void StartCoroutineCollectMarketplaceItemBidSales(GenericMarketplaceItemBidRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCollectMarketplaceItemBidSales(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCollectMarketplaceItemBidSales(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_BID_SALES_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.collectMarketplaceItemBidSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemBidSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemBidSalesResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.collectMarketplaceItemBidSalesResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.collectMarketplaceItemBidSalesResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //collect_marketplace_item_bid_return
+    public static void CollectMarketplaceItemBidReturn(GenericMarketplaceItemBidRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCollectMarketplaceItemBidReturn(request, callbackAction);
+    }
+
+    public void StartCoroutineCollectMarketplaceItemBidReturn(GenericMarketplaceItemBidRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCollectMarketplaceItemBidReturn(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCollectMarketplaceItemBidReturn(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_BID_RETURN_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.collectMarketplaceItemBidReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemBidReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.collectMarketplaceItemBidReturnResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.collectMarketplaceItemBidReturnResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.collectMarketplaceItemBidReturnResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_scouting
+    public static void InitiateScouting(InitiateScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateScouting(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateScouting(InitiateScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateScouting(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateScouting(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_SCOUTING_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericScoutingResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
+                            instance.initiateScoutingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericScoutingResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateScoutingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_speed_scout
+    public static void InitiateSpeedScout(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateSpeedScout(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateSpeedScout(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateSpeedScout(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateSpeedScout(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_SPEED_SCOUT_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericScoutingResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
+                            instance.initiateScoutingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericScoutingResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateScoutingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_rescouting
+    public static void InitiateRescouting(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateRescouting(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateRescouting(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateRescouting(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateRescouting(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_RESCOUTING_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericScoutingResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericScoutingResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
+                            instance.initiateScoutingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericScoutingResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateScoutingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_mass_speed_scout
+    public static void InitiateMassSpeedScout(GenericMassScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateMassSpeedScout(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateMassSpeedScout(GenericMassScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateMassSpeedScout(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateMassSpeedScout(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_MASS_SPEED_SCOUT_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.initiateMassScoutingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateMassScoutingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_mass_rescouting
+    public static void InitiateMassRescouting(GenericMassScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateMassRescouting(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateMassRescouting(GenericMassScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateMassRescouting(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateMassRescouting(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_MASS_RESCOUTING_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateMassScoutingResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.initiateMassScoutingResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateMassScoutingResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //cancel_session
+    public static void CancelSession(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCancelSession(request, callbackAction);
+    }
+
+    public void StartCoroutineCancelSession(GenericScoutingRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCancelSession(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCancelSession(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CANCEL_SESSION_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.cancelSessionResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.cancelSessionResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.cancelSessionResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.cancelSessionResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.cancelSessionResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //initiate_explore
+    public static void InitiateExplore(InitiateExploreRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineInitiateExplore(request, callbackAction);
+    }
+
+    public void StartCoroutineInitiateExplore(InitiateExploreRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallInitiateExplore(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallInitiateExplore(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_EXPLORE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                InitiateExploreResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new InitiateExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.initiateExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new InitiateExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.initiateExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new InitiateExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.initiateExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<InitiateExploreResponse>(resultText);
+                            instance.initiateExploreResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new InitiateExploreResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.initiateExploreResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //camp_explore
+    public static void CampExplore(GenericExploreRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCampExplore(request, callbackAction);
+    }
+
+    public void StartCoroutineCampExplore(GenericExploreRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallCampExplore(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallCampExplore(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CAMP_EXPLORE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericExploreResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.campExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.campExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.campExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericExploreResponse>(resultText);
+                            instance.campExploreResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericExploreResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.campExploreResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //move_explore
+    public static void MoveExplore(MoveExploreRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineMoveExplore(request, callbackAction);
+    }
+
+    public void StartCoroutineMoveExplore(MoveExploreRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallMoveExplore(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallMoveExplore(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + MOVE_EXPLORE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                MoveExploreResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new MoveExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.moveExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new MoveExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.moveExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new MoveExploreResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.moveExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<MoveExploreResponse>(resultText);
+                            instance.moveExploreResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new MoveExploreResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.moveExploreResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //harvest_explore
+    public static void HarvestExplore(HarvestExploreRequest request, UnityAction callbackAction)
+    {
+        instance.StartCoroutineHarvestExplore(request, callbackAction);
+    }
+
+    public void StartCoroutineHarvestExplore(HarvestExploreRequest request, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallHarvestExplore(JsonUtility.ToJson(request), callbackAction));
+    }
+
+    IEnumerator CallHarvestExplore(string payload, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + HARVEST_EXPLORE_SERVICE_NAME, "POST"))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
+                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericItemResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.harvestExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.harvestExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericItemResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.harvestExploreResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
+                            instance.harvestExploreResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericItemResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.harvestExploreResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET UPDATE_PROFILE_ICON_ID
+    public static void UpdateProfileIconId(string accountWalletId, string profileIconId, UnityAction callbackAction)
+    {
+        instance.StartCoroutineCallUpdateProfileIconId(accountWalletId, profileIconId, callbackAction);
+    }
+
+    public void StartCoroutineCallUpdateProfileIconId(string accountWalletId, string profileIconId, UnityAction callbackAction)
+    {
+        StartCoroutine(instance.CallUpdateProfileIconId(accountWalletId, profileIconId, callbackAction));
+    }
+
+    IEnumerator CallUpdateProfileIconId(string accountWalletId, string profileIconId, UnityAction callbackAction)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + UPDATE_PROFILE_ICON_ID_SERVICE_NAME + "?accountWalletId=" + accountWalletId + "&profileIconId=" + profileIconId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GenericResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.updateProfileIconIdResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.updateProfileIconIdResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GenericResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.updateProfileIconIdResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GenericResponse>(resultText);
+                            instance.updateProfileIconIdResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GenericResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.updateProfileIconIdResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET LEADERBOARD
+    public static void GetLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.getLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET DOJO_LEADERBOARD
+    public static void GetDojoLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetDojoLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetDojoLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetDojoLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetDojoLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_DOJO_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetDojoLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetDojoLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getDojoLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetDojoLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getDojoLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetDojoLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getDojoLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetDojoLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.getDojoLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetDojoLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getDojoLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET ARENA_LEADERBOARD
+    public static void GetArenaLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetArenaLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetArenaLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetArenaLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetArenaLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ARENA_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetArenaLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetArenaLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getArenaLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetArenaLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getArenaLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetArenaLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getArenaLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetArenaLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.getArenaLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetArenaLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getArenaLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET VALOR_LEADERBOARD
+    public static void GetValorLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetValorLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetValorLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetValorLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetValorLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_VALOR_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetValorLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getValorLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getValorLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getValorLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetValorLeaderboardResponse>(resultText);
+                            instance.getValorLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetValorLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getValorLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET AIRDROP_LEADERBOARD
+    public static void GetAirdropLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetAirdropLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetAirdropLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetAirdropLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetAirdropLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_AIRDROP_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetValorLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getAirdropLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getAirdropLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetValorLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getAirdropLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetValorLeaderboardResponse>(resultText);
+                            instance.getAirdropLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetValorLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getAirdropLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET EXPLORE_LEADERBOARD
+    public static void GetExploreLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetExploreLeaderboard(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetExploreLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetExploreLeaderboard(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetExploreLeaderboard(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_EXPLORE_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetExploreLeaderboardResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetExploreLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getExploreLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetExploreLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getExploreLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetExploreLeaderboardResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getExploreLeaderboardResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetExploreLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
+                            instance.getExploreLeaderboardResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetExploreLeaderboardResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getExploreLeaderboardResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
+    }
+
+    //GET ARENA_HISTORY
+    public static void GetArenaHistory(UnityAction callbackAction, string accountWalletId)
+    {
+        instance.StartCoroutineCallGetArenaHistory(callbackAction, accountWalletId);
+    }
+
+    public void StartCoroutineCallGetArenaHistory(UnityAction callbackAction, string accountWalletId)
+    {
+        StartCoroutine(instance.CallGetArenaHistory(callbackAction, accountWalletId));
+    }
+
+    IEnumerator CallGetArenaHistory(UnityAction callbackAction, string accountWalletId)
+    {
+        int tryCount = 0;
+        bool success = false;
+        do
+        {
+            tryCount++;
+            if (tryCount > 1)
+            {
+                yield return new WaitForSecondsRealtime(3);
+            }
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ARENA_HISTORY_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            {
+                APIHelper.SetRequestHeaders(webRequest);
+                yield return webRequest.SendWebRequest();
+                // result
+                GetArenaHistoryResponse response = null;
+                switch (webRequest.result)
+                {
+                    case UnityWebRequest.Result.ConnectionError:
+                        response = new GetArenaHistoryResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ConnectionError";
+                        instance.getArenaHistoryResponse = response;
+                        break;
+                    case UnityWebRequest.Result.DataProcessingError:
+                        response = new GetArenaHistoryResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
+                        instance.getArenaHistoryResponse = response;
+                        break;
+                    case UnityWebRequest.Result.ProtocolError:
+                        response = new GetArenaHistoryResponse();
+                        response.resultCode = "1";
+                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
+                        instance.getArenaHistoryResponse = response;
+                        break;
+                    case UnityWebRequest.Result.Success:
+                        try
+                        {
+                            string resultText = webRequest.downloadHandler.text;
+                            ReadResponseHeaders(webRequest);
+                            response = JsonUtility.FromJson<GetArenaHistoryResponse>(resultText);
+                            instance.getArenaHistoryResponse = response;
+                            success = true;
+                        }
+                        catch (Exception exc)
+                        {
+                            response = new GetArenaHistoryResponse();
+                            response.resultCode = "1";
+                            response.resultMessage = "Exception [" + exc.Message + "]";
+                            instance.getArenaHistoryResponse = response;
+                        }
+                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        {
+                            success = false;
+                            yield return RefreshSessionIfExpired();
+                        }
+                        break;
+                }
+            }
+        } while (!success && tryCount < MAX_RETRY);
+        //invoke callback action
+        if (callbackAction != null)
+        {
+            callbackAction();
+        }
     }
 }

@@ -179,6 +179,7 @@ public class BattleState : MonoBehaviour
         var p1Axies = player1.axies;
         for (int i=0; i< p1Axies.Count; i++)
         {
+            if(!p1Axies[i].hasAxie) continue;
             var result = p1Axies[i].CalculateShieldEffect(1f);
             p1Shield += result.shieldAmount;
         }
@@ -187,6 +188,7 @@ public class BattleState : MonoBehaviour
         var p2Axies = player2.axies;
         for (int i=0; i< p2Axies.Count; i++)
         {
+            if(!p2Axies[i].hasAxie) continue;
             var result = p2Axies[i].CalculateShieldEffect(1f);
             p2Shield += result.shieldAmount;
         }

@@ -30,6 +30,7 @@ public class TriggerEvent : BattleEvent
 
         foreach (var axieState in sourcePlayerState.axies)
         {
+            if (!axieState.hasAxie) continue;
             var parts = axieState.axie.parts;
             var allTriggeredEffects = new List<TriggerSkillEffectBase>();
             foreach (var part in parts)

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using CartoonFX;
 
-using Axie;
-using Axie.Battle;
-using Axie.App;
-using Axie.Core;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,7 +31,7 @@ public class AxieBattleUIController : MonoBehaviour
 
     public GameObject player1TurnIndicator;
 
-    public Axie.Axie player1ProfileAxie;
+    public Axie player1ProfileAxie;
     public Image player1ProfileIcon;
     public AxieMixerController player1ProfileMixer;
 
@@ -105,7 +101,7 @@ public class AxieBattleUIController : MonoBehaviour
 
     public GameObject player2TurnIndicator;
 
-    public Axie.Axie player2ProfileAxie;
+    public Axie player2ProfileAxie;
     public Image player2ProfileIcon;
     public AxieMixerController player2ProfileMixer;
     public AxieMixerController player2ProfileChimeraMixer;
@@ -704,7 +700,7 @@ public class AxieBattleUIController : MonoBehaviour
         }
     }
 
-    public void PrepareVictoryDojoPanel(GymObj gymObj, Axie.Axie masterAxie, AccountWalletObj accountWallet, List<AxpInfoObj> axpInfoList)
+    public void PrepareVictoryDojoPanel(GymObj gymObj, Axie masterAxie, AccountWalletObj accountWallet, List<AxpInfoObj> axpInfoList)
     {
         victoryDojoImage.sprite = ResourceHelper.LoadDojoSprite(gymObj.image);
         victoryDojoPanelName.text = gymObj.name;
@@ -726,7 +722,7 @@ public class AxieBattleUIController : MonoBehaviour
             int count = 0;
             foreach (AxpInfoObj info in axpInfoList)
             {
-                Axie.Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
+                Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
                 dojoAxpAxieMixers[count].axie = axie;
                 dojoAxpAxieMixers[count].InitiateMix();
                 if (AxieDatabaseHelper.IsStarterAxie(axie.id))
@@ -825,7 +821,7 @@ public class AxieBattleUIController : MonoBehaviour
                     obtainedController.SetAxieLevelObtained(unlockAxieObj.axie, unlockAxieObj.axie.name);
                 }
 
-                obtainedController.ShowObtainedPanel();
+                obtainedController.DisplayObtainedPanel();
             }
         }
         else
@@ -863,7 +859,7 @@ public class AxieBattleUIController : MonoBehaviour
                 int count = 0;
                 foreach(AxpInfoObj info in axpInfoList)
                 {
-                    Axie.Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
+                    Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
                     arenaVictoryAxpAxieMixers[count].axie = axie;
                     arenaVictoryAxpAxieMixers[count].InitiateMix();
                     if (AxieDatabaseHelper.IsStarterAxie(axie.id))
@@ -911,7 +907,7 @@ public class AxieBattleUIController : MonoBehaviour
                 int count = 0;
                 foreach(AxpInfoObj info in axpInfoList)
                 {
-                    Axie.Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
+                    Axie axie = AxieSessionHelper.GetAxieById(info.axieId);
                     arenaDefeatAxpAxieMixers[count].axie = axie;
                     arenaDefeatAxpAxieMixers[count].InitiateMix();
                     if (AxieDatabaseHelper.IsStarterAxie(axie.id))
@@ -2127,7 +2123,7 @@ public class AxieBattleUIController : MonoBehaviour
         player1Name.text = battleState.player1.playerName;
         player2Name.text = battleState.player2.playerName;
 
-        Dictionary<string, Sprite> profileIconList = AxieDatabaseHelper.GetGlobalProfileIconList();
+        List<ProfileIconBaseObj> profileIconList = AxieDatabaseHelper.GetGlobalProfileIconList();
         string profileIconId = AxieSessionHelper.GetProfileIconId();
         player1ProfileIcon.sprite = ResourceHelper.LoadProfileIconSprite(profileIconId);
 

@@ -195,7 +195,7 @@ public class TransfusionController : MonoBehaviour
         RefreshCrystalInfo();
 
         // Refresh Crystal Count
-        int itemBaseId = transCrystalList[selectedTransCrystalIndex].id;
+        string itemBaseId = transCrystalList[selectedTransCrystalIndex].id;
         int itemCount = AxieSessionHelper.GetAccountItemQuantityByItemBaseId(itemBaseId);
         transCrystalCountText.text = itemCount.ToString();
 

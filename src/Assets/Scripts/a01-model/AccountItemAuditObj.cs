@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AccountItemAuditObj {
+	public int quantity;
+	public AccountItemObj AccountItem;
+}

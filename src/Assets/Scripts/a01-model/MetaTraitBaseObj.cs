@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class MetaTraitBaseObj {
+	public string metaTraitType;
+	public float minFactor;
+	public float maxFactor;
+}

@@ -1,0 +1,7 @@
+using System;
+
+// Monsters are axies with isMonster set (AxieStage.monsters).
+[Serializable]
+public class MonsterObjList {
+	public Axie[] items;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PassiveSkillEffectBase : ScriptableObject {
+	public string id;
+	public PassiveSkillEffectType passiveEffectType;
+	public float factor;
+}

@@ -1,0 +1,7 @@
+public enum ItemName
+{
+    Shard,
+    Gem,
+    SeasonPoint,
+    Valor
+}

@@ -1,0 +1,4 @@
+public enum MarketplaceStatus : int
+{
+    Active = 1
+}

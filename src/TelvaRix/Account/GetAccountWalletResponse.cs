@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class GetAccountWalletResponse {
+    public GetAccountWalletResponseData data;
+}
+
+[Serializable]
+public class GetAccountWalletResponseData {
+    public AccountWalletObj getAccountWallet;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GetAccountWalletResponseWrapper {
+    public string resultCode;
+    public string resultMessage;
+    public GetAccountWalletResponse response;
+}

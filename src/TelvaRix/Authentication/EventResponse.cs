@@ -1,0 +1,6 @@
+using System;
+
+[Serializable]
+public class EventResponse {
+    public string code;
+}

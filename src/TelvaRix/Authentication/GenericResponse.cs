@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GenericResponse {
+    public string resultCode;
+    public string resultMessage;
+}

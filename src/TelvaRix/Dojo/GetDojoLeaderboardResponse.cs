@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GetDojoLeaderboardResponse {
+    public string resultCode;
+    public string resultMessage;
+    public AccountWalletObjListWrapper data;
+}

@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class StarterAxies {
+	public List<StarterAxieObj> items;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ExploreLootObj {
+	public string itemName;
+	public int quantity;
+}

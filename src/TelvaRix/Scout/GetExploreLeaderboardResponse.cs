@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GetExploreLeaderboardResponse {
+    public string resultCode;
+    public string resultMessage;
+    public WildExploreLeaderboardNodeObjListWrapper data;
+}

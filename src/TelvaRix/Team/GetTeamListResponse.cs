@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class GetTeamListResponse {
+    public string resultCode;
+    public string resultMessage;
+}

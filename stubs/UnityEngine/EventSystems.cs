@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.EventSystems: the base of the UI components (the scripts only import the namespace).
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : Behaviour
+    {
+    }
+}
