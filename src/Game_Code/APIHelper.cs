@@ -431,65 +431,18 @@ public partial class APIHelper : MonoBehaviour {
     }
 
     IEnumerator CallGetAccountTokenService(string servicePath, UnityAction callbackAction) {
-    	int tryCount = 0;
-    	bool success = false;
-		do {
-			if(++tryCount > 1) {
-				yield return new WaitForSecondsRealtime(3);
+		yield return CallService<GetAccountTokenResponse>(servicePath, null, apiResponse => {
+			instance.getAccountTokenResponse = apiResponse;
+			if(apiResponse.resultCode.Equals("0")) {
+				AxieSessionHelper.SetAccessToken(apiResponse.data.accessToken);
+				AxieSessionHelper.SetSessionId(apiResponse.data.session.id);
+				AxieSessionHelper.SetAccountWallet(apiResponse.data.accountWallet);
+				AxieSessionHelper.SetLoggedIn(true);
 			}
-
-			using (UnityWebRequest webRequest = UnityWebRequest.Get(GetBaseGameServicesUrl() + servicePath)) {
-				SetRequestHeaders(webRequest);
-
-				yield return webRequest.SendWebRequest();
-
-				GetAccountTokenResponse apiResponse = null;
-				switch (webRequest.result) {
-					case UnityWebRequest.Result.ConnectionError:
-						apiResponse = new GetAccountTokenResponse();
-						apiResponse.resultCode = "1";
-						apiResponse.resultMessage = "ConnectionError";
-						instance.getAccountTokenResponse = apiResponse;
-						break;
-					case UnityWebRequest.Result.DataProcessingError:
-						apiResponse = new GetAccountTokenResponse();
-						apiResponse.resultCode = "1";
-						apiResponse.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-						instance.getAccountTokenResponse = apiResponse;
-						break;
-					case UnityWebRequest.Result.ProtocolError:
-						apiResponse = new GetAccountTokenResponse();
-						apiResponse.resultCode = "1";
-						apiResponse.resultMessage = "ProtocolError [" + webRequest.error + "]";
-						instance.getAccountTokenResponse = apiResponse;
-						break;
-					case UnityWebRequest.Result.Success:
-						try {
-							string rawResponse = webRequest.downloadHandler.text;
-							ReadResponseHeaders(webRequest);
-							apiResponse = JsonUtility.FromJson<GetAccountTokenResponse>(rawResponse.Replace("\"class\":", "\"type\":"));
-							instance.getAccountTokenResponse = apiResponse;
-							success = true;
-							if(apiResponse.resultCode.Equals("0")) {
-								AxieSessionHelper.SetAccessToken(apiResponse.data.accessToken);
-								AxieSessionHelper.SetSessionId(apiResponse.data.session.id);
-								AxieSessionHelper.SetAccountWallet(apiResponse.data.accountWallet);
-								AxieSessionHelper.SetLoggedIn(true);
-							}
-						} catch(System.Exception e) {
-							apiResponse = new GetAccountTokenResponse();
-							apiResponse.resultCode = "1";
-							apiResponse.resultMessage = "Exception [" + e.Message + "]";
-							instance.getAccountTokenResponse = apiResponse;
-							success = false;
-						}
-						break;
-				}
-			}
-		} while(!success && tryCount < MAX_RETRY);
+		}, null, classAsType: true, refreshSession: false);
 
 		// identify the signed-in user to the tracker (only when the settings name one)
-		if(success && instance.getAccountTokenResponse.resultCode.Equals("0") && StringUtil.IsNotBlank(AxieSessionHelper.GetTracker())) {
+		if(instance.getAccountTokenResponse.resultCode.Equals("0") && StringUtil.IsNotBlank(AxieSessionHelper.GetTracker())) {
 			AccountWalletObj accountWallet = AxieSessionHelper.GetAccountWallet();
 			EventRequest eventRequest = new EventRequest();
 			eventRequest.type = "identify";

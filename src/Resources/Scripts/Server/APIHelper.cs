@@ -251,77 +251,23 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallListSettings(UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
+        return CallService<ListSettingsResponse>(LIST_SETTINGS_SERVICE_NAME, null, response =>
         {
-            tryCount++;
-            if (tryCount > 1)
+            instance.listSettingsResponse = response;
+            //store settings (an answer that cannot be stored is not asked again)
+            try
             {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + LIST_SETTINGS_SERVICE_NAME))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                ListSettingsResponse response = null;
-                switch (webRequest.result)
+                if (response.resultCode.Equals("0"))
                 {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new ListSettingsResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.listSettingsResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new ListSettingsResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.listSettingsResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new ListSettingsResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.listSettingsResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<ListSettingsResponse>(resultText);
-                            instance.listSettingsResponse = response;
-                            success = true;
-                            //store settings
-                            if (response.resultCode.Equals("0"))
-                            {
-                                StoreClientSettings(response.data.listClientSettings);
-                                StoreFormulaSettings(response.data.listFormulaSettings);
-                            }
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new ListSettingsResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.listSettingsResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
+                    StoreClientSettings(response.data.listClientSettings);
+                    StoreFormulaSettings(response.data.listFormulaSettings);
                 }
             }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+            catch (Exception exc)
+            {
+                instance.listSettingsResponse = new ListSettingsResponse { resultCode = "1", resultMessage = "Exception [" + exc.Message + "]" };
+            }
+        }, callbackAction);
     }
 
     public void StoreClientSettings(SettingList clientSettings)
@@ -356,79 +302,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetAll(UnityAction callbackAction, UnityAction<float> callbackProgress)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ALL_SERVICE_NAME))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                webRequest.SendWebRequest();
-                while (!webRequest.isDone){
-                    if (callbackProgress != null) {
-                        callbackProgress(webRequest.downloadProgress);
-                        yield return null;
-                    } else {
-                        yield return new WaitForSeconds(.2f);
-                    }
-                }
-                // result
-                GetAllResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetAllResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getAllResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetAllResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getAllResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetAllResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getAllResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetAllResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.getAllResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetAllResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getAllResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetAllResponse>(GET_ALL_SERVICE_NAME, null, response => instance.getAllResponse = response, callbackAction, classAsType: true, polling: true, callbackProgress: callbackProgress);
     }
 
     //get_account_wallet
@@ -973,75 +847,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallRelistItem(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + RELIST_ITEM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericMarketplaceItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.relistItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.relistItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.relistItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericMarketplaceItemResponse>(resultText);
-                            instance.relistItemResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericMarketplaceItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.relistItemResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericMarketplaceItemResponse>(RELIST_ITEM_SERVICE_NAME, payload, response => instance.relistItemResponse = response, callbackAction);
     }
 
     //initiate_battle
@@ -1057,75 +863,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateBattle(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_BATTLE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                InitiateBattleResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new InitiateBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new InitiateBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new InitiateBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<InitiateBattleResponse>(resultText);
-                            instance.initiateBattleResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new InitiateBattleResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateBattleResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<InitiateBattleResponse>(INITIATE_BATTLE_SERVICE_NAME, payload, response => instance.initiateBattleResponse = response, callbackAction);
     }
 
     //end_battle
@@ -1141,75 +879,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallEndBattle(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_BATTLE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                EndBattleResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new EndBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.endBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new EndBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.endBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new EndBattleResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.endBattleResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<EndBattleResponse>(resultText);
-                            instance.endBattleResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new EndBattleResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.endBattleResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<EndBattleResponse>(END_BATTLE_SERVICE_NAME, payload, response => instance.endBattleResponse = response, callbackAction);
     }
 
     //initiate_arena
@@ -1225,75 +895,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateArena(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_ARENA_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                InitiateArenaResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new InitiateArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new InitiateArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new InitiateArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<InitiateArenaResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.initiateArenaResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new InitiateArenaResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateArenaResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<InitiateArenaResponse>(INITIATE_ARENA_SERVICE_NAME, payload, response => instance.initiateArenaResponse = response, callbackAction, classAsType: true);
     }
 
     //end_arena
@@ -1309,75 +911,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallEndArena(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_ARENA_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                EndArenaResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new EndArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.endArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new EndArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.endArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new EndArenaResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.endArenaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<EndArenaResponse>(resultText);
-                            instance.endArenaResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new EndArenaResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.endArenaResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<EndArenaResponse>(END_ARENA_SERVICE_NAME, payload, response => instance.endArenaResponse = response, callbackAction);
     }
 
     //end_challenge
@@ -1393,75 +927,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallEndChallenge(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + END_CHALLENGE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                EndChallengeResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new EndChallengeResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.endChallengeResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new EndChallengeResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.endChallengeResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new EndChallengeResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.endChallengeResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<EndChallengeResponse>(resultText);
-                            instance.endChallengeResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new EndChallengeResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.endChallengeResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<EndChallengeResponse>(END_CHALLENGE_SERVICE_NAME, payload, response => instance.endChallengeResponse = response, callbackAction);
     }
 
     //initiate_training
@@ -1477,75 +943,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateTraining(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_TRAINING_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                InitiateTrainingResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new InitiateTrainingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateTrainingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new InitiateTrainingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateTrainingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new InitiateTrainingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateTrainingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<InitiateTrainingResponse>(resultText);
-                            instance.initiateTrainingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new InitiateTrainingResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateTrainingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<InitiateTrainingResponse>(INITIATE_TRAINING_SERVICE_NAME, payload, response => instance.initiateTrainingResponse = response, callbackAction);
     }
 
     //create_team
@@ -1561,75 +959,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCreateTeam(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CREATE_TEAM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericTeamResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.createTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.createTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.createTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericTeamResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.createTeamResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericTeamResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.createTeamResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericTeamResponse>(CREATE_TEAM_SERVICE_NAME, payload, response => instance.createTeamResponse = response, callbackAction, classAsType: true);
     }
 
     //update_team
@@ -1645,75 +975,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallUpdateTeam(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPDATE_TEAM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericTeamResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.updateTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.updateTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericTeamResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.updateTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericTeamResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.updateTeamResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericTeamResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.updateTeamResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericTeamResponse>(UPDATE_TEAM_SERVICE_NAME, payload, response => instance.updateTeamResponse = response, callbackAction, classAsType: true);
     }
 
     //set_default_team
@@ -1729,75 +991,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallSetDefaultTeam(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_DEFAULT_TEAM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.setDefaultTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.setDefaultTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.setDefaultTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.setDefaultTeamResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.setDefaultTeamResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(SET_DEFAULT_TEAM_SERVICE_NAME, payload, response => instance.setDefaultTeamResponse = response, callbackAction);
     }
 
     //set_team_name
@@ -1813,75 +1007,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallSetTeamName(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_TEAM_NAME_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.setTeamNameResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.setTeamNameResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.setTeamNameResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.setTeamNameResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.setTeamNameResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(SET_TEAM_NAME_SERVICE_NAME, payload, response => instance.setTeamNameResponse = response, callbackAction);
     }
 
     //set_arena_def_team
@@ -1897,75 +1023,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallSetArenaDefTeam(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SET_ARENA_DEF_TEAM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.setArenaDefTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.setArenaDefTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.setArenaDefTeamResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.setArenaDefTeamResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.setArenaDefTeamResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(SET_ARENA_DEF_TEAM_SERVICE_NAME, payload, response => instance.setArenaDefTeamResponse = response, callbackAction);
     }
 
     //update_enlist_axie
@@ -1981,75 +1039,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallUpdateEnlistAxie(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPDATE_ENLIST_AXIE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.updateEnlistAxieResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.updateEnlistAxieResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.updateEnlistAxieResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.updateEnlistAxieResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.updateEnlistAxieResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(UPDATE_ENLIST_AXIE_SERVICE_NAME, payload, response => instance.updateEnlistAxieResponse = response, callbackAction);
     }
 
     //transfer_exp
@@ -2065,75 +1055,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallTransferExp(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + TRANSFER_EXP_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                TransferExpResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new TransferExpResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.transferExpResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new TransferExpResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.transferExpResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new TransferExpResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.transferExpResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<TransferExpResponse>(resultText);
-                            instance.transferExpResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new TransferExpResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.transferExpResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<TransferExpResponse>(TRANSFER_EXP_SERVICE_NAME, payload, response => instance.transferExpResponse = response, callbackAction);
     }
 
     //refine_spirit
@@ -2149,75 +1071,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallRefineSpirit(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + REFINE_SPIRIT_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.refineSpiritResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.refineSpiritResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.refineSpiritResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.refineSpiritResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.refineSpiritResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(REFINE_SPIRIT_SERVICE_NAME, payload, response => instance.refineSpiritResponse = response, callbackAction);
     }
 
     //morph_part
@@ -2233,75 +1087,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallMorphPart(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + MORPH_PART_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.morphPartResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.morphPartResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.morphPartResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.morphPartResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.morphPartResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(MORPH_PART_SERVICE_NAME, payload, response => instance.morphPartResponse = response, callbackAction);
     }
 
     //remove_equip
@@ -2317,75 +1103,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallRemoveEquip(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + REMOVE_EQUIP_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.removeEquipResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.removeEquipResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.removeEquipResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.removeEquipResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.removeEquipResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(REMOVE_EQUIP_SERVICE_NAME, payload, response => instance.removeEquipResponse = response, callbackAction);
     }
 
     //upgrade_meta
@@ -2401,75 +1119,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallUpgradeMeta(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + UPGRADE_META_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.upgradeMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.upgradeMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.upgradeMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.upgradeMetaResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.upgradeMetaResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(UPGRADE_META_SERVICE_NAME, payload, response => instance.upgradeMetaResponse = response, callbackAction);
     }
 
     //salvage_meta
@@ -2485,75 +1135,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallSalvageMeta(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + SALVAGE_META_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.salvageMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.salvageMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.salvageMetaResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.salvageMetaResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.salvageMetaResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(SALVAGE_META_SERVICE_NAME, payload, response => instance.salvageMetaResponse = response, callbackAction);
     }
 
     //purchase_offer
@@ -2569,75 +1151,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallPurchaseOffer(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + PURCHASE_OFFER_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.purchaseOfferResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.purchaseOfferResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.purchaseOfferResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.purchaseOfferResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.purchaseOfferResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(PURCHASE_OFFER_SERVICE_NAME, payload, response => instance.purchaseOfferResponse = response, callbackAction);
     }
 
     //list_item
@@ -2653,75 +1167,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallListItem(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + LIST_ITEM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericMarketplaceItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.listItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.listItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericMarketplaceItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.listItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericMarketplaceItemResponse>(resultText);
-                            instance.listItemResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericMarketplaceItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.listItemResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericMarketplaceItemResponse>(LIST_ITEM_SERVICE_NAME, payload, response => instance.listItemResponse = response, callbackAction);
     }
 
     //bid_item
@@ -2737,75 +1183,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallBidItem(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + BID_ITEM_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericMarketplaceItemBidResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericMarketplaceItemBidResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.bidItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericMarketplaceItemBidResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.bidItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericMarketplaceItemBidResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.bidItemResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericMarketplaceItemBidResponse>(resultText);
-                            instance.bidItemResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericMarketplaceItemBidResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.bidItemResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericMarketplaceItemBidResponse>(BID_ITEM_SERVICE_NAME, payload, response => instance.bidItemResponse = response, callbackAction);
     }
 
     //collect_marketplace_item_sales
@@ -2821,75 +1199,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCollectMarketplaceItemSales(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_SALES_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.collectMarketplaceItemSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.collectMarketplaceItemSalesResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.collectMarketplaceItemSalesResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(COLLECT_MARKETPLACE_ITEM_SALES_SERVICE_NAME, payload, response => instance.collectMarketplaceItemSalesResponse = response, callbackAction);
     }
 
     //collect_marketplace_item_return
@@ -2905,75 +1215,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCollectMarketplaceItemReturn(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_RETURN_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.collectMarketplaceItemReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.collectMarketplaceItemReturnResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.collectMarketplaceItemReturnResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(COLLECT_MARKETPLACE_ITEM_RETURN_SERVICE_NAME, payload, response => instance.collectMarketplaceItemReturnResponse = response, callbackAction);
     }
 
     //collect_marketplace_item_bid_sales
@@ -2989,75 +1231,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCollectMarketplaceItemBidSales(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_BID_SALES_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.collectMarketplaceItemBidSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemBidSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemBidSalesResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.collectMarketplaceItemBidSalesResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.collectMarketplaceItemBidSalesResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(COLLECT_MARKETPLACE_ITEM_BID_SALES_SERVICE_NAME, payload, response => instance.collectMarketplaceItemBidSalesResponse = response, callbackAction);
     }
 
     //collect_marketplace_item_bid_return
@@ -3073,75 +1247,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCollectMarketplaceItemBidReturn(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + COLLECT_MARKETPLACE_ITEM_BID_RETURN_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.collectMarketplaceItemBidReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemBidReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.collectMarketplaceItemBidReturnResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.collectMarketplaceItemBidReturnResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.collectMarketplaceItemBidReturnResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(COLLECT_MARKETPLACE_ITEM_BID_RETURN_SERVICE_NAME, payload, response => instance.collectMarketplaceItemBidReturnResponse = response, callbackAction);
     }
 
     //initiate_scouting
@@ -3157,75 +1263,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateScouting(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_SCOUTING_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericScoutingResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
-                            instance.initiateScoutingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericScoutingResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateScoutingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericScoutingResponse>(INITIATE_SCOUTING_SERVICE_NAME, payload, response => instance.initiateScoutingResponse = response, callbackAction);
     }
 
     //initiate_speed_scout
@@ -3241,75 +1279,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateSpeedScout(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_SPEED_SCOUT_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericScoutingResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
-                            instance.initiateScoutingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericScoutingResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateScoutingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericScoutingResponse>(INITIATE_SPEED_SCOUT_SERVICE_NAME, payload, response => instance.initiateScoutingResponse = response, callbackAction);
     }
 
     //initiate_rescouting
@@ -3325,75 +1295,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateRescouting(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_RESCOUTING_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericScoutingResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericScoutingResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericScoutingResponse>(resultText);
-                            instance.initiateScoutingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericScoutingResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateScoutingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericScoutingResponse>(INITIATE_RESCOUTING_SERVICE_NAME, payload, response => instance.initiateScoutingResponse = response, callbackAction);
     }
 
     //initiate_mass_speed_scout
@@ -3409,75 +1311,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateMassSpeedScout(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_MASS_SPEED_SCOUT_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.initiateMassScoutingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateMassScoutingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(INITIATE_MASS_SPEED_SCOUT_SERVICE_NAME, payload, response => instance.initiateMassScoutingResponse = response, callbackAction);
     }
 
     //initiate_mass_rescouting
@@ -3493,75 +1327,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateMassRescouting(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_MASS_RESCOUTING_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateMassScoutingResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.initiateMassScoutingResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateMassScoutingResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(INITIATE_MASS_RESCOUTING_SERVICE_NAME, payload, response => instance.initiateMassScoutingResponse = response, callbackAction);
     }
 
     //cancel_session
@@ -3577,75 +1343,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCancelSession(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CANCEL_SESSION_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.cancelSessionResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.cancelSessionResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.cancelSessionResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.cancelSessionResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.cancelSessionResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(CANCEL_SESSION_SERVICE_NAME, payload, response => instance.cancelSessionResponse = response, callbackAction);
     }
 
     //initiate_explore
@@ -3661,75 +1359,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallInitiateExplore(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + INITIATE_EXPLORE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                InitiateExploreResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new InitiateExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.initiateExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new InitiateExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.initiateExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new InitiateExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.initiateExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<InitiateExploreResponse>(resultText);
-                            instance.initiateExploreResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new InitiateExploreResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.initiateExploreResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<InitiateExploreResponse>(INITIATE_EXPLORE_SERVICE_NAME, payload, response => instance.initiateExploreResponse = response, callbackAction);
     }
 
     //camp_explore
@@ -3745,75 +1375,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallCampExplore(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + CAMP_EXPLORE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericExploreResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.campExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.campExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.campExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericExploreResponse>(resultText);
-                            instance.campExploreResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericExploreResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.campExploreResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericExploreResponse>(CAMP_EXPLORE_SERVICE_NAME, payload, response => instance.campExploreResponse = response, callbackAction);
     }
 
     //move_explore
@@ -3829,75 +1391,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallMoveExplore(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + MOVE_EXPLORE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                MoveExploreResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new MoveExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.moveExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new MoveExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.moveExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new MoveExploreResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.moveExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<MoveExploreResponse>(resultText);
-                            instance.moveExploreResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new MoveExploreResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.moveExploreResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<MoveExploreResponse>(MOVE_EXPLORE_SERVICE_NAME, payload, response => instance.moveExploreResponse = response, callbackAction);
     }
 
     //harvest_explore
@@ -3913,75 +1407,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallHarvestExplore(string payload, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = new UnityWebRequest(APIHelper.GetBaseGameServicesUrl() + HARVEST_EXPLORE_SERVICE_NAME, "POST"))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(payload);
-                webRequest.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
-                webRequest.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
-
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericItemResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.harvestExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.harvestExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericItemResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.harvestExploreResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericItemResponse>(resultText);
-                            instance.harvestExploreResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericItemResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.harvestExploreResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericItemResponse>(HARVEST_EXPLORE_SERVICE_NAME, payload, response => instance.harvestExploreResponse = response, callbackAction);
     }
 
     //GET UPDATE_PROFILE_ICON_ID
@@ -3997,71 +1423,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallUpdateProfileIconId(string accountWalletId, string profileIconId, UnityAction callbackAction)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + UPDATE_PROFILE_ICON_ID_SERVICE_NAME + "?accountWalletId=" + accountWalletId + "&profileIconId=" + profileIconId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GenericResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.updateProfileIconIdResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.updateProfileIconIdResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GenericResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.updateProfileIconIdResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GenericResponse>(resultText);
-                            instance.updateProfileIconIdResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GenericResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.updateProfileIconIdResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GenericResponse>(UPDATE_PROFILE_ICON_ID_SERVICE_NAME + "?accountWalletId=" + accountWalletId + "&profileIconId=" + profileIconId, null, response => instance.updateProfileIconIdResponse = response, callbackAction);
     }
 
     //GET LEADERBOARD
@@ -4077,71 +1439,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.getLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetLeaderboardResponse>(GET_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getLeaderboardResponse = response, callbackAction, classAsType: true);
     }
 
     //GET DOJO_LEADERBOARD
@@ -4157,71 +1455,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetDojoLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_DOJO_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetDojoLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetDojoLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getDojoLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetDojoLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getDojoLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetDojoLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getDojoLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetDojoLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.getDojoLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetDojoLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getDojoLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetDojoLeaderboardResponse>(GET_DOJO_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getDojoLeaderboardResponse = response, callbackAction, classAsType: true);
     }
 
     //GET ARENA_LEADERBOARD
@@ -4237,71 +1471,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetArenaLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ARENA_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetArenaLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetArenaLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getArenaLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetArenaLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getArenaLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetArenaLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getArenaLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetArenaLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.getArenaLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetArenaLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getArenaLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetArenaLeaderboardResponse>(GET_ARENA_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getArenaLeaderboardResponse = response, callbackAction, classAsType: true);
     }
 
     //GET VALOR_LEADERBOARD
@@ -4317,71 +1487,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetValorLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_VALOR_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetValorLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getValorLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getValorLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getValorLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetValorLeaderboardResponse>(resultText);
-                            instance.getValorLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetValorLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getValorLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetValorLeaderboardResponse>(GET_VALOR_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getValorLeaderboardResponse = response, callbackAction);
     }
 
     //GET AIRDROP_LEADERBOARD
@@ -4397,71 +1503,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetAirdropLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_AIRDROP_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetValorLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getAirdropLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getAirdropLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetValorLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getAirdropLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetValorLeaderboardResponse>(resultText);
-                            instance.getAirdropLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetValorLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getAirdropLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetValorLeaderboardResponse>(GET_AIRDROP_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getAirdropLeaderboardResponse = response, callbackAction);
     }
 
     //GET EXPLORE_LEADERBOARD
@@ -4477,71 +1519,7 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetExploreLeaderboard(UnityAction callbackAction, string accountWalletId)
     {
-        int tryCount = 0;
-        bool success = false;
-        do
-        {
-            tryCount++;
-            if (tryCount > 1)
-            {
-                yield return new WaitForSecondsRealtime(3);
-            }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_EXPLORE_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
-            {
-                APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetExploreLeaderboardResponse response = null;
-                switch (webRequest.result)
-                {
-                    case UnityWebRequest.Result.ConnectionError:
-                        response = new GetExploreLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getExploreLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetExploreLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getExploreLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.ProtocolError:
-                        response = new GetExploreLeaderboardResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getExploreLeaderboardResponse = response;
-                        break;
-                    case UnityWebRequest.Result.Success:
-                        try
-                        {
-                            string resultText = webRequest.downloadHandler.text;
-                            ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetExploreLeaderboardResponse>(resultText.Replace("\"class\":", "\"type\":"));
-                            instance.getExploreLeaderboardResponse = response;
-                            success = true;
-                        }
-                        catch (Exception exc)
-                        {
-                            response = new GetExploreLeaderboardResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getExploreLeaderboardResponse = response;
-                        }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
-                        {
-                            success = false;
-                            yield return RefreshSessionIfExpired();
-                        }
-                        break;
-                }
-            }
-        } while (!success && tryCount < MAX_RETRY);
-        //invoke callback action
-        if (callbackAction != null)
-        {
-            callbackAction();
-        }
+        return CallService<GetExploreLeaderboardResponse>(GET_EXPLORE_LEADERBOARD_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getExploreLeaderboardResponse = response, callbackAction, classAsType: true);
     }
 
     //GET ARENA_HISTORY
@@ -4557,6 +1535,15 @@ public partial class APIHelper : MonoBehaviour
 
     IEnumerator CallGetArenaHistory(UnityAction callbackAction, string accountWalletId)
     {
+        return CallService<GetArenaHistoryResponse>(GET_ARENA_HISTORY_SERVICE_NAME + "?accountWalletId=" + accountWalletId, null, response => instance.getArenaHistoryResponse = response, callbackAction);
+    }
+
+    // The one coroutine behind the calls above and the sign-in calls: GET servicePath (payload null) or POST the payload, up
+    // to MAX_RETRY tries. A transport error or an answer that cannot be read or stored is stored as resultCode "1" and tried
+    // again; resultCode "4" refreshes the session (unless refreshSession is false) and tries again. classAsType reads
+    // "class" fields as "type"; polling waits on the request reporting callbackProgress (GetAll).
+    IEnumerator CallService<T>(string servicePath, string payload, UnityAction<T> store, UnityAction callbackAction, bool classAsType = false, bool refreshSession = true, bool polling = false, UnityAction<float> callbackProgress = null)
+    {
         int tryCount = 0;
         bool success = false;
         do
@@ -4566,49 +1553,67 @@ public partial class APIHelper : MonoBehaviour
             {
                 yield return new WaitForSecondsRealtime(3);
             }
-            using (UnityWebRequest webRequest = UnityWebRequest.Get(APIHelper.GetBaseGameServicesUrl() + GET_ARENA_HISTORY_SERVICE_NAME + "?accountWalletId=" + accountWalletId))
+            string url = APIHelper.GetBaseGameServicesUrl() + servicePath;
+            using (UnityWebRequest webRequest = payload == null ? UnityWebRequest.Get(url) : new UnityWebRequest(url, "POST"))
             {
                 APIHelper.SetRequestHeaders(webRequest);
-                yield return webRequest.SendWebRequest();
-                // result
-                GetArenaHistoryResponse response = null;
+                if (payload != null)
+                {
+                    webRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(payload));
+                    webRequest.downloadHandler = new DownloadHandlerBuffer();
+                }
+                if (!polling)
+                {
+                    yield return webRequest.SendWebRequest();
+                }
+                else
+                {
+                    webRequest.SendWebRequest();
+                    while (!webRequest.isDone)
+                    {
+                        if (callbackProgress != null)
+                        {
+                            callbackProgress(webRequest.downloadProgress);
+                            yield return null;
+                        }
+                        else
+                        {
+                            yield return new WaitForSeconds(.2f);
+                        }
+                    }
+                }
+                // result: resultCode and resultMessage, which every response class carries
+                GenericResponse result = null;
                 switch (webRequest.result)
                 {
                     case UnityWebRequest.Result.ConnectionError:
-                        response = new GetArenaHistoryResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ConnectionError";
-                        instance.getArenaHistoryResponse = response;
+                        result = StoreError(store, "ConnectionError");
                         break;
                     case UnityWebRequest.Result.DataProcessingError:
-                        response = new GetArenaHistoryResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "DataProcessingError [" + webRequest.error + "]";
-                        instance.getArenaHistoryResponse = response;
+                        result = StoreError(store, "DataProcessingError [" + webRequest.error + "]");
                         break;
                     case UnityWebRequest.Result.ProtocolError:
-                        response = new GetArenaHistoryResponse();
-                        response.resultCode = "1";
-                        response.resultMessage = "ProtocolError [" + webRequest.error + "]";
-                        instance.getArenaHistoryResponse = response;
+                        result = StoreError(store, "ProtocolError [" + webRequest.error + "]");
                         break;
                     case UnityWebRequest.Result.Success:
                         try
                         {
                             string resultText = webRequest.downloadHandler.text;
                             ReadResponseHeaders(webRequest);
-                            response = JsonUtility.FromJson<GetArenaHistoryResponse>(resultText);
-                            instance.getArenaHistoryResponse = response;
+                            if (classAsType)
+                            {
+                                resultText = resultText.Replace("\"class\":", "\"type\":");
+                            }
+                            T response = JsonUtility.FromJson<T>(resultText);
+                            result = JsonUtility.FromJson<GenericResponse>(resultText);
+                            store(response);
                             success = true;
                         }
                         catch (Exception exc)
                         {
-                            response = new GetArenaHistoryResponse();
-                            response.resultCode = "1";
-                            response.resultMessage = "Exception [" + exc.Message + "]";
-                            instance.getArenaHistoryResponse = response;
+                            result = StoreError(store, "Exception [" + exc.Message + "]");
                         }
-                        if (response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        if (refreshSession && result != null && result.resultCode != null && result.resultCode.Equals("4"))
                         {
                             success = false;
                             yield return RefreshSessionIfExpired();
@@ -4622,5 +1627,15 @@ public partial class APIHelper : MonoBehaviour
         {
             callbackAction();
         }
+    }
+
+    // stores a response of type T holding only resultCode "1" and the message (T read from the same JSON fields)
+    static GenericResponse StoreError<T>(UnityAction<T> store, string resultMessage)
+    {
+        GenericResponse error = new GenericResponse();
+        error.resultCode = "1";
+        error.resultMessage = resultMessage;
+        store(JsonUtility.FromJson<T>(JsonUtility.ToJson(error)));
+        return error;
     }
 }
