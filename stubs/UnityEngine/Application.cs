@@ -21,8 +21,12 @@ namespace UnityEngine
 
         public static event Action<string> deepLinkActivated;
 
-        // Nothing is opened: Engine.UrlOpened hears it (the sign-in stand-in answers the sign-in page).
-        public static void OpenURL(string url) => Engine.OpenUrl(url);
+        // Nothing is opened: Engine.UrlOpened hears it; the sign-in page (SignInPage, InAppBrowser.cs) answers.
+        public static void OpenURL(string url)
+        {
+            Engine.OpenUrl(url);
+            SignInPage.Open(url, false);
+        }
 
         internal static void ActivateDeepLink(string url)
         {

@@ -21,7 +21,7 @@ namespace UnityEngine
         const int DefaultCount = 3, MaxDepth = 8;
 
         static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
-        static readonly Dictionary<(Type, string), (int count, bool own)> fieldSpecs = new Dictionary<(Type, string), (int, bool)>();
+        static readonly Dictionary<(Type, string, string), (int count, bool own)> fieldSpecs = new Dictionary<(Type, string, string), (int, bool)>();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> components = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -58,7 +58,8 @@ namespace UnityEngine
 
         // count: elements of an array or list field (0 leaves a single field null); own: a project MonoBehaviour field
         // gets a new object of its own instead of the scene's one.
-        public static void SetField(Type owner, string field, int count = 1, bool own = false) => fieldSpecs[(owner, field)] = (count, own);
+        // scene: only in that scene (a scene's own setting comes before one for all scenes).
+        public static void SetField(Type owner, string field, int count = 1, bool own = false, string scene = null) => fieldSpecs[(owner, field, scene)] = (count, own);
 
         // A task (e.g. a sign-in stand-in's call) that RunUntilIdle waits for, as for a web request.
         public static void Track(Task task) { lock (tracked) tracked.Add(task); }
@@ -82,6 +83,7 @@ namespace UnityEngine
             nextScene = null;
             activeScene = "";
             UrlOpened = null;
+            SignInPage.Reset();
             Time.Reset();
             PlayerPrefs.DeleteAll();
             Application.Reset();
@@ -357,8 +359,8 @@ namespace UnityEngine
                 bool isObject = typeof(Object).IsAssignableFrom(type), objects = element != null && typeof(Object).IsAssignableFrom(element);
                 if (!isObject && !objects && !IsData(type)) continue;
                 object value = f.GetValue(target);
-                (int count, bool own) spec = fieldSpecs.TryGetValue((target.GetType(), f.Name), out var s) || fieldSpecs.TryGetValue((f.DeclaringType, f.Name), out s)
-                    ? s : (-1, false);
+                (int count, bool own) spec = new[] { activeScene, null }.SelectMany(n => new[] { (target.GetType(), f.Name, n), (f.DeclaringType, f.Name, n) })
+                    .Where(fieldSpecs.ContainsKey).Select(k => fieldSpecs[k]).DefaultIfEmpty((-1, false)).First();
                 if (value is Object o ? o : value != null)
                 {
                     if (value is Object existing) taken.Add(existing);

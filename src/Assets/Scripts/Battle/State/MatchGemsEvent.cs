@@ -20,7 +20,8 @@ public class MatchGemsEvent : BattleEvent
         matched = battleState.board.ResolveMatches(out combo);
         if (combo == 0)
         {
-            BattleEventHelper.EnqueueImmediateEvent(new EndTurnEvent());
+            // queued behind the completed matches of this move, so that they are logged in this turn
+            BattleEventHelper.EnqueueEvent(new EndTurnEvent());
             status = BattleEventStatus.Completed;
             return true;
         }
