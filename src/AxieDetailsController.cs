@@ -47,6 +47,8 @@ public class AxieDetailsController : MonoBehaviour
         axieLevelText.text = axie.level.ToString();
         axieSpiritGradeText.text = axie.spiritGrade.ToString();
 
+        axieState.CalculateStats(new StatModifier());
+        axieState.CalculateBattlePower();
         maxHealthText.text = axieState.maxHealth.ToString();
         damageText.text = axieState.damagePower.ToString();
         dodgeRateText.text = axieState.dodgeFactor.ToString("#%");

@@ -17,7 +17,7 @@ public partial class APIHelper : MonoBehaviour {
 	public const string BASE_HOST_NAME = "api.game.example";
 	public const string DEFAULT_BASE_BACKEND_GAME_SERVICES_URL = "https://" + BASE_HOST_NAME + "/game-services/";
 	public const string DNS_QUERY_URL = "https://cloudflare-dns.com/dns-query?name=" + BASE_HOST_NAME + "&type=A";
-	public const string BASE_RESOURCE_URL = "https://" + BASE_HOST_NAME + "/resources/";
+	public static string BASE_RESOURCE_URL => GetBaseGameServicesUrl() + "resources/"; // the images the game server hosts
 	public const string SM_TRACKING_API = "https://x.skymavis.com/track";
 
 	public const string CONTENT_TYPE = "Content-Type";

@@ -66,10 +66,11 @@ public partial class GameServer
 
     public void Stop() { listener?.Close(); listener = null; }
 
-    // Ends every session (or the one named): the next call with it is answered "4".
+    // Ends the session named (the next call with it is answered "4"; the client renews it with its access token), or,
+    // with no name, every session and access token: the sign-in has expired and the token calls answer "2".
     public void ExpireSession(string sessionId = null)
     {
-        lock (sessions) { if (sessionId == null) sessions.Clear(); else sessions.Remove(sessionId); }
+        lock (sessions) { if (sessionId == null) { sessions.Clear(); accessTokens.Clear(); } else sessions.Remove(sessionId); }
     }
 
     // Sets a client setting (MIN_VERSION, MAINTENANCE, ...) as ListSettings will answer it.
@@ -103,6 +104,7 @@ public partial class GameServer
     string Handle(HttpListenerRequest request)
     {
         string name = request.Url.AbsolutePath.Trim('/');
+        if (name.StartsWith("resources/")) return ""; // a hosted image (APIHelper.DownloadImage): no art, any content stands for it
         Func<Call, object> route;
         if (!routes.TryGetValue(name, out route))
             throw new Exception("Unknown service " + name);

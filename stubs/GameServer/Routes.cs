@@ -40,7 +40,7 @@ public partial class GameServer
             ["get-axie-detail"] = c => { if (!s.accounts.Any(a => a.wallet.accountAxies.Any(x => x.id == c.Q("axieId")))) throw new Refusal("Axie not found"); return new GetAxieDetailResponse(); },
             ["get-axie-brief-list"] = c =>
             {
-                List<Axie> axies = Acc(c.Q("accountWalletId")).wallet.accountAxies
+                List<Axie> axies = Acc(c.Q("accountWalletId")).wallet.accountAxies.Where(a => c.Q("delegated") != "true") // none delegated to the player
                     .Where(a => c.Q("axieClass") == null || string.Equals(a.type, c.Q("axieClass"), StringComparison.OrdinalIgnoreCase))
                     .Where(a => c.Q("axiePart") == null || a.parts.Any(p => p.id == c.Q("axiePart"))).ToList();
                 int from = int.Parse(c.Q("from") ?? "0"), size = int.Parse(c.Q("size") ?? "100");
@@ -65,12 +65,19 @@ public partial class GameServer
             },
             ["transfer-exp"] = c =>
             {
+                // swaps level, exp, spirit grade and mastery (and the parts' level and exp if the crystal says Parts);
+                // the spirit grades then cost (or give back) the stones of the other axie's tier
                 Axie from = AxieOf(c.account, c.D("fromAxieId")), to = AxieOf(c.account, c.D("toAxieId"));
-                SpendItem(c.account, c.account.wallet.accountItems.FirstOrDefault(i => i.accountItemItemBaseId == c.D("itemBaseId")), 1);
-                int exp = from.exp + State.master.axieExpTable.Take(from.level - 1).Sum();
-                from.level = 1;
-                from.exp = 0;
-                AddExp(to, exp);
+                AccountItemObj crystal = c.account.wallet.accountItems.FirstOrDefault(i => i.accountItemItemBaseId == c.D("itemBaseId"));
+                SpendItem(c.account, crystal, 1);
+                Func<int, int, int> stones = (grade, tier) => s.master.spiritGradeBaseObjList.Where(g => g.grade < grade && g.tier == tier).Sum(g => g.spiritStoneRequired);
+                int delta = stones(from.spiritGrade, to.tier) + stones(to.spiritGrade, from.tier) - stones(from.spiritGrade, from.tier) - stones(to.spiritGrade, to.tier);
+                if (delta > 0) SpendItem(c.account, ItemOfType(c.account, "SpiritStone"), delta);
+                else if (delta < 0) GrantItem(c.account, ItemBase(b => b.type == "SpiritStone"), -delta, Obtained());
+                (from.level, to.level, from.exp, to.exp, from.spiritGrade, to.spiritGrade, from.mastery, to.mastery) = (to.level, from.level, to.exp, from.exp, to.spiritGrade, from.spiritGrade, to.mastery, from.mastery);
+                if (crystal.ItemBase.metadatas.items.Any(m => m.name == "Parts" && m.factor > 0))
+                    for (int i = 0; i < Math.Min(from.parts.Length, to.parts.Length); i++)
+                        (from.parts[i].level, to.parts[i].level, from.parts[i].exp, to.parts[i].exp) = (to.parts[i].level, from.parts[i].level, to.parts[i].exp, from.parts[i].exp);
                 return new TransferExpResponse { data = new TransferExpResponseData { fromAxieExtData = ExtData(from), toAxieExtData = ExtData(to), obtainedItems = new List<AccountItemObj>() } };
             },
             ["refine-spirit"] = c =>
@@ -80,6 +87,7 @@ public partial class GameServer
                 SpendItem(c.account, ItemOfType(c.account, "SpiritStone"), grade.spiritStoneRequired);
                 SpendShards(c.account, grade.spiritShardRequired);
                 axie.spiritGrade++;
+                axie.level = 1; // reborn: back to level 1, as the client shows
                 return new GenericResponse();
             },
             ["morph-part"] = c =>
@@ -122,7 +130,7 @@ public partial class GameServer
                 if (stage.stageNo > c.account.wallet.AccountStat.latestStageCleared + 1) throw new Refusal("Stage locked");
                 int multiplier = Math.Max(1, c.N("multiplier"));
                 SpendEnergy(c.account, multiplier);
-                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + 3600, expReward = stage.totalExp * multiplier, shardReward = stage.shardReward * multiplier, hasEnergy = 1 };
+                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds, expReward = stage.totalExp * multiplier, shardReward = stage.shardReward * multiplier, hasEnergy = 1 };
                 battles[session.id] = new Battle { session = session, account = c.account, stage = stage };
                 c.account.wallet.AccountStat.wildHuntCount++;
                 c.account.wallet.AccountStat.dailyWildHuntCount++;
@@ -158,9 +166,9 @@ public partial class GameServer
                 ArenaProfileObj off = c.account.wallet.ArenaProfile;
                 off.offTeam = c.account.wallet.accountTeams.FirstOrDefault(t => t.id == c.account.wallet.accountWalletDefaultTeamId);
                 off.arenaProfileOffTeamId = off.offTeam?.id;
-                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + 3600,
-                    offTeamArenaInit = new ArenaPointAuditMiniObj { id = NewId(), fromPoint = off.arenaPoints, fromTier = off.tier, arenaPointAuditAccountWalletId = c.account.wallet.id },
-                    defTeamArenaInit = new ArenaPointAuditMiniObj { id = NewId(), fromPoint = rival.wallet.ArenaProfile.arenaPoints, fromTier = rival.wallet.ArenaProfile.tier, arenaPointAuditAccountWalletId = rival.wallet.id } };
+                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds,
+                    offTeamArenaInit = new ArenaPointAuditMiniObj { id = NewId(), fromPoint = off.arenaPoints, toPoint = off.arenaPoints, fromTier = off.tier, arenaPointAuditAccountWalletId = c.account.wallet.id },
+                    defTeamArenaInit = new ArenaPointAuditMiniObj { id = NewId(), fromPoint = rival.wallet.ArenaProfile.arenaPoints, toPoint = rival.wallet.ArenaProfile.arenaPoints, fromTier = rival.wallet.ArenaProfile.tier, arenaPointAuditAccountWalletId = rival.wallet.id } };
                 battles[session.id] = new Battle { session = session, account = c.account, opponent = rival };
                 stat.arenaCount++;
                 stat.dailyArenaCount++;
@@ -179,7 +187,7 @@ public partial class GameServer
 
             // ---- dojo (gyms) ----
             ["get-gym-list"] = c => new GetGymListResponse { data = s.gyms },
-            ["get-gym-owner-sessions"] = c => new GetGymOwnerSessionsResponse { data = s.gyms.Where(g => g.ownerAccount?.id == c.Q("id")).Select(g => new GymOwnerSessionObj { status = "Active", endDate = Now + 86400, Gym = g }).ToList() },
+            ["get-gym-owner-sessions"] = c => new GetGymOwnerSessionsResponse { data = s.gyms.Where(g => g.ownerAccount?.id == c.Q("id")).Select(g => new GymOwnerSessionObj { status = "Pending", endDate = 0, Gym = g }).ToList() },
             ["collect-gym-earning"] = c => new CollectGymEarningResponse { data = Collect(c.account, c.Q("id"), false) },
             ["abandon-gym"] = c => new CollectGymEarningResponse { data = Collect(c.account, c.Q("id"), true) },
             ["collect-all-gym-earning"] = c =>
@@ -197,8 +205,9 @@ public partial class GameServer
                 GymObj gym = GymOf(c.D("gymId"));
                 if (gym.ownerAccount?.id == c.account.wallet.id) throw new Refusal("You already own this dojo");
                 GymBaseObj gymBase = s.master.gymBaseObjList[gym.level - 1];
-                SpendEnergy(c.account, gymBase.challengeCost);
-                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + 3600, hasEnergy = 1 };
+                SpendItem(c.account, ItemOfType(c.account, "AuthBadge"), gymBase.challengeCost);
+                gym.nextChallengeDate = Now + gymBase.challengeLock * 60; // locked while the challenge runs
+                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds, hasEnergy = 1 };
                 battles[session.id] = new Battle { session = session, account = c.account, gym = gym };
                 c.account.wallet.AccountStat.challengeCount++;
                 c.account.wallet.AccountStat.dailyDojoChallengeCount++;
@@ -219,6 +228,8 @@ public partial class GameServer
                 battle.gym.ownerAccount = Mini(c.account);
                 battle.gym.gymOwnerSessionId = NewId();
                 battle.gym.trainer = axie;
+                battle.gym.trainerMetaId = battle.gym.gymTrainerPrimalEffectId = battle.gym.trainerPrimalEnchantKey = battle.gym.trainerSkill = battle.gym.trainerConfig = null; // the old master's
+                battle.gym.trainerMetaAccountItem = null;
                 s.gymEarnings.Add(new GymEarning { gymOwnerSessionId = battle.gym.gymOwnerSessionId });
                 battles.Remove(battle.session.id);
                 return new SetDojoMasterResponse { data = new SetDojoMasterResponseData { gymObj = battle.gym } };
@@ -240,8 +251,8 @@ public partial class GameServer
 
             // ---- quests, mail, blessing ----
             ["claim-quest"] = c => { GenericItemResponseData d = Obtained(); ClaimQuest(c.account, s.master.questBaseObjList.FirstOrDefault(q => q.id == c.Q("questBaseId")) ?? throw new Refusal("Quest not found"), d); return new GenericItemResponse { data = d }; },
-            ["claim-all-quests"] = c => ClaimAll(c.account, q => q.category != "Season"),
-            ["claim-all-season-quests"] = c => ClaimAll(c.account, q => q.category == "Season"),
+            ["claim-all-quests"] = c => ClaimAll(c.account, q => q.type != "DailyLoginStreak" && !q.type.EndsWith("SeasonLevel")), // what the quest screen lists
+            ["claim-all-season-quests"] = c => ClaimAll(c.account, q => q.type.EndsWith("SeasonLevel")),
             ["collect-mail"] = c =>
             {
                 AccountMailObj mail = MailOf(c.account, c.Q("accountMailId"));
@@ -262,6 +273,8 @@ public partial class GameServer
                 Reward(c.account, "Shard", s.blessingShards, d);
                 foreach (ExploreLootObj reward in s.blessingItems) Reward(c.account, reward.itemName, reward.quantity, d);
                 blessing.blessingAvailable = false;
+                blessing.currentlyActivated = true; // the boosts of the streak run until the next blessing
+                blessing.lastActivated = Now;
                 blessing.streak++;
                 blessing.lastBlessingDate = Now;
                 blessing.nextBlessingDate = Now + 86400;
@@ -282,7 +295,10 @@ public partial class GameServer
                 if (grade.factor + count > table.Count) throw new Refusal("Max grade reached");
                 SpendItem(c.account, ItemOfType(c.account, "PrimalDust"), table.Skip((int)grade.factor).Take(count).Sum());
                 grade.factor += count;
-                return new GenericItemResponse { data = Obtained() };
+                grade.value = grade.factor.ToString();
+                GenericItemResponseData upgraded = Obtained();
+                upgraded.obtainedItems.Add(core);
+                return new GenericItemResponse { data = upgraded };
             },
             ["enchant-item"] = c =>
             {
@@ -290,7 +306,9 @@ public partial class GameServer
                 AccountItemObj enchant = c.account.wallet.accountItems.FirstOrDefault(i => i.accountItemItemBaseId == c.Q("enchantItemBaseId"));
                 SpendItem(c.account, enchant, 1);
                 Metadata(core, "Enchant").value = enchant.ItemBase.metadatas.items.FirstOrDefault(m => m.name == "Enchant")?.value;
-                return new GenericItemResponse { data = Obtained() };
+                GenericItemResponseData enchanted = Obtained();
+                enchanted.obtainedItems.Add(core);
+                return new GenericItemResponse { data = enchanted };
             },
             ["reset-item"] = c =>
             {
@@ -307,6 +325,7 @@ public partial class GameServer
                 foreach (string id in c.Q("id").Split(','))
                 {
                     AccountItemObj core = ItemOf(c.account, id);
+                    if (core.quantity - core.onSaleQuantity <= 0) continue; // on sale: not salvaged
                     string effectId = core.ItemMetadatas.GetMetadataByName("Primal")?.value;
                     string baseId = s.master.primalEffectBaseObjList.FirstOrDefault(e => e.id == effectId)?.primalEffectBasePrimalCoreBaseId;
                     PrimalCoreBaseObj coreBase = s.master.primalCoreBaseObjList.FirstOrDefault(b => b.id == baseId) ?? throw new Refusal("Not a primal core");
@@ -331,16 +350,27 @@ public partial class GameServer
                 SpendItem(c.account, ItemOfType(c.account, "SpiritDust"), s.master.scrollMergeSpiritDustRequired * quantity);
                 SpendShards(c.account, s.master.scrollMergeShardRequired * quantity);
                 GenericItemResponseData d = Obtained();
-                GrantItem(c.account, scrollBase, quantity, d, Copy(scrollBase));
+                List<ScrollBaseObj> parts = s.master.scrollBaseObjList.Where(b => b.name == scrollBase.name).ToList();
+                for (int i = 0; i < quantity; i++)
+                {
+                    int roll = mergeLuck.Next(Math.Max(1, parts.Sum(b => b.rate)));
+                    AccountItemMetadataObjList merged = Copy(scrollBase);
+                    merged.items.RemoveAll(m => m.name == "Part");
+                    merged.items.Add(new AccountItemMetadataObj { name = "Part", value = parts.FirstOrDefault(b => (roll -= b.rate) < 0)?.partId });
+                    GrantItem(c.account, scrollBase, 1, d, merged);
+                }
                 return new GenericItemResponse { data = d };
             },
             ["craft-meta"] = c =>
             {
                 ItemBaseObj metaItem = ItemBase(b => b.id == c.D("itemBaseId"));
                 MetaBaseObj meta = s.master.metaBaseObjList.FirstOrDefault(m => m.name == metaItem.name) ?? throw new Refusal("Not a meta");
-                SpendItem(c.account, c.account.wallet.accountItems.FirstOrDefault(i => i.ItemBase != null && i.ItemBase.type.EndsWith("Essence") && i.quantity - i.onSaleQuantity >= meta.essenceRequired), meta.essenceRequired);
-                SpendShards(c.account, meta.shardRequired);
+                int quantity = Math.Max(1, c.N("quantity"));
+                // an essence recipe takes meta fragments (essenceRequired each) and makes the essence itself
+                SpendItem(c.account, c.account.wallet.accountItems.FirstOrDefault(i => i.ItemBase != null && i.ItemBase.type == (meta.type == "Essence" ? "MetaFragment" : meta.type + "Essence") && i.quantity - i.onSaleQuantity >= meta.essenceRequired * quantity), meta.essenceRequired * quantity);
+                SpendShards(c.account, meta.shardRequired * quantity);
                 GenericItemResponseData d = Obtained();
+                if (meta.type == "Essence") { GrantItem(c.account, metaItem, quantity, d); return new GenericItemResponse { data = d }; }
                 GrantItem(c.account, metaItem, 1, d, new AccountItemMetadataObjList { items = meta.metaTraitBases.Select(t => new AccountItemMetadataObj { name = t.metaTraitType, value = "Trait", factor = t.minFactor }).ToList() });
                 return new GenericItemResponse { data = d };
             },
@@ -350,11 +380,17 @@ public partial class GameServer
                 MetaBaseObj meta = MetaOf(item);
                 MetaBaseObj next = s.master.metaBaseObjList.FirstOrDefault(m => m.type == meta.type && m.grade == meta.grade + 1);
                 if (meta.upgradable != 1 || next == null) throw new Refusal("This meta cannot be upgraded");
-                SpendItem(c.account, c.account.wallet.accountItems.FirstOrDefault(i => i.ItemBase != null && i.ItemBase.type.EndsWith("Essence") && i.quantity - i.onSaleQuantity >= meta.upgradeEssenceRequired), meta.upgradeEssenceRequired);
+                SpendItem(c.account, c.account.wallet.accountItems.FirstOrDefault(i => i.ItemBase != null && i.ItemBase.type == meta.type + "Essence" && i.quantity - i.onSaleQuantity >= meta.upgradeEssenceRequired), meta.upgradeEssenceRequired);
                 SpendShards(c.account, meta.upgradeShardRequired);
+                GenericItemResponseData upgraded = Obtained();
+                if ((upgradeLuck += meta.upgradeRate) < 1) return new GenericItemResponse { data = upgraded }; // failed: the cost is spent
+                upgradeLuck -= 1;
                 item.ItemBase = ItemBase(b => b.name == next.name);
                 item.accountItemItemBaseId = item.ItemBase.id;
-                return new GenericItemResponse { data = Obtained() };
+                foreach (MetaTraitBaseObj t in next.metaTraitBases.Skip(item.ItemMetadatas.items.Count))
+                    item.ItemMetadatas.items.Add(new AccountItemMetadataObj { name = t.metaTraitType, value = "Trait", factor = t.minFactor });
+                upgraded.obtainedItems.Add(item);
+                return new GenericItemResponse { data = upgraded };
             },
             ["salvage-meta"] = c =>
             {
@@ -374,7 +410,9 @@ public partial class GameServer
                     team.primalCoreIds = string.Join(",", (team.primalCoreIds ?? "").Split(',').Select(x => x == id ? "null" : x));
                     team.metaIds = string.Join(",", (team.metaIds ?? "").Split(',').Select(x => x == id ? "null" : x));
                 }
-                return new GenericItemResponse { data = Obtained() };
+                GenericItemResponseData removed = Obtained();
+                removed.obtainedItems.Add(ItemOf(c.account, id));
+                return new GenericItemResponse { data = removed };
             },
             ["purchase-offer"] = c =>
             {
@@ -384,9 +422,12 @@ public partial class GameServer
                 if (bought == null) c.account.wallet.AccountOffers.items.Add(bought = new AccountOfferObj { offerBaseId = offer.id });
                 if (bought.lastPurchasedDate < Now - Now % 86400) bought.purchasedQuantity = 0;
                 if (offer.dailyLimit > 0 && bought.purchasedQuantity + quantity > offer.dailyLimit) throw new Refusal("Daily limit reached");
+                ItemBaseObj sold = offer.offerBaseItemBaseId != null ? ItemBase(b => b.id == offer.offerBaseItemBaseId) : null;
+                if (sold?.category == "Artifact" && c.account.wallet.accountItems.Any(i => i.accountItemItemBaseId == sold.id)) throw new Refusal("You already own this");
+                if (offer.type == "Icon" && c.account.wallet.accountProfileIcons.Any(i => i.profileIconId == offer.profileIconId)) throw new Refusal("You already own this icon");
                 if (offer.priceType == "Gem") SpendGems(c.account, offer.price * quantity); else SpendShards(c.account, offer.price * quantity);
                 GenericItemResponseData d = Obtained();
-                if (offer.offerBaseItemBaseId != null) GrantItem(c.account, ItemBase(b => b.id == offer.offerBaseItemBaseId), offer.quantity * quantity, d);
+                if (sold != null) GrantItem(c.account, sold, offer.quantity * quantity, d, sold.type == "MorphScroll" ? Copy(sold) : null);
                 Reward(c.account, "Shard", offer.shardQuantity * quantity, d);
                 RewardIcon(c.account, offer.profileIconId, d);
                 bought.purchasedQuantity += quantity;
@@ -400,7 +441,7 @@ public partial class GameServer
             ["get-items-by-type"] = c => Listings(m => m.status == 1 && m.AccountItem.ItemBase.type == c.Q("itemType")),
             ["get-items-by-base"] = c => Listings(m => m.status == 1 && m.AccountItem.accountItemItemBaseId == c.Q("itemBaseId")),
             ["get-bids-by-account"] = c => new GetMarketplaceItemBidsResponse { data = s.marketplaceBids.Select(b => b.bid).Where(b => b.accountWalletId == c.Q("accountWalletId") && b.status != 0).ToList() },
-            ["get-bids-by-item"] = c => new GetMarketplaceItemBidsResponse { data = s.marketplaceBids.Where(b => b.marketplaceItemId == c.Q("marketplaceItemId")).Select(b => b.bid).OrderByDescending(b => b.price).ToList(), marketplaceItem = ListingOf(c.Q("marketplaceItemId")) },
+            ["get-bids-by-item"] = c => new GetMarketplaceItemBidsResponse { data = s.marketplaceBids.Where(b => b.marketplaceItemId == c.Q("marketplaceItemId")).Select(b => b.bid).ToList(), marketplaceItem = ListingOf(c.Q("marketplaceItemId")) },
             ["list-item"] = c =>
             {
                 AccountItemObj item = ItemOf(c.account, c.D("accountItemId"));
@@ -408,6 +449,8 @@ public partial class GameServer
                 if (item.ItemBase.listable != 1) throw new Refusal("This item cannot be listed");
                 if (s.marketplaceItems.Count(m => m.AccountWallet.id == c.account.wallet.id && m.status == 1) >= c.account.wallet.listLimit) throw new Refusal("Listing limit reached");
                 if (item.GetAvailableQuantity() < quantity) throw new Refusal("Not enough items");
+                if (c.account.wallet.accountTeams.Any(t => (t.primalCoreIds + "," + t.metaIds).Split(',').Contains(item.id))) throw new Refusal("Unequip this item first");
+                if (item.ItemMetadatas.items.Any(m => m.name == "Grade" && m.factor > 0)) throw new Refusal("Reset this item first");
                 item.onSaleQuantity += quantity;
                 AccountItemObj listed = Json.Copy<AccountItemObj>(item);
                 listed.quantity = quantity;
@@ -419,7 +462,7 @@ public partial class GameServer
             ["relist-item"] = c =>
             {
                 MarketplaceItemObj listing = OwnListing(c);
-                if (listing.status != 1 || listing.latestBid != null) throw new Refusal("This item cannot be relisted");
+                if (listing.status != 1 || listing.latestBid != null || listing.endDate > Now) throw new Refusal("This item cannot be relisted");
                 listing.endDate = Now + s.listSeconds;
                 return new GenericMarketplaceItemResponse { data = new GenericMarketplaceItemResponseData { marketplaceItem = listing } };
             },
@@ -429,6 +472,7 @@ public partial class GameServer
                 int price = c.N("price");
                 if (listing.status != 1 || listing.endDate <= Now) throw new Refusal("Auction has ended");
                 if (listing.AccountWallet.id == c.account.wallet.id) throw new Refusal("Cannot bid on your own item");
+                if (listing.latestBid?.accountWalletId == c.account.wallet.id) throw new Refusal("You hold the latest bid");
                 int minimum = listing.latestBid != null ? listing.latestBid.price + s.master.minPriceDelta : listing.price;
                 if (price < minimum) throw new Refusal("Bid must be at least " + minimum);
                 SpendGems(c.account, price);
@@ -458,7 +502,9 @@ public partial class GameServer
                 AccountItemObj item = c.account.wallet.accountItems.FirstOrDefault(i => i.id == listing.AccountItem.id);
                 if (item != null) item.onSaleQuantity -= listing.AccountItem.quantity;
                 listing.status = 0;
-                return new GenericItemResponse { data = Obtained() };
+                GenericItemResponseData d = Obtained();
+                d.obtainedItems.Add(listing.AccountItem);
+                return new GenericItemResponse { data = d };
             },
             ["collect-marketplace-item-bid-sales"] = c =>
             {
@@ -467,7 +513,7 @@ public partial class GameServer
                 MarketplaceItemObj listing = ListingOf(own.marketplaceItemId);
                 if (bid.status != 1) throw new Refusal("Bid did not win");
                 if (listing.endDate > Now) throw new Refusal("Auction has not ended");
-                bid.status = 0;
+                bid.status = 3;
                 GenericItemResponseData d = Obtained();
                 GrantItem(c.account, listing.AccountItem.ItemBase, listing.AccountItem.quantity, d, listing.AccountItem.ItemMetadatas?.items?.Count > 0 ? listing.AccountItem.ItemMetadatas : null);
                 return new GenericItemResponse { data = d };
@@ -477,7 +523,7 @@ public partial class GameServer
                 Bid own = OwnBid(c);
                 MarketplaceItemBidObj bid = own.bid;
                 if (bid.status != 2) throw new Refusal("Bid is still leading");
-                bid.status = 0;
+                bid.status = 3;
                 GenericItemResponseData d = Obtained();
                 Reward(c.account, "Gem", bid.price, d);
                 return new GenericItemResponse { data = d };
@@ -490,6 +536,7 @@ public partial class GameServer
                 Axie axie = AxieOf(c.account, c.D("axieId"));
                 if (s.scoutSessions.Count(x => x.accountWalletID == c.account.wallet.id) >= c.account.wallet.scoutingLimit) throw new Refusal("Scouting limit reached");
                 if (s.scoutSessions.Any(x => x.scoutAxieId == axie.id)) throw new Refusal("Axie is already scouting");
+                SpendEnergy(c.account, s.scoutEnergyRequired);
                 ScoutSessionObj session = new ScoutSessionObj { id = NewId(), accountWalletID = c.account.wallet.id, timestamp = Now, completeDate = Now + s.scoutSeconds, expiryDate = Now + s.scoutSeconds + 86400,
                     landKeys = NextLand(c.account), scoutAxieId = axie.id, scoutAccessories = string.Join(",", (axie.equipmentInstances ?? new EquipmentInstance[0]).Select(e => e.alias)) };
                 s.scoutSessions.Add(session);
@@ -521,6 +568,7 @@ public partial class GameServer
                     for (int x = 0; x < land.xCount; x++)
                         map.mapData.Add(new ExploreMapNodeObj { xPos = x, yPos = y });
                 scout.exploreSession = new ExploreSessionObj { id = NewId(), landKey = land.key, cachedData = map };
+                scout.explored = 1;
                 wallet.AccountStat.dailyExploreCount++;
                 wallet.AccountStat.seasonExploreCount++;
                 return new InitiateExploreResponse { data = new InitiateExploreResponseData { scoutSession = scout } };
@@ -530,6 +578,7 @@ public partial class GameServer
                 ExploreSessionObj explore = ExploreOf(c).exploreSession;
                 SpendGems(c.account, Formula("CAMP_EXPLORE_GEM_COST", 10));
                 explore.cachedData.stamina = explore.cachedData.totalStamina;
+                explore.cachedData.health = explore.cachedData.totalHealth;
                 return new GenericExploreResponse { data = explore };
             },
             ["move-explore"] = c =>
@@ -538,6 +587,8 @@ public partial class GameServer
                 ExploreMapNodeObj node = map.mapData.FirstOrDefault(n => n.xPos == c.N("xPos") && n.yPos == c.N("yPos")) ?? throw new Refusal("Not on the map");
                 if (node.status == 1) throw new Refusal("Already explored");
                 if (map.stamina <= 0 || map.health <= 0) throw new Refusal("Not enough stamina");
+                if (node.status == 0 && !(map.IsFirstTurn() ? map.IsSideNode(node) : map.HasExploredNeighbourNode(node) && !map.HasBlockedNeighbourNode(node)))
+                    throw new Refusal("This tile cannot be reached");
                 ExploreMapNodeObj drop = s.exploreDrops[(node.xPos + node.yPos * map.xCount) % s.exploreDrops.Count];
                 if (drop.dropType == "Chimera" && node.status == 0) node.status = 2; // a chimera met blocks the way until it is beaten
                 else

@@ -13,9 +13,12 @@ public partial class GameServer
         public string noWalletCode;      // a sign-in code answered "3" (no wallet)
         public int listSeconds;          // how long a marketplace listing runs
         public int scoutSeconds;         // how long a scouting takes
+        public int battleSeconds;        // how long a battle session lasts
+        public int scoutEnergyRequired;  // energy a scouting (or rescouting) costs
         public int arenaPointsPerWin;    // arena points won (lost) per arena battle
         public int exploreEnergyRequired; // energy (or honor plates) an explore costs before accessories
         public int blessingShards;       // what a blessing gives
+        public string dojoKeeperId;      // the account a given-up dojo goes back to
         public List<ExploreLootObj> blessingItems;
         public List<ExploreMapNodeObj> exploreDrops; // what the explored nodes hold, in turn
         public SettingList clientSettings;
@@ -62,6 +65,11 @@ public partial class GameServer
     }
 
     readonly Dictionary<string, Battle> battles = new Dictionary<string, Battle>();
+
+    // Chance in the forges: a meta upgrade succeeds each time its upgrade rates add up to a whole (0.5: every second
+    // try); a merged scroll's part is drawn by the scroll bases' rates from a fixed-seed random.
+    float upgradeLuck;
+    readonly Random mergeLuck = new Random(1);
 
     Account Acc(string walletId) => State.accounts.FirstOrDefault(a => a.wallet.id == walletId) ?? throw new Refusal("Account not found");
 
@@ -250,7 +258,7 @@ public partial class GameServer
             }
             foreach (TeamSetupObj team in wallet.accountTeams)
             {
-                Axie[] axies = team.axieIds.Split(',').Select(id => AxieOf(account, id)).ToArray();
+                Axie[] axies = team.axieIds.Split(',').Select(id => wallet.accountAxies.FirstOrDefault(a => a.id == id)).ToArray(); // an axie no longer owned: none
                 team.axie1State = axies[0];
                 team.axie2State = axies[1];
                 team.axie3State = axies[2];
@@ -270,6 +278,7 @@ public partial class GameServer
         foreach (GymObj gym in s.gyms.Where(g => g.ownerAccount != null))
         {
             gym.trainer = AxieOf(Acc(gym.ownerAccount.id), gym.trainer.id);
+            if (gym.trainerMetaId != null) gym.trainerMetaAccountItem = ItemOf(Acc(gym.ownerAccount.id), gym.trainerMetaId);
             gym.ownerAccount = Mini(Acc(gym.ownerAccount.id));
         }
         foreach (MarketplaceItemObj listing in s.marketplaceItems)
@@ -323,10 +332,11 @@ public partial class GameServer
         earning.shardEarned = earning.dojoPointEarned = earning.honorCoreEarned = 0;
         if (abandon)
         {
-            State.gymEarnings.Remove(earning);
-            gym.ownerAccount = null;
-            gym.gymOwnerSessionId = null;
-            gym.trainer = null;
+            Account keeper = Acc(State.dojoKeeperId); // a given-up dojo goes back to the keeper, its first axie the master
+            gym.ownerAccount = Mini(keeper);
+            gym.trainer = keeper.wallet.accountAxies[0];
+            gym.trainerSkill = "";
+            earning.gymOwnerSessionId = gym.gymOwnerSessionId = NewId();
         }
         return data;
     }
@@ -339,6 +349,7 @@ public partial class GameServer
         System.Reflection.FieldInfo claimed = typeof(AccountQuestClaimObj).GetField(quest.type) ?? throw new Refusal("Quest not found");
         int count = (int)claimed.GetValue(account.wallet.AccountQuestClaim);
         if (quest.sequence <= count) throw new Refusal("Quest already claimed");
+        if (quest.type == "PremiumSeasonLevel" && account.wallet.AccountStat.seasonPassEnabled == 0) throw new Refusal("Season pass required");
         if (quest.sequence > count + 1 || QuestHelper.GetCurrentProgress(quest.type, account.wallet.AccountStat) < quest.required) throw new Refusal("Quest not completed");
         claimed.SetValue(account.wallet.AccountQuestClaim, count + 1);
         Reward(account, "Shard", quest.rewardShard, obtained);
@@ -379,6 +390,12 @@ public partial class GameServer
             case "AxpBooster": stat.axpMultiplier = Factor("AXP"); stat.axpBoostStartDate = Now; stat.axpBoostEndDate = end; break;
             case "ShardBooster": stat.shardMultiplier = Factor("Shard"); stat.shardBoostStartDate = Now; stat.shardBoostEndDate = end; break;
             default:
+                if (metadatas.Any(m => m.name == "Feature" && m.value == "Laboratory"))
+                {
+                    // researched in the laboratory: gives what its other metadatas name (item name or currency, factor each)
+                    foreach (ItemBaseMetadataObj m in metadatas.Where(m => m.name != "Feature")) Reward(account, m.name, (int)m.factor * quantity, obtained);
+                    break;
+                }
                 if (item.ItemBase.category != "Chest") throw new Refusal("This item cannot be used");
                 ItemBaseObj coreBase = ItemBase(b => b.type == "PrimalCore");
                 for (int i = 0; i < quantity; i++)
@@ -450,6 +467,7 @@ public partial class GameServer
     void Rescout(Account account, ScoutSessionObj scout)
     {
         if (scout.exploreSession != null) throw new Refusal("Already exploring");
+        SpendEnergy(account, State.scoutEnergyRequired);
         scout.landKeys = NextLand(account);
         account.wallet.AccountStat.seasonScoutCount++;
         scout.timestamp = Now;
@@ -466,7 +484,8 @@ public partial class GameServer
         return brief;
     }
 
-    IEnumerable<AccountWalletObj> Ranked(Func<AccountWalletObj, int> points) => State.accounts.Select(a => a.wallet).OrderByDescending(points);
+    // A board ranks the accounts that have scored; the others are unranked.
+    IEnumerable<AccountWalletObj> Ranked(Func<AccountWalletObj, int> points) => State.accounts.Select(a => a.wallet).Where(a => points(a) > 0).OrderByDescending(points);
 
     GetValorLeaderboardResponse Valor(Func<AccountWalletObj, int> points)
     {

@@ -88,9 +88,10 @@ public static class Program
         return (T)field.GetValue(component);
     }
 
-    // The scene's component of that type (an active one first).
+    // The scene's component of that type (an active one first); "Type[n]": the n-th of them on screen (a card of a list, in order).
     static Component Find(string typeName)
-        => Engine.Components.Where(c => c.GetType().Name == typeName).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault()
+        => (typeName.EndsWith("]") ? Engine.Components.Where(c => c.GetType().Name == typeName.Split('[')[0] && c.gameObject.activeInHierarchy).ElementAtOrDefault(int.Parse(typeName.Split('[')[1].TrimEnd(']')))
+            : Engine.Components.Where(c => c.GetType().Name == typeName).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault())
             ?? throw new Exception("no " + typeName + " in the scene");
 
     // What is on screen: the scene, the non-empty texts of active text fields, and the active panels and buttons.
@@ -113,7 +114,8 @@ public static class Program
                     if (!go || !go.activeInHierarchy) continue;
                     string text = o is TextMeshProUGUI label ? label.text : o is TMP_InputField input ? input.text : null;
                     if (!string.IsNullOrEmpty(text)) output.WriteLine(name + ": " + text.Trim('\n'));
-                    else if (o is Button) output.WriteLine(name + " [button]");
+                    else if (o is Button || o is GameObject && field.Name.EndsWith("Button")) output.WriteLine(name + " [button]");
+                    else if (o is CanvasGroup group) output.WriteLine(name + (group.interactable ? " [button]" : " [button off]"));
                     else if (o is GameObject && (field.Name.ToLower().Contains("panel") || field.Name == "root")) output.WriteLine(name + " [panel]");
                 }
             }

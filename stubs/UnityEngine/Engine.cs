@@ -385,7 +385,7 @@ namespace UnityEngine
                     if (type.IsArray) { var array = Array.CreateInstance(element, items.Count); items.CopyTo(array, 0); f.SetValue(target, array); }
                     else f.SetValue(target, items);
                 }
-                else if (depth < MaxDepth) f.SetValue(target, NewData(type, owner, depth));
+                else if (depth < MaxDepth && spec.count != 0) f.SetValue(target, NewData(type, owner, depth));
             }
         }
 

@@ -261,7 +261,7 @@ public class ScrollForgeController : MonoBehaviour
     public void ChangeScrollRectHeight(float height)
     {
         var scrollRectTransform = scrollRect.GetComponent(typeof(RectTransform)) as RectTransform;
-        scrollRectTransform.sizeDelta = new Vector2(scrollRectTransform.sizeDelta.y, height);
+        scrollRectTransform.sizeDelta = new Vector2(scrollRectTransform.sizeDelta.x, height);
     }
 
     public void FilterScrollInventoryList()
@@ -611,11 +611,11 @@ public class ScrollForgeController : MonoBehaviour
         if (scrollBaseList.Count > 0)
         {
             int rateTotal = 0;
-            for (int i = 0; i < scrollBasePartRoots.Count; i++)
+            for (int i = 0; i < scrollBaseList.Count; i++)
             {
                 rateTotal += scrollBaseList[i].rate;
             }
-            for (int i = 0; i < scrollBasePartRoots.Count; i++)
+            for (int i = 0; i < scrollBaseList.Count; i++)
             {
                 ScrollBaseObj scrollBaseObj = scrollBaseList[i];
 

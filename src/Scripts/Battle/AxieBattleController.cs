@@ -17,7 +17,7 @@ public class AxieBattleController : MonoBehaviour
 
 	public bool loadingFinished;
 
-	public int defaultedMasterAxieIndex;
+	public int defaultedMasterAxieIndex = -1;
 	public int selectedMasterAxieIndex;
 
 	public BattleStateHeader battleStateHeader;
@@ -419,7 +419,7 @@ public class AxieBattleController : MonoBehaviour
 
 		if (gym.trainerMetaId != null && !gym.trainerMetaId.Equals("") && !gym.trainerMetaId.Equals("null"))
 		{
-			MetaObj meta = new MetaObj(AxieSessionHelper.GetAccountItemById(gym.trainerMetaId));
+			MetaObj meta = new MetaObj(gym.trainerMetaAccountItem);
 			List<MetaObj> metaList = new List<MetaObj>();
 			metaList.Add(meta);
 			battleState.player2.SetMetas(metaList);
@@ -1888,7 +1888,7 @@ public class AxieBattleController : MonoBehaviour
 
 		if (AxieSessionHelper.IsDojo())
 		{
-			uiController.DisplayEndChallengeSolo(isVictory);
+			uiController.DisplayEndChallenge(isVictory);
 		}
 		else if (AxieSessionHelper.IsSparDojo() || AxieSessionHelper.IsSparArena())
 		{

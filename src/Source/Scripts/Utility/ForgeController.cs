@@ -220,7 +220,7 @@ public class ForgeController : MonoBehaviour{
 
 	public void ChangeScrollRectHeight(float height){
 		RectTransform scrollRectTransform = scrollRect.GetComponent(typeof(RectTransform)) as RectTransform;
-		scrollRectTransform.sizeDelta = new Vector2(scrollRectTransform.sizeDelta.y, height);
+		scrollRectTransform.sizeDelta = new Vector2(scrollRectTransform.sizeDelta.x, height);
 	}
 	
 	public void FilterMetaInventoryList(){

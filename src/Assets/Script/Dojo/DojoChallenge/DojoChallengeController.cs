@@ -520,8 +520,7 @@ public class DojoChallengeController : MonoBehaviour
     {
         MasterAudio.PlaySoundAndForget("ButtonClick");
 
-        AxieSessionHelper.SetDojo();
-        transitionController.LoadScene("Battle");
+        DisplayAxieSelectionPopup();
     }
 
     public void LoadChallengeDojoMode()

@@ -231,7 +231,10 @@ public class AxieDatabaseHelper
         foreach (AxieStage axieStage in instance.database.axieStageList)
         {
             if (axieStage.stageNo == stageNo)
+            {
+                FetchDatabase(axieStage.monsters); // the stage's monsters, linked to their bases as the account's axies are
                 return axieStage;
+            }
         }
         return null;
     }

@@ -24,6 +24,10 @@ public class ObtainedController : MonoBehaviour
         {
             node.SetActive(false);
         }
+        foreach (TextMeshProUGUI text in obtainedTexts)
+        {
+            text.text = "";
+        }
         additionalRoot.SetActive(false);
         shineEffect.SetActive(false);
         titleText.text = "OBTAINED";
@@ -102,25 +106,38 @@ public class ObtainedController : MonoBehaviour
         SetObtained(axie.imageSprite, text);
     }
 
+    // the marketplace's callers show the bid or listing alone (no reset before)
     public void SetMarketplaceItemBid(MarketplaceItemObj marketplaceItem, int price)
     {
+        ResetObtainedList();
         SetObtained(ResourceHelper.LoadItemSprite(marketplaceItem.AccountItem.ItemBase.imageUrl), marketplaceItem.AccountItem.ItemBase.name + " bid " + price.ToString() + " Rainbow Gems");
     }
 
     public void SetMarketplaceItemSale(MarketplaceItemObj marketplaceItem)
     {
+        ResetObtainedList();
         SetObtained(ResourceHelper.LoadItemSprite(marketplaceItem.AccountItem.ItemBase.imageUrl), marketplaceItem.AccountItem.ItemBase.name + " for " + marketplaceItem.price.ToString() + " Rainbow Gems");
     }
 
-    // everything a server answer hands out; primal cores show as equipment
+    // everything a server answer hands out (in place of what the popup showed before); primal cores show as equipment
     public void SetObtainedList(GenericItemResponseData data)
     {
+        ResetObtainedList();
         if (data.shardObtained > 0)
             SetShardObtained(data.shardObtained);
         if (data.gemObtained > 0)
             SetGemObtained(data.gemObtained);
         if (data.dojoPointsObtained > 0)
             SetDojoPointObtained(data.dojoPointsObtained);
+        if (data.energyObtained > 0)
+            SetObtained(ResourceHelper.LoadItemSprite("Energy"), data.energyObtained.ToString() + " Energy");
+        if (data.seasonPointsObtained > 0)
+            SetObtained(ResourceHelper.LoadItemSprite("SeasonPoint"), data.seasonPointsObtained.ToString() + " Season Points");
+        if (data.valorObtained > 0)
+            SetObtained(ResourceHelper.LoadItemSprite("Valor"), data.valorObtained.ToString() + " Valor");
+        if (data.profileIconsObtained != null)
+            foreach (string profileIconId in data.profileIconsObtained)
+                SetObtained(ResourceHelper.LoadProfileIconSprite(profileIconId), AxieDatabaseHelper.GetProfileIconById(profileIconId).name + " Icon");
         if (data.obtainedItems != null)
         {
             foreach (AccountItemObj accountItem in data.obtainedItems)

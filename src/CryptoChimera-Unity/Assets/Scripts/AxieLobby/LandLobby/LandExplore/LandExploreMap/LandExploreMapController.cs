@@ -69,6 +69,7 @@ public class LandExploreMapController : MonoBehaviour
         InitializeMapNodeList();
         InitializeLootNodeList();
         UpdateStats();
+        RefreshHarvestButton();
         InitializeAxie();
     }
 

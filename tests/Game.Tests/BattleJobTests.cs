@@ -1,0 +1,249 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The battle scene's jobs from the lobby (signed in, the game-server stand-in in-process) to the end screen:
+// player 1 moved through its input controller as its taps would, the opponent played by its AI.
+public class BattleJobTests : LobbyFixture
+{
+    AxieBattleController battle => Find<AxieBattleController>();
+    AxieBattleUIController ui => Find<AxieBattleUIController>();
+    AccountStatObj stat => server.Player.wallet.AccountStat;
+
+    // The stage select's choice (what its SelectStage keeps), then its start button (the lobby's AttemptInitiateBattle).
+    void StartWildHunt(int stageNo)
+    {
+        AxieSessionHelper.SetAxieStage(AxieDatabaseHelper.GetAxieStage(stageNo));
+        Tap("AxieStageSelectController.InitiateBattle");
+        Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+    }
+
+    // The dojo list's choice of a dojo (the screen's SelectGym), before its challenge or spar.
+    void SelectDojo(string gymId)
+    {
+        Tap("DojoChallengeController.LoadChallengeDojoMode");
+        DojoChallengeController dojos = Find<DojoChallengeController>();
+        dojos.SelectGym(dojos.dojoList.First(g => g.id == gymId));
+    }
+
+    // Player 1's taps while it has the turn (a ready skill, else a matching move) until the battle has ended; the side
+    // given as the loser is held at its last hit point without shield, the other side's shield keeps it standing.
+    void PlayToTheEnd(Func<BattleState, PlayerState> loser)
+    {
+        Tap("wait 1");
+        BattleState state = battle.battleState;
+        AxieBattleInputController input = state.player1.inputController;
+        for (int frame = 0; frame < 100000 && !battle.isEnded; frame++)
+        {
+            if (input.isActive && !state.isAnimating)
+            {
+                PlayerState lose = loser(state), win = lose == state.player1 ? state.player2 : state.player1;
+                lose.currentHealth = Math.Min(lose.currentHealth, 1);
+                lose.currentShield = 0;
+                win.currentShield = 100000;
+                if (state.currentAxie.skillReady) input.CastSkill(state.currentAxie.axieIndex);
+                else { int[] move = state.board.GetValidMoves()[0]; input.SwapGems(move[0], move[1]); }
+            }
+            Engine.RunFrame();
+        }
+        Tap("wait 3");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WildHuntWonShowsExpShardsAndTheUnlockedStarter()
+    {
+        int shards = server.Player.wallet.shardAmount;
+        StartWildHunt(2);
+        PlayToTheEnd(s => s.player2);
+
+        Assert.True(ui.victoryPanel.activeSelf && !ui.defeatPanel.activeSelf && !ui.victoryNextButton.activeSelf); // Next from stage 8 on
+        Assert.Equal(("Stage 2", "60", "10"), (ui.victoryStageText.text, ui.expGainRewardText.text, ui.shardGainRewardText.text));
+        Assert.Equal("UNLOCKED AXIE", Find<ObtainedController>().titleText.text);
+        Assert.Contains("Bubble", Show("ObtainedController"));
+        Assert.Equal((shards + 10, 2), (server.Player.wallet.shardAmount, stat.latestStageCleared));
+        Axie first = server.Player.wallet.accountAxies.First(a => a.id == "1001");
+        Assert.Equal(first.exp + "/" + AxieDatabaseHelper.GetExpRequired(first.level - 1), ui.expBarTexts[0].text);
+    }
+
+    [Fact]
+    public void WildHuntLostShowsTheDefeatAndRetryStartsTheStageAgain()
+    {
+        StartWildHunt(1);
+        PlayToTheEnd(s => s.player1);
+        Assert.True(ui.defeatPanel.activeSelf && !ui.victoryPanel.activeSelf);
+        Assert.Equal("Stage 1", ui.defeatStageText.text);
+        int hunts = stat.wildHuntCount, energy = AxieSessionHelper.GetAvailableEnergy();
+
+        Tap("AxieBattleController.AttemptRetryBattle");
+        Assert.Equal(hunts + 1, stat.wildHuntCount);
+        Assert.Equal(energy - 1, AxieSessionHelper.GetAvailableEnergy());
+        Assert.False(battle.isEnded || ui.endGamePanel.activeSelf);
+        Assert.Equal("Wild Hunt Stage 1", ui.player2Name.text);
+    }
+
+    [Fact]
+    public void FromStage8AWinOffersTheNextStage()
+    {
+        stat.latestStageCleared = 7;
+        StartWildHunt(8);
+        PlayToTheEnd(s => s.player2);
+        Assert.True(ui.victoryNextButton.activeSelf && ui.victoryRetryButton.activeSelf);
+
+        Tap("AxieBattleController.AttemptNextBattle");
+        Assert.Equal("Wild Hunt Stage 9", ui.player2Name.text);
+        Assert.Equal(9, AxieSessionHelper.GetAxieStage().stageNo);
+    }
+
+    [Fact]
+    public void ForfeitIsALossThatGoesToTheLobbyOrStartsTheStageAgain()
+    {
+        int hunts = stat.wildHuntCount, won = stat.wildHuntWon;
+        StartWildHunt(1);
+        Tap("AxieBattleController.AttemptEndAndRetry");
+        Assert.Equal((hunts + 2, won), (stat.wildHuntCount, stat.wildHuntWon));
+        Assert.False(battle.isEnded);
+
+        Tap("AxieBattleController.EndAndLoadLobby");
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+        Assert.Equal((hunts + 2, won), (stat.wildHuntCount, stat.wildHuntWon));
+    }
+
+    [Fact]
+    public void AutoBattlePlaysForThePlayerWhileBlitzAndAutoRetryStayLockedUnpaid()
+    {
+        StartWildHunt(1);
+        Assert.True(ui.autoBattleButtonGroup.interactable); // the account's auto battle time runs
+        Assert.False(ui.blitzModeButtonGroup.interactable); // blitz needs the season pass
+        Tap("AxieBattleController.ToggleAutoBattle");
+        Assert.True(battle.battleState.player1.inputController.isAuto);
+        for (int i = 0; i < 600 && !battle.isEnded; i++) Tap("wait 1");
+        Tap("wait 3");
+
+        Assert.True(battle.isEnded && ui.endGamePanel.activeSelf); // played to its end without a tap
+        Assert.False((battle.isVictory ? ui.wildHuntVictoryAutoRetryButtonGroup : ui.wildHuntDefeatAutoRetryButtonGroup).activeSelf);
+        Assert.False(battle.isWaitAutoRetry); // auto retry is a premium feature
+
+        stat.autoBattleEndDate = 0; // the time is up: no auto battle without premium
+        Tap("AxieBattleController.AttemptRetryBattle");
+        Assert.False(ui.autoBattleButtonGroup.interactable || battle.battleState.player1.inputController.isAuto);
+    }
+
+    [Fact]
+    public void ArenaBattleShowsThePointChangesAndReChallengesUntilNoneAreLeft()
+    {
+        Tap("AxieLobbyController.InitiateArena");
+        Assert.Equal(("Kael", "Headstrong"), (ui.player2Name.text, ui.gameModeName[0].text));
+        PlayToTheEnd(s => s.player2);
+
+        Assert.True(ui.arenaVictoryPanel.activeSelf && !ui.arenaDefeatPanel.activeSelf);
+        Assert.Equal(("+10", "-10", "110", "170"), (ui.arenaVictoryOffTeamPointGainText.text, ui.arenaVictoryDefTeamPointLossText.text,
+            ui.arenaVictoryOffTeamPointText.text, ui.arenaVictoryDefTeamPointText.text));
+        Assert.Equal(110, server.Player.wallet.ArenaProfile.arenaPoints);
+        Assert.Equal(battle.battleState.turnStateLogs.Count, battle.battleStateHeader.turns.Count); // the log sent with EndArena
+
+        Tap("AxieBattleController.RetryArenaBattle");
+        Assert.Equal("Mira", ui.player2Name.text);
+        PlayToTheEnd(s => s.player1);
+        Assert.True(ui.arenaDefeatPanel.activeSelf);
+        Assert.Equal(("-10", "100"), (ui.arenaDefeatOffTeamPointLossText.text, ui.arenaDefeatOffTeamPointText.text));
+
+        stat.dailyArenaCount = 5;
+        Tap("AxieBattleController.RetryArenaBattle");
+        Assert.Equal("No arena challenges left today", ui.errorMessageText.text);
+        Assert.True(ui.errorMessagePanel.activeSelf);
+    }
+
+    [Fact]
+    public void ZZDoubleEnd()
+    {
+        foreach (var sk in AxieDatabaseHelper.instance.database.axieSkillBaseObjList.Where(k => k.partId.StartsWith("tail-wall-gecko")))
+            sk.triggerSkillEffectBases = new TriggerSkillEffectBaseObjList { items = new[] { new TriggerSkillEffectBaseObj { triggerEventType = "ReceiveDamage", triggerEffectType = "GainSun", factor = 1 } } };
+        Tap("AxieLobbyController.InitiateArena");
+        PlayToTheEnd(s => s.player2);
+        System.IO.File.WriteAllText("/tmp/bjobs/zz.txt", SceneManager.GetActiveScene().name + "\n" + Show("AxieBattleUIController"));
+        Assert.Equal("Battle", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void DojoWonMakesTheChosenAxieItsMaster()
+    {
+        SelectDojo("g-1");
+        Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
+        Assert.Equal("Ember Dojo", ui.player2Name.text);
+        PlayToTheEnd(s => s.player2);
+        Assert.True(ui.victoryMasterSelectPanel.activeSelf && !ui.defeatDojoPanel.activeSelf);
+
+        Tap("AxieBattleController.SelectMasterAxie 0");
+        Tap("AxieBattleController.ConfirmMasterAxie");
+        GymObj gym = server.State.gyms.First(g => g.id == "g-1");
+        Assert.Equal(("w-player", "1002", 1), (gym.ownerAccount.id, gym.trainer.id, stat.challengeWon));
+        Assert.True(ui.victoryDojoPanel.activeSelf && !ui.victoryMasterSelectPanel.activeSelf);
+        Assert.Equal("Ember Dojo", ui.victoryDojoName.text);
+    }
+
+    [Fact]
+    public void DojoLostShowsTheDefeatPanel()
+    {
+        SelectDojo("g-1");
+        Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
+        PlayToTheEnd(s => s.player1);
+        Assert.True(ui.defeatDojoPanel.activeSelf && !ui.victoryChallengeRootPanel.activeSelf);
+        Assert.Equal("Ember Dojo", ui.defeatDojoName.text);
+        Assert.Equal(("w-kael", 0), (server.State.gyms.First(g => g.id == "g-1").ownerAccount.id, stat.challengeWon));
+    }
+
+    [Fact]
+    public void SparsAskNothingOfTheServerAndEndInTheSparPanel()
+    {
+        int energy = AxieSessionHelper.GetAvailableEnergy();
+        Tap("AxieLobbyController.InitiateSparArena");
+        Assert.Equal("SparArena", battle.battleState.type);
+        PlayToTheEnd(s => s.player1);
+        Assert.True(ui.sparEndPanel.activeSelf);
+
+        Tap("AxieBattleController.BackToLobby");
+        SelectDojo("g-1");
+        Tap("AxieLobbyController.InitiateSparDojo");
+        Assert.Equal(("SparDojo", "Ember Dojo"), (battle.battleState.type, ui.player2Name.text));
+        PlayToTheEnd(s => s.player2);
+        Assert.True(ui.sparEndPanel.activeSelf);
+        Assert.Equal((energy, 0, 0), (AxieSessionHelper.GetAvailableEnergy(), stat.arenaCount, stat.challengeCount));
+    }
+
+    [Fact]
+    public void ABattleWhoseSessionRunsOutShowsTheExpiredPanel()
+    {
+        server.State.battleSeconds = 0;
+        StartWildHunt(1);
+        Tap("wait 1");
+        Assert.True(battle.isEnded && ui.expiredPanel.activeSelf && ui.endGamePanel.activeSelf);
+        Assert.False(battle.battleState.player1.inputController.isActive);
+    }
+
+    [Fact]
+    public void InfoPopupsShowAnAxieItsSkillsItsMetaAndTheModes()
+    {
+        SelectDojo("g-1");
+        Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
+        Tap("wait 1");
+        AxieState trainer = battle.battleState.player2.axies[0];
+        ui.SetPopupAxie(trainer); // the axie panel's info button
+        Assert.True(ui.popupInfo.activeSelf);
+        Assert.Equal(trainer.finalHealth.ToString(), ui.healthText.text);
+        Tap("AxieBattleUIController.SetSkillView 0");
+        Assert.Equal(trainer.axie.parts[0].GetAxieSkillBase(false).GetActiveSkillEffectDesc(), ui.skillDesc[0].text);
+        Tap("AxieBattleUIController.SetSkillView 3");
+        Assert.True(ui.metaRoot.activeSelf && !ui.noMetaRoot.activeSelf);
+        Assert.Equal(trainer.axie.meta.metaObj.metaBaseObj.name, ui.nameText.text);
+        Tap("AxieBattleUIController.ClosePopupInfo");
+        Assert.False(ui.popupInfo.activeSelf);
+
+        Tap("AxieBattleUIController.DisplayGameModePopup");
+        Assert.True(ui.gameModePopupRoot.activeSelf);
+        Assert.Equal("Shields are stronger.", ui.gameModeDesc[1].text);
+        Assert.Empty(Engine.Errors);
+    }
+}
