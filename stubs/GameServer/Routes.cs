@@ -128,9 +128,9 @@ public partial class GameServer
             {
                 AxieStage stage = s.master.axieStageList.FirstOrDefault(x => x.id == c.D("axieStageId")) ?? throw new Refusal("Stage not found");
                 if (stage.stageNo > c.account.wallet.AccountStat.latestStageCleared + 1) throw new Refusal("Stage locked");
-                int multiplier = Math.Max(1, c.N("multiplier"));
+                int multiplier = Math.Clamp(c.N("multiplier"), 0, Math.Max(0, c.account.wallet.energyLimit - c.account.wallet.AccountStat.dailyEnergyCount)); // no energy left: no rewards
                 SpendEnergy(c.account, multiplier);
-                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds, expReward = stage.totalExp * multiplier, shardReward = stage.shardReward * multiplier, hasEnergy = 1 };
+                BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds, expReward = stage.totalExp * multiplier, shardReward = stage.shardReward * multiplier, hasEnergy = multiplier };
                 battles[session.id] = new Battle { session = session, account = c.account, stage = stage };
                 c.account.wallet.AccountStat.wildHuntCount++;
                 c.account.wallet.AccountStat.dailyWildHuntCount++;

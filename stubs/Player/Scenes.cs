@@ -23,6 +23,7 @@ public static class Scenes
         {
             Engine.SetField(typeof(AxieDetailsController), field, 6);
             Engine.SetField(typeof(AxieEquipmentController), field, 6);
+            Engine.SetField(typeof(AxieCraftDetailsController), field, 6);
         }
         Engine.SetField(typeof(SkillSelectNodeController), "skillCard", own: true); // each choice has its own card
         Engine.SetField(typeof(AxieSelectedController), "axieStateRef", own: true); // each team card has its axie's state
@@ -93,7 +94,7 @@ public static class Scenes
         "EditTeamController.editTeamRoot", "TeamSelectController.teamSelectRoot", "AxieDetailsController.axieDetailsRoot",
         "AxieEquipmentController.axieEquipmentRoot", "SkillSelectController.skillSelectRoot", "PrimalCoreSelectController.primalCoreSelectRoot",
         "MetaSelectController.metaSelectRoot", "EnlistAxieController.enlistAxiePanel", "AxieCraftLabController.connectingPanel",
-        "AxieCraftLabController.errorPanel", "AxieStageSelectController.stageSelectRoot", "AxieStageSelectController.popupRoot",
+        "AxieCraftLabController.errorPanel", "AxieCraftDetailsController.axieCraftDetailsRoot", "AxieStageSelectController.stageSelectRoot", "AxieStageSelectController.popupRoot",
         "SkillIndexController.skillIndexRoot", "SpiritMorphController.spiritMorphPanel",
         "WebPanelController.webPanel",
         // the battle's end screens and popups

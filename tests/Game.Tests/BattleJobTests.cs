@@ -82,6 +82,16 @@ public class BattleJobTests : LobbyFixture
         Assert.Equal(energy - 1, AxieSessionHelper.GetAvailableEnergy());
         Assert.False(battle.isEnded || ui.endGamePanel.activeSelf);
         Assert.Equal("Wild Hunt Stage 1", ui.player2Name.text);
+
+        // out of energy: the retry asks first, and the battle pays nothing
+        stat.dailyEnergyCount = server.Player.wallet.energyLimit;
+        AxieSessionHelper.GetAccountWallet().AccountStat.dailyEnergyCount = stat.dailyEnergyCount;
+        PlayToTheEnd(s => s.player1);
+        Tap("AxieBattleController.AttemptRetryBattle");
+        Assert.Equal("Proceed with no Rewards?", Find<ConfirmationController>().confirmationText.text);
+        Tap("ConfirmationController.Confirm");
+        Assert.Equal((hunts + 2, 0), (stat.wildHuntCount, AxieSessionHelper.GetBattleSession().shardReward));
+        Assert.Equal("Battle", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -154,17 +164,6 @@ public class BattleJobTests : LobbyFixture
         Tap("AxieBattleController.RetryArenaBattle");
         Assert.Equal("No arena challenges left today", ui.errorMessageText.text);
         Assert.True(ui.errorMessagePanel.activeSelf);
-    }
-
-    [Fact]
-    public void ZZDoubleEnd()
-    {
-        foreach (var sk in AxieDatabaseHelper.instance.database.axieSkillBaseObjList.Where(k => k.partId.StartsWith("tail-wall-gecko")))
-            sk.triggerSkillEffectBases = new TriggerSkillEffectBaseObjList { items = new[] { new TriggerSkillEffectBaseObj { triggerEventType = "ReceiveDamage", triggerEffectType = "GainSun", factor = 1 } } };
-        Tap("AxieLobbyController.InitiateArena");
-        PlayToTheEnd(s => s.player2);
-        System.IO.File.WriteAllText("/tmp/bjobs/zz.txt", SceneManager.GetActiveScene().name + "\n" + Show("AxieBattleUIController"));
-        Assert.Equal("Battle", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

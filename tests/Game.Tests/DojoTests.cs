@@ -179,7 +179,7 @@ public class DojoTests : LobbyFixture
 
     LandExploreNodeController Session(string id) => Find<LandExploreController>().landExploreNodeControllers.First(n => n.sessionRef?.id == id);
 
-    void TapSession(Func<LandExploreNodeController, bool> which, string method) => TapOn(which, method);
+    static void TapSession(string id, string method) => TapOn<LandExploreNodeController>(n => id == null ? n.isEmpty : n.sessionRef?.id == id, method);
 
     [Fact]
     public void ScoutingWithTheEmptySlotAndSpeedingItUp()
@@ -189,14 +189,14 @@ public class DojoTests : LobbyFixture
         Tap("LandExploreController.DisplayAxieSelection");
         Assert.Equal("Bruno", Find<LandExploreAxieSelectController>().axieName.text);
         Tap("LandExploreAxieSelectController.SelectAxie");
-        TapSession(n => n.isEmpty, "InitiateScouting");
+        TapSession(null, "InitiateScouting");
 
         Assert.Equal("3/3", Find<LandExploreController>().maxScoutText.text);
         ScoutSessionObj scouting = server.State.scoutSessions.Single(s => s.scoutAxieId == "1001");
         Assert.Equal(1, server.Player.wallet.AccountStat.dailyEnergyCount);
         Assert.Equal("Scouting...", Session(scouting.id).timerStatusText.text);
 
-        TapSession(n => n.sessionRef?.id == scouting.id, "InitiateSpeedScout");
+        TapSession(scouting.id, "InitiateSpeedScout");
         Assert.Equal("Spend 10 Rainbow Gems to speed up?", Find<ConfirmationController>().confirmationText.text);
         Tap("ConfirmationController.Confirm");
         Assert.Equal(90, server.Player.wallet.gemAmount);
@@ -208,7 +208,7 @@ public class DojoTests : LobbyFixture
     public void RescoutingAndTheMassButtons()
     {
         Tap("LandExploreController.LoadLandExplore");
-        TapSession(n => n.sessionRef?.id == "sc-1", "InitiateRescouting");
+        TapSession("sc-1", "InitiateRescouting");
         Tap("ConfirmationController.Confirm");
         ScoutSessionObj sc1 = server.State.scoutSessions.Single(s => s.id == "sc-1");
         Assert.True(sc1.completeDate > Now);
@@ -250,11 +250,11 @@ public class DojoTests : LobbyFixture
         Assert.False(Find<LandExploreController>().massSpeedScoutButtonGroup.interactable);
         Assert.Equal("?", Find<LandExploreController>().massSpeedUpCostText.text);
         // the single speed up is not gated: the server refuses it
-        TapSession(n => n.sessionRef?.id == "sc-2", "InitiateSpeedScout");
+        TapSession("sc-2", "InitiateSpeedScout");
         Tap("ConfirmationController.Confirm");
         Assert.Equal("Not enough gems", lobby.errorText.text);
 
-        TapSession(n => n.sessionRef?.id == "sc-2", "CancelSession");
+        TapSession("sc-2", "CancelSession");
         Assert.DoesNotContain(lost, server.State.scoutSessions);
         Assert.Equal(1, Find<LandExploreController>().sessionList.Count);
     }
@@ -262,7 +262,7 @@ public class DojoTests : LobbyFixture
     LandExploreMapController OpenMap(bool honorPlates)
     {
         Tap("LandExploreController.LoadLandExplore");
-        TapSession(n => n.sessionRef?.id == "sc-1", "InitiateExplore " + honorPlates);
+        TapSession("sc-1", "InitiateExplore " + honorPlates);
         return Find<LandExploreMapController>();
     }
 
