@@ -125,8 +125,13 @@ public class BattleJobTests : LobbyFixture
     public void AutoBattlePlaysForThePlayerWhileBlitzAndAutoRetryStayLockedUnpaid()
     {
         StartWildHunt(1);
-        Assert.True(ui.autoBattleButtonGroup.interactable); // the account's auto battle time runs
+        Assert.False(ui.autoBattleButtonGroup.interactable); // unpaid: no auto battle time
         Assert.False(ui.blitzModeButtonGroup.interactable); // blitz needs the season pass
+
+        stat.autoBattleEndDate = DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds(); // auto battle time, as bought
+        Tap("AxieBattleController.AttemptRetryBattle");
+        Assert.True(ui.autoBattleButtonGroup.interactable);
+        Assert.False(ui.blitzModeButtonGroup.interactable);
         Tap("AxieBattleController.ToggleAutoBattle");
         Assert.True(battle.battleState.player1.inputController.isAuto);
         for (int i = 0; i < 600 && !battle.isEnded; i++) Tap("wait 1");
