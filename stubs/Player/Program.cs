@@ -57,7 +57,8 @@ public static class Program
     }
 
     // As the button wired to the method would call it: the words fill the parameters that text converts to (the last
-    // of them takes the rest of the line); the others (callbacks) are left empty.
+    // of them takes the rest of the line) and those of a scene component, named as Find names it (the object the
+    // button was wired to); the others (callbacks) are left empty.
     static void Tap(string target, string rest)
     {
         Component component = Find(target.Split('.')[0]);
@@ -74,12 +75,13 @@ public static class Program
             Type type = parameters[i].ParameterType;
             string word = !Textual(type) || next >= words.Length ? null : i == last ? string.Join(" ", words.Skip(next)) : words[next++];
             values[i] = word == null ? (parameters[i].HasDefaultValue ? parameters[i].DefaultValue : type.IsValueType ? Activator.CreateInstance(type) : null)
-                : type.IsEnum ? Enum.Parse(type, word, true) : Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+                : type.IsEnum ? Enum.Parse(type, word, true) : typeof(Component).IsAssignableFrom(type) ? Find(word)
+                : Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
         method.Invoke(component, values);
     }
 
-    static bool Textual(Type type) => type.IsEnum || typeof(IConvertible).IsAssignableFrom(type);
+    static bool Textual(Type type) => type.IsEnum || typeof(IConvertible).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type);
 
     static T Field<T>(string target)
     {

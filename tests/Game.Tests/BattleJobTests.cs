@@ -234,7 +234,8 @@ public class BattleJobTests : LobbyFixture
         Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
         Tap("wait 1");
         AxieState trainer = battle.battleState.player2.axies[0];
-        ui.SetPopupAxie(trainer); // the axie panel's info button
+        int n = Engine.Components.OfType<AxieState>().Where(a => a.gameObject.activeInHierarchy).ToList().IndexOf(trainer);
+        Tap("AxieBattleUIController.SetPopupAxie AxieState[" + n + "]"); // the axie panel's info button
         Assert.True(ui.popupInfo.activeSelf);
         Assert.Equal(trainer.finalHealth.ToString(), ui.healthText.text);
         Tap("AxieBattleUIController.SetSkillView 0");
