@@ -46,10 +46,10 @@ public partial class GameServer
         "get-token-account", "get-account-by-token", "get-account-by-access-token" };
 
     // Starts on a free loopback port; the base URL ends with "/" (service names are joined to it).
-    public static GameServer Start(string dataFile = null)
+    public static GameServer Start()
     {
         GameServer server = new GameServer();
-        server.State = Json.Read<Seed>(File.ReadAllText(dataFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
+        server.State = Json.Read<Seed>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
         server.Link();
         server.routes = server.Routes();
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -84,7 +84,7 @@ public partial class GameServer
         }
     }
 
-    public Account Player => State.accounts.First(a => a.wallet.id == State.playerId);
+    public Account Player => Acc(State.playerId);
 
     void Serve()
     {
@@ -121,7 +121,7 @@ public partial class GameServer
                 string walletId;
                 if (request.Headers["X-Session-Id"] == null || !sessions.TryGetValue(request.Headers["X-Session-Id"], out walletId))
                     throw new Refusal("Session expired", "4");
-                call.account = State.accounts.First(a => a.wallet.id == walletId);
+                call.account = Acc(walletId);
             }
             object response = route(call);
             FieldInfo code = response.GetType().GetField("resultCode");

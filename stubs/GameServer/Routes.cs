@@ -9,6 +9,7 @@ public partial class GameServer
     Dictionary<string, Func<Call, object>> Routes()
     {
         Seed s = State;
+        Func<Call, object> GetAccount = c => new GetAccountWalletResponse { data = new GetAccountWalletResponseData { getAccountWallet = Acc(c.Q("id")).wallet } };
         return new Dictionary<string, Func<Call, object>>
         {
             // ---- sign-in, settings, master data ----
@@ -25,8 +26,8 @@ public partial class GameServer
             ["check-heartbeat"] = c => new GenericResponse(),
 
             // ---- account ----
-            ["get-account"] = c => new GetAccountWalletResponse { data = new GetAccountWalletResponseData { getAccountWallet = Acc(c.Q("id")).wallet } },
-            ["get-account-full"] = c => new GetAccountWalletResponse { data = new GetAccountWalletResponseData { getAccountWallet = Acc(c.Q("id")).wallet } },
+            ["get-account"] = GetAccount,
+            ["get-account-full"] = GetAccount,
             ["get-account-items"] = c => { Acc(c.Q("id")); return new GetAccountItemsResponse(); },
             ["update-profile-icon-id"] = c =>
             {
@@ -144,7 +145,7 @@ public partial class GameServer
                 {
                     AccountStatObj stat = c.account.wallet.AccountStat;
                     c.account.wallet.shardAmount += battle.session.shardReward;
-                    team.ForEach(a => AddExp(a, battle.session.expReward));
+                    team.ForEach(a => AddExp(ref a.level, ref a.exp, battle.session.expReward, State.master.axieExpTable));
                     stat.wildHuntWon++;
                     stat.seasonWildHuntWon++;
                     if (battle.stage.stageNo > stat.latestStageCleared)
@@ -164,7 +165,7 @@ public partial class GameServer
                 if (rivals.Count == 0) throw new Refusal("No opponent found");
                 Account rival = rivals[stat.arenaCount % rivals.Count];
                 ArenaProfileObj off = c.account.wallet.ArenaProfile;
-                off.offTeam = c.account.wallet.accountTeams.FirstOrDefault(t => t.id == c.account.wallet.accountWalletDefaultTeamId);
+                off.offTeam = DefaultTeam(c.account);
                 off.arenaProfileOffTeamId = off.offTeam?.id;
                 BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds,
                     offTeamArenaInit = new ArenaPointAuditMiniObj { id = NewId(), fromPoint = off.arenaPoints, toPoint = off.arenaPoints, fromTier = off.tier, arenaPointAuditAccountWalletId = c.account.wallet.id },
@@ -211,7 +212,7 @@ public partial class GameServer
                 battles[session.id] = new Battle { session = session, account = c.account, gym = gym };
                 c.account.wallet.AccountStat.challengeCount++;
                 c.account.wallet.AccountStat.dailyDojoChallengeCount++;
-                return new ChallengeDojoResponse { data = new ChallengeDojoResponseData { transactionId = c.D("transactionId"), battleSession = session, gym = gym, offTeam = c.account.wallet.accountTeams.FirstOrDefault(t => t.id == c.account.wallet.accountWalletDefaultTeamId), modes = s.modes } };
+                return new ChallengeDojoResponse { data = new ChallengeDojoResponseData { transactionId = c.D("transactionId"), battleSession = session, gym = gym, offTeam = DefaultTeam(c.account), modes = s.modes } };
             },
             ["end-challenge"] = c =>
             {
@@ -243,7 +244,7 @@ public partial class GameServer
                 if (part.level >= gymBase.maxPartLevel) throw new Refusal("Part level is at this dojo's maximum");
                 SpendShards(c.account, gymBase.shardCost);
                 AxiePartExtDataObj before = PartExtData(axie, part);
-                AddPartExp(part, gymBase.expReward);
+                AddExp(ref part.level, ref part.exp, gymBase.expReward, State.master.partExpTable);
                 if (gym.ownerAccount != null) s.gymEarnings.First(e => e.gymOwnerSessionId == gym.gymOwnerSessionId).shardEarned += gymBase.shardCost;
                 TrainingSessionObj session = new TrainingSessionObj { id = NewId(), axieId = axie.id, partId = part.id, trainerAxieId = gym.trainer?.id, expReward = gymBase.expReward, shardCost = gymBase.shardCost, trainingSessionAccountWalletId = c.account.wallet.id, trainingSessionGymId = gym.id };
                 return new InitiateTrainingResponse { data = new InitiateTrainingResponseData { trainingSession = session, oldAxiePartExtData = before, newAxiePartExtData = PartExtData(axie, part) } };
@@ -452,10 +453,7 @@ public partial class GameServer
                 if (c.account.wallet.accountTeams.Any(t => (t.primalCoreIds + "," + t.metaIds).Split(',').Contains(item.id))) throw new Refusal("Unequip this item first");
                 if (item.ItemMetadatas.items.Any(m => m.name == "Grade" && m.factor > 0)) throw new Refusal("Reset this item first");
                 item.onSaleQuantity += quantity;
-                AccountItemObj listed = Json.Copy<AccountItemObj>(item);
-                listed.quantity = quantity;
-                listed.onSaleQuantity = 0;
-                MarketplaceItemObj listing = new MarketplaceItemObj { id = NewId(), price = c.N("price"), status = 1, endDate = Now + s.listSeconds, AccountWallet = Mini(c.account), AccountItem = listed };
+                MarketplaceItemObj listing = new MarketplaceItemObj { id = NewId(), price = c.N("price"), status = 1, endDate = Now + s.listSeconds, AccountWallet = Mini(c.account), AccountItem = Portion(item, quantity) };
                 s.marketplaceItems.Add(listing);
                 return new GenericMarketplaceItemResponse { data = new GenericMarketplaceItemResponseData { marketplaceItem = listing } };
             },
@@ -479,7 +477,7 @@ public partial class GameServer
                 Bid previous = s.marketplaceBids.FirstOrDefault(b => b.bid.id == listing.latestBid?.id);
                 if (previous != null) previous.bid.status = 2;
                 MarketplaceItemBidObj bid = new MarketplaceItemBidObj { id = NewId(), price = price, status = 1, accountWalletId = c.account.wallet.id, AccountWallet = Mini(c.account),
-                    MarketplaceItem = new MarketplaceItemMiniObj { endDate = listing.endDate, AccountWallet = listing.AccountWallet, AccountItem = listing.AccountItem, ItemBase = listing.AccountItem.ItemBase } };
+                    MarketplaceItem = MiniOf(listing) };
                 s.marketplaceBids.Add(new Bid { marketplaceItemId = listing.id, bid = bid });
                 listing.latestBid = Json.Copy<MarketplaceItemBidObj>(bid);
                 listing.bidCount++;
@@ -583,7 +581,8 @@ public partial class GameServer
             },
             ["move-explore"] = c =>
             {
-                ExploreMapObj map = ExploreOf(c).exploreSession.cachedData;
+                ExploreSessionObj explore = ExploreOf(c).exploreSession;
+                ExploreMapObj map = explore.cachedData;
                 ExploreMapNodeObj node = map.mapData.FirstOrDefault(n => n.xPos == c.N("xPos") && n.yPos == c.N("yPos")) ?? throw new Refusal("Not on the map");
                 if (node.status == 1) throw new Refusal("Already explored");
                 if (map.stamina <= 0 || map.health <= 0) throw new Refusal("Not enough stamina");
@@ -608,7 +607,7 @@ public partial class GameServer
                 map.stamina--;
                 map.turn++;
                 c.account.wallet.AccountStat.seasonTilesExplored++;
-                return new MoveExploreResponse { data = new MoveExploreResponseData { exploreSession = ExploreOf(c).exploreSession, nodesExplored = new List<ExploreMapNodeObj> { node } } };
+                return new MoveExploreResponse { data = new MoveExploreResponseData { exploreSession = explore, nodesExplored = new List<ExploreMapNodeObj> { node } } };
             },
             ["harvest-explore"] = c =>
             {

@@ -136,13 +136,17 @@ public partial class GameServer
         }
         item.quantity += quantity;
         if (obtained != null)
-        {
-            AccountItemObj delta = Json.Copy<AccountItemObj>(item);
-            delta.quantity = quantity;
-            delta.onSaleQuantity = 0;
-            obtained.obtainedItems.Add(delta);
-        }
+            obtained.obtainedItems.Add(Portion(item, quantity));
         return item;
+    }
+
+    // A copy of an item standing for quantity of it, none on sale: what an answer lists as obtained or listed.
+    static AccountItemObj Portion(AccountItemObj item, int quantity)
+    {
+        AccountItemObj portion = Json.Copy<AccountItemObj>(item);
+        portion.quantity = quantity;
+        portion.onSaleQuantity = 0;
+        return portion;
     }
 
     // A reward by name: the currencies of ItemName, else the item base of that name.
@@ -179,26 +183,14 @@ public partial class GameServer
 
     static AxiePartExtDataObj PartExtData(Axie axie, Part part) => new AxiePartExtDataObj { axieId = axie.id, partId = part.id, level = part.level, exp = part.exp };
 
-    // Exp added to an axie, levelled up along the exp table (the table holds the exp from each level to the next).
-    void AddExp(Axie axie, int exp)
+    // Exp added to an axie or part, levelled up along its exp table (the table holds the exp from each level to the next).
+    static void AddExp(ref int level, ref int exp, int gained, List<int> table)
     {
-        List<int> table = State.master.axieExpTable;
-        axie.exp += exp;
-        while (axie.level - 1 < table.Count && axie.exp >= table[axie.level - 1])
+        exp += gained;
+        while (level - 1 < table.Count && exp >= table[level - 1])
         {
-            axie.exp -= table[axie.level - 1];
-            axie.level++;
-        }
-    }
-
-    void AddPartExp(Part part, int exp)
-    {
-        List<int> table = State.master.partExpTable;
-        part.exp += exp;
-        while (part.level - 1 < table.Count && part.exp >= table[part.level - 1])
-        {
-            part.exp -= table[part.level - 1];
-            part.level++;
+            exp -= table[level - 1];
+            level++;
         }
     }
 
@@ -213,17 +205,25 @@ public partial class GameServer
         team.metaIds = call.D("metaIds");
         team.configs = call.D("configs");
         team.skills = call.D("skills");
-        string[] ids = (team.axieIds ?? "").Split(',');
-        Axie[] axies = ids.Select(id => account.wallet.accountAxies.FirstOrDefault(a => a.id == id)).ToArray();
-        team.axie1State = axies.ElementAtOrDefault(0);
-        team.axie2State = axies.ElementAtOrDefault(1);
-        team.axie3State = axies.ElementAtOrDefault(2);
+        Axie[] axies = LinkAxies(account, team);
         team.isValid = axies.Length == 3 && axies.All(a => a != null);
     }
 
+    // A team's axie states from its axie ids and the account's axies (an axie no longer owned: none).
+    static Axie[] LinkAxies(Account account, TeamSetupObj team)
+    {
+        Axie[] axies = (team.axieIds ?? "").Split(',').Select(id => account.wallet.accountAxies.FirstOrDefault(a => a.id == id)).ToArray();
+        team.axie1State = axies.ElementAtOrDefault(0);
+        team.axie2State = axies.ElementAtOrDefault(1);
+        team.axie3State = axies.ElementAtOrDefault(2);
+        return axies;
+    }
+
+    static TeamSetupObj DefaultTeam(Account account) => account.wallet.accountTeams.FirstOrDefault(t => t.id == account.wallet.accountWalletDefaultTeamId);
+
     List<Axie> DefaultTeamAxies(Account account)
     {
-        TeamSetupObj team = account.wallet.accountTeams.FirstOrDefault(t => t.id == account.wallet.accountWalletDefaultTeamId);
+        TeamSetupObj team = DefaultTeam(account);
         return team == null ? new List<Axie>() : new[] { team.axie1State, team.axie2State, team.axie3State }.Where(a => a != null).Select(a => AxieOf(account, a.id)).ToList();
     }
 
@@ -256,13 +256,7 @@ public partial class GameServer
                 item.ItemBase = s.master.itemBaseObjList.First(b => b.id == item.accountItemItemBaseId);
                 item.ItemMetadatas = item.ItemMetadatas ?? new AccountItemMetadataObjList { items = new List<AccountItemMetadataObj>() };
             }
-            foreach (TeamSetupObj team in wallet.accountTeams)
-            {
-                Axie[] axies = team.axieIds.Split(',').Select(id => wallet.accountAxies.FirstOrDefault(a => a.id == id)).ToArray(); // an axie no longer owned: none
-                team.axie1State = axies[0];
-                team.axie2State = axies[1];
-                team.axie3State = axies[2];
-            }
+            foreach (TeamSetupObj team in wallet.accountTeams) LinkAxies(account, team);
             wallet.profileCachedAxie = AxieOf(account, wallet.profileAxieId);
             wallet.ArenaProfile.AccountWallet = Mini(account);
             wallet.ArenaProfile.offTeam = TeamOf(account, wallet.ArenaProfile.arenaProfileOffTeamId);
@@ -284,17 +278,14 @@ public partial class GameServer
         foreach (MarketplaceItemObj listing in s.marketplaceItems)
         {
             Account seller = Acc(listing.AccountWallet.id);
-            int quantity = listing.AccountItem.quantity;
             listing.AccountWallet = Mini(seller);
-            listing.AccountItem = Json.Copy<AccountItemObj>(ItemOf(seller, listing.AccountItem.id));
-            listing.AccountItem.quantity = quantity;
-            listing.AccountItem.onSaleQuantity = 0;
+            listing.AccountItem = Portion(ItemOf(seller, listing.AccountItem.id), listing.AccountItem.quantity);
         }
         foreach (Bid bid in s.marketplaceBids)
         {
             MarketplaceItemObj listing = ListingOf(bid.marketplaceItemId);
             bid.bid.AccountWallet = Mini(Acc(bid.bid.accountWalletId));
-            bid.bid.MarketplaceItem = new MarketplaceItemMiniObj { endDate = listing.endDate, AccountWallet = listing.AccountWallet, AccountItem = listing.AccountItem, ItemBase = listing.AccountItem.ItemBase };
+            bid.bid.MarketplaceItem = MiniOf(listing);
             if (bid.bid.status == 1) listing.latestBid = Json.Copy<MarketplaceItemBidObj>(bid.bid);
             listing.bidCount++;
         }
@@ -340,8 +331,6 @@ public partial class GameServer
         }
         return data;
     }
-
-    static string gym_owner(GymObj gym) => gym.ownerAccount?.id;
 
     // Claims the next quest of a sequence whose progress is reached: its rewards, and the claim counted by its type.
     void ClaimQuest(Account account, QuestBaseObj quest, GenericItemResponseData obtained)
@@ -423,6 +412,9 @@ public partial class GameServer
     MetaBaseObj MetaOf(AccountItemObj item) => State.master.metaBaseObjList.FirstOrDefault(m => m.name == item.ItemBase?.name) ?? throw new Refusal("Not a meta");
 
     GetMarketplaceItemsResponse Listings(Func<MarketplaceItemObj, bool> which) => new GetMarketplaceItemsResponse { data = State.marketplaceItems.Where(which).ToList() };
+
+    static MarketplaceItemMiniObj MiniOf(MarketplaceItemObj listing)
+        => new MarketplaceItemMiniObj { endDate = listing.endDate, AccountWallet = listing.AccountWallet, AccountItem = listing.AccountItem, ItemBase = listing.AccountItem.ItemBase };
 
     MarketplaceItemObj ListingOf(string id) => State.marketplaceItems.FirstOrDefault(m => m.id == id) ?? throw new Refusal("Listing not found");
 

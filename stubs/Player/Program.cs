@@ -23,11 +23,8 @@ public static class Program
             server = GameServer.Start();
             args = args.Concat(new[] { "-server", server.Url }).ToArray();
         }
-        CommandLineUtil.args = args;
         Engine.UrlOpened += url => Console.WriteLine("opened: " + url);
-        Scenes.Register();
-        SceneManager.LoadScene("MainMenu");
-        Engine.RunUntilIdle();
+        Boot(args);
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
@@ -37,6 +34,15 @@ public static class Program
             catch (Exception e) { Console.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e).Message); }
         }
         server?.Stop();
+    }
+
+    // The game started with that command line: the scenes registered, "MainMenu" loaded and idle.
+    public static void Boot(string[] args)
+    {
+        CommandLineUtil.args = args;
+        Scenes.Register();
+        SceneManager.LoadScene("MainMenu");
+        Engine.RunUntilIdle();
     }
 
     // One command: tap Component.Method [args] | type Component.field text | show [Component] | wait SECONDS.

@@ -110,8 +110,8 @@ public static class Scenes
     {
         void Awake()
         {
-            foreach (string name in hidden)
-                foreach (Component c in Engine.Components)
+            foreach (Component c in Engine.Components)
+                foreach (string name in hidden)
                     if (c.GetType().Name == name.Split('.')[0])
                         ((GameObject)c.GetType().GetField(name.Split('.')[1]).GetValue(c))?.SetActive(false);
         }

@@ -67,8 +67,6 @@ namespace UnityEngine
         // Delivers a deep link to the application on the next frame.
         public static void DeepLink(string url) => mainThread.Post(_ => Application.ActivateDeepLink(url), null);
 
-        public static Component Find(string typeName) => components.FirstOrDefault(c => c.GetType().Name == typeName);
-
         public static T FindComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
 
         internal static T FindActive<T>() where T : Object => components.OfType<T>().FirstOrDefault(c => ((Component)(Object)c).gameObject.activeInHierarchy);

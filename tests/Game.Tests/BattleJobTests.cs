@@ -20,34 +20,18 @@ public class BattleJobTests : LobbyFixture
         Assert.Equal("Battle", SceneManager.GetActiveScene().name);
     }
 
-    // The dojo list's choice of a dojo (the screen's SelectGym), before its challenge or spar.
-    void SelectDojo(string gymId)
-    {
-        Tap("DojoChallengeController.LoadChallengeDojoMode");
-        DojoChallengeController dojos = Find<DojoChallengeController>();
-        dojos.SelectGym(dojos.dojoList.First(g => g.id == gymId));
-    }
-
     // Player 1's taps while it has the turn (a ready skill, else a matching move) until the battle has ended; the side
     // given as the loser is held at its last hit point without shield, the other side's shield keeps it standing.
     void PlayToTheEnd(Func<BattleState, PlayerState> loser)
     {
         Tap("wait 1");
-        BattleState state = battle.battleState;
-        AxieBattleInputController input = state.player1.inputController;
-        for (int frame = 0; frame < 100000 && !battle.isEnded; frame++)
+        BattleTests.Play(battle, () => battle.isEnded, state =>
         {
-            if (input.isActive && !state.isAnimating)
-            {
-                PlayerState lose = loser(state), win = lose == state.player1 ? state.player2 : state.player1;
-                lose.currentHealth = Math.Min(lose.currentHealth, 1);
-                lose.currentShield = 0;
-                win.currentShield = 100000;
-                if (state.currentAxie.skillReady) input.CastSkill(state.currentAxie.axieIndex);
-                else { int[] move = state.board.GetValidMoves()[0]; input.SwapGems(move[0], move[1]); }
-            }
-            Engine.RunFrame();
-        }
+            PlayerState lose = loser(state), win = lose == state.player1 ? state.player2 : state.player1;
+            lose.currentHealth = Math.Min(lose.currentHealth, 1);
+            lose.currentShield = 0;
+            win.currentShield = 100000;
+        });
         Tap("wait 3");
         Assert.Empty(Engine.Errors);
     }
@@ -182,7 +166,7 @@ public class BattleJobTests : LobbyFixture
 
         Tap("AxieBattleController.SelectMasterAxie 0");
         Tap("AxieBattleController.ConfirmMasterAxie");
-        GymObj gym = server.State.gyms.First(g => g.id == "g-1");
+        GymObj gym = Gym("g-1");
         Assert.Equal(("w-player", "1002", 1), (gym.ownerAccount.id, gym.trainer.id, stat.challengeWon));
         Assert.True(ui.victoryDojoPanel.activeSelf && !ui.victoryMasterSelectPanel.activeSelf);
         Assert.Equal("Ember Dojo", ui.victoryDojoName.text);
@@ -196,13 +180,13 @@ public class BattleJobTests : LobbyFixture
         PlayToTheEnd(s => s.player1);
         Assert.True(ui.defeatDojoPanel.activeSelf && !ui.victoryChallengeRootPanel.activeSelf);
         Assert.Equal("Ember Dojo", ui.defeatDojoName.text);
-        Assert.Equal(("w-kael", 0), (server.State.gyms.First(g => g.id == "g-1").ownerAccount.id, stat.challengeWon));
+        Assert.Equal(("w-kael", 0), (Gym("g-1").ownerAccount.id, stat.challengeWon));
     }
 
     [Fact]
     public void SparsAskNothingOfTheServerAndEndInTheSparPanel()
     {
-        int energy = AxieSessionHelper.GetAvailableEnergy();
+        int energy = AxieSessionHelper.GetAvailableEnergy(), plates = server.Player.wallet.accountItems.First(i => i.id == "ai-1").quantity;
         Tap("AxieLobbyController.InitiateSparArena");
         Assert.Equal("SparArena", battle.battleState.type);
         PlayToTheEnd(s => s.player1);
@@ -212,9 +196,11 @@ public class BattleJobTests : LobbyFixture
         SelectDojo("g-1");
         Tap("AxieLobbyController.InitiateSparDojo");
         Assert.Equal(("SparDojo", "Ember Dojo"), (battle.battleState.type, ui.player2Name.text));
+        Assert.True(AxieSessionHelper.GetTrainingGym().nextChallengeDate > Now + 9 * 60); // the spar's limit (level 1: 10 minutes), on the client's copy only
         PlayToTheEnd(s => s.player2);
         Assert.True(ui.sparEndPanel.activeSelf);
-        Assert.Equal((energy, 0, 0), (AxieSessionHelper.GetAvailableEnergy(), stat.arenaCount, stat.challengeCount));
+        Assert.Equal((energy, 0, 0, 0L), (AxieSessionHelper.GetAvailableEnergy(), stat.arenaCount, stat.challengeCount, Gym("g-1").nextChallengeDate));
+        Assert.Equal(plates, server.Player.wallet.accountItems.First(i => i.id == "ai-1").quantity);
     }
 
     [Fact]
@@ -234,7 +220,7 @@ public class BattleJobTests : LobbyFixture
         Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
         Tap("wait 1");
         AxieState trainer = battle.battleState.player2.axies[0];
-        int n = Engine.Components.OfType<AxieState>().Where(a => a.gameObject.activeInHierarchy).ToList().IndexOf(trainer);
+        int n = Shown<AxieState>().IndexOf(trainer);
         Tap("AxieBattleUIController.SetPopupAxie AxieState[" + n + "]"); // the axie panel's info button
         Assert.True(ui.popupInfo.activeSelf);
         Assert.Equal(trainer.finalHealth.ToString(), ui.healthText.text);

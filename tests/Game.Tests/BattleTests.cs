@@ -49,8 +49,9 @@ public class BattleTests
         return Engine.FindComponent<AxieBattleController>();
     }
 
-    // Player 1's taps while it has the turn: a ready skill, else the first move that matches.
-    static void Play(AxieBattleController battle, Func<bool> done)
+    // Player 1's taps while it has the turn (each after beforeTap, if given, has set the sides): a ready skill, else the
+    // first move that matches.
+    internal static void Play(AxieBattleController battle, Func<bool> done, Action<BattleState> beforeTap = null)
     {
         BattleState state = battle.battleState;
         AxieBattleInputController input = state.player1.inputController;
@@ -58,6 +59,7 @@ public class BattleTests
         {
             if (input.isActive && !state.isAnimating)
             {
+                beforeTap?.Invoke(state);
                 if (state.currentAxie.skillReady) input.CastSkill(state.currentAxie.axieIndex);
                 else { int[] move = state.board.GetValidMoves()[0]; input.SwapGems(move[0], move[1]); }
             }

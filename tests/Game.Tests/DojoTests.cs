@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,29 +7,9 @@ using Xunit;
 // from the lobby as the screens' buttons call them, against the game-server stand-in.
 public class DojoTests : LobbyFixture
 {
-    static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
-    // A tap on one card of a list: the n-th of its type on screen, as the start names it ("Type[n].Method").
-    static void TapOn<T>(Func<T, bool> which, string method) where T : Component
-    {
-        var all = Engine.Components.Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList();
-        Tap(typeof(T).Name + "[" + all.IndexOf(all.Cast<T>().First(which)) + "]." + method);
-    }
-
-    GymObj Gym(string id) => server.State.gyms.First(g => g.id == id);
-
-    void OpenDojos(int level)
-    {
-        Tap("DojoChallengeController.LoadChallengeDojoMode");
-        Tap("DojoChallengeController.SelectFilterIndex " + (level - 1));
-    }
-
-    void SelectDojo(string id) => TapOn<DojoChallengeNodeController>(n => n.gymRef.id == id, "SelectGym");
-
     [Fact]
     public void DojoListShowsALevelsDojosAndTheMaster()
     {
-        OpenDojos(1);
         SelectDojo("g-1");
 
         string nodes = Show("DojoChallengeNodeController");
@@ -61,7 +40,6 @@ public class DojoTests : LobbyFixture
         if (why == "maxed") Gym("g-2").ownerAccount = Gym("g-4").ownerAccount = Gym("g-3").ownerAccount;
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
 
-        OpenDojos(1);
         SelectDojo("g-1");
 
         DojoChallengeController dojo = Find<DojoChallengeController>();
@@ -72,7 +50,6 @@ public class DojoTests : LobbyFixture
     [Fact]
     public void ChallengeWithAChosenAxieLoadsTheBattle()
     {
-        OpenDojos(1);
         SelectDojo("g-1");
         Tap("DojoChallengeController.ChallengeDojo");
 
@@ -81,28 +58,13 @@ public class DojoTests : LobbyFixture
         Assert.False(axies[0].selectButtonGroup.interactable);
         Assert.Equal("SELECT", axies[1].selectButtonText.text);
         int plates = AxieSessionHelper.GetAccountItemQuantityByType(ItemBaseType.AuthBadge);
-        TapOn<DojoAxieSelectNodeController>(n => n.axieRef.id == "1002", "SelectAxie");
+        TapCard<DojoAxieSelectNodeController>(n => n.axieRef.id == "1002", "SelectAxie");
 
         Assert.Equal("Battle", SceneManager.GetActiveScene().name);
         Assert.True(AxieSessionHelper.IsDojo());
         Assert.Equal("1002", AxieSessionHelper.GetSoloAxieId());
         Assert.Equal(plates - 1, server.Player.wallet.accountItems.First(i => i.id == "ai-1").quantity);
         Assert.True(Gym("g-1").nextChallengeDate > Now);
-    }
-
-    [Fact]
-    public void SparLoadsTheBattleWithoutAServerCall()
-    {
-        OpenDojos(2);
-        SelectDojo("g-2");
-        int plates = server.Player.wallet.accountItems.First(i => i.id == "ai-1").quantity;
-        Tap("AxieLobbyController.InitiateSparDojo");
-
-        Assert.Equal("Battle", SceneManager.GetActiveScene().name);
-        Assert.True(AxieSessionHelper.IsSparDojo());
-        Assert.True(AxieSessionHelper.GetTrainingGym().nextChallengeDate > Now + 14 * 60);
-        Assert.Equal(0, Gym("g-2").nextChallengeDate);
-        Assert.Equal(plates, server.Player.wallet.accountItems.First(i => i.id == "ai-1").quantity);
     }
 
     [Fact]
@@ -116,7 +78,6 @@ public class DojoTests : LobbyFixture
         Assert.Equal(shards + 7, server.Player.wallet.shardAmount);
         Assert.Contains("7 Shards", Show("ObtainedController"));
 
-        OpenDojos(1);
         SelectDojo("g-3");
         DojoChallengeController dojo = Find<DojoChallengeController>();
         Assert.True(dojo.abandonButton.activeSelf);
@@ -143,7 +104,7 @@ public class DojoTests : LobbyFixture
     {
         ChooseTrainingPart(1, 1); // Fern's horn
         Tap("DojoSelectionController.SelectFilterIndex 0");
-        TapOn<DojoNodeController>(n => n.gymRef.id == "g-1", "SelectGym");
+        TapCard<DojoNodeController>(n => n.gymRef.id == "g-1", "SelectGym");
         DojoSelectionController selection = Find<DojoSelectionController>();
         Assert.Equal("SPEND 10", selection.spendCostText.text);
         Assert.True(selection.trainButtonGroup.interactable);
@@ -165,21 +126,21 @@ public class DojoTests : LobbyFixture
     {
         ChooseTrainingPart(0, 1); // Bruno, the master of my Leaf Dojo
         Tap("DojoSelectionController.SelectFilterIndex 0");
-        TapOn<DojoNodeController>(n => n.gymRef.id == "g-3", "SelectGym");
+        TapCard<DojoNodeController>(n => n.gymRef.id == "g-3", "SelectGym");
         DojoSelectionController selection = Find<DojoSelectionController>();
         Assert.Equal("NOT POSSIBLE", selection.spendCostText.text);
         Assert.False(selection.trainButtonGroup.interactable);
 
         server.Player.wallet.shardAmount = 5;
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
-        TapOn<DojoNodeController>(n => n.gymRef.id == "g-1", "SelectGym");
+        TapCard<DojoNodeController>(n => n.gymRef.id == "g-1", "SelectGym");
         Assert.Equal("SPEND 10", selection.spendCostText.text);
         Assert.False(selection.trainButtonGroup.interactable);
     }
 
     LandExploreNodeController Session(string id) => Find<LandExploreController>().landExploreNodeControllers.First(n => n.sessionRef?.id == id);
 
-    static void TapSession(string id, string method) => TapOn<LandExploreNodeController>(n => id == null ? n.isEmpty : n.sessionRef?.id == id, method);
+    static void TapSession(string id, string method) => TapCard<LandExploreNodeController>(n => id == null ? n.isEmpty : n.sessionRef?.id == id, method);
 
     [Fact]
     public void ScoutingWithTheEmptySlotAndSpeedingItUp()
@@ -252,7 +213,7 @@ public class DojoTests : LobbyFixture
         // the single speed up is not gated: the server refuses it
         TapSession("sc-2", "InitiateSpeedScout");
         Tap("ConfirmationController.Confirm");
-        Assert.Equal("Not enough gems", lobby.errorText.text);
+        AssertRefused("Not enough gems");
 
         TapSession("sc-2", "CancelSession");
         Assert.DoesNotContain(lost, server.State.scoutSessions);
@@ -266,7 +227,7 @@ public class DojoTests : LobbyFixture
         return Find<LandExploreMapController>();
     }
 
-    void Move(LandExploreMapController map, int x, int y) => TapOn<LandExploreMapNodeController>(n => n == map.landExploreMapNodeControllers[x, y], "MoveExplore");
+    void Move(LandExploreMapController map, int x, int y) => TapCard<LandExploreMapNodeController>(n => n == map.landExploreMapNodeControllers[x, y], "MoveExplore");
 
     [Fact]
     public void ExploreMovesCampsAndHarvests()
@@ -307,7 +268,7 @@ public class DojoTests : LobbyFixture
         Assert.True(map.landExploreMapNodeControllers[1, 1].lockRoot.activeSelf);
 
         Move(map, 1, 1); // not on a side at the first step
-        Assert.Equal("This tile cannot be reached", lobby.errorText.text);
+        AssertRefused("This tile cannot be reached");
         for (int x = 0; x < 4; x++) Move(map, x, 0); // the fourth step meets a chimera
         Assert.Equal("Watch out!", map.dialogText.text);
         Assert.True(map.landExploreMapNodeControllers[3, 1].blockedExploreRoot.activeSelf);

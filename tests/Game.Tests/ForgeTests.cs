@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,11 +5,6 @@ using Xunit;
 // Issue 10: the forges (meta, primal, spirit, scroll), the inventory, the lab and the shop, from the lobby.
 public class ForgeTests : LobbyFixture
 {
-    // Taps a card of a list, as `tap Type[n].Method` does: the n-th shown of the scene's components of that type.
-    static void TapCard<T>(Func<T, bool> which, string method) where T : Component
-        => Tap(typeof(T).Name + "[" + Engine.Components.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ToList().FindIndex(c => which(c)) + "]." + method);
-
-    GameServer.Account Player => server.Player;
     AccountItemObj Item(string id) => Player.wallet.accountItems.FirstOrDefault(i => i.id == id);
     int Quantity(string itemBaseId) => Player.wallet.accountItems.Where(i => i.accountItemItemBaseId == itemBaseId).Sum(i => i.quantity);
 
@@ -247,7 +241,7 @@ public class ForgeTests : LobbyFixture
         Tap("InventoryController.DisplayInventoryPanel");
         TapCard<InventoryNodeController>(n => n.accountItemRef?.id == "ai-2", "SelectItem");
         Tap("InventoryController.UseConsumableItem");
-        Assert.Contains("AxieLobbyController.errorText: You have full energy", Show("AxieLobbyController"));
+        AssertRefused("You have full energy");
         Assert.Equal(3, Item("ai-2").quantity);
 
         Player.wallet.AccountStat.dailyEnergyCount = 3; // 3 energy used in battles
@@ -317,9 +311,9 @@ public class ForgeTests : LobbyFixture
         Tap("ShopController.DirectShowOfferByType SeasonPass0 1");
         Assert.True(shop.popupPurchasePanel.activeSelf);
         Assert.Contains("ShopController.itemNameText: Season Pass", Show("ShopController"));
-        Assert.False(shop.purchaseButtonGroup.interactable); // 1000 gems
+        Assert.False(shop.purchaseButtonGroup.interactable); // 500 gems
         Tap("ShopController.PurchaseOffer");
-        Assert.Contains("AxieLobbyController.errorText: Not enough gems", Show("AxieLobbyController"));
+        AssertRefused("Not enough gems");
         Assert.Equal(0, Player.wallet.AccountStat.seasonPassEnabled);
 
         TapCard<ShopNodeController>(n => n.offerRef?.id == "o-scroll", "SelectOffer");
@@ -327,11 +321,11 @@ public class ForgeTests : LobbyFixture
 
         Player.wallet.AccountOffers.items.Add(new AccountOfferObj { offerBaseId = "o-energy", purchasedQuantity = 5, lastPurchasedDate = DateUtil.GetCurrentUnixTimestamp() });
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
-        ShopNodeController energy = Engine.Components.OfType<ShopNodeController>().First(n => n.offerRef?.id == "o-energy");
+        ShopNodeController energy = Shown<ShopNodeController>().First(n => n.offerRef?.id == "o-energy");
         Assert.False(energy.rootButton.interactable);
         TapCard<ShopNodeController>(n => n == energy, "SelectOffer");
         Tap("ShopController.PurchaseOffer");
-        Assert.Contains("AxieLobbyController.errorText: Daily limit reached", Show("AxieLobbyController"));
+        AssertRefused("Daily limit reached");
         Assert.Equal(100, Player.wallet.gemAmount);
     }
 }

@@ -8,26 +8,16 @@ using Xunit;
 // leaderboards, arena history/armory/mode, info image and links; each as the buttons call them, then its refusals.
 public class HubTests : LobbyFixture
 {
-    GameServer.Account Me => server.Player;
-
-    static T[] Shown<T>() where T : Component => Engine.Components.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
-
-    void AssertRefused(string message)
-    {
-        Assert.True(lobby.errorPanel.activeSelf);
-        Assert.Equal(message, lobby.errorText.text);
-    }
-
     [Fact]
     public void Blessing_PrayGivesShardsAndItemsThenCountsDown()
     {
         Assert.Equal("PRAY", lobby.blessingButtonText.text);
-        int shards = Me.wallet.shardAmount;
+        int shards = Player.wallet.shardAmount;
         Tap("AxieLobbyController.InitiateReceiveBlessing");
         string obtained = Show("ObtainedController");
         Assert.Contains("20 Shards", obtained);
         Assert.Contains("1 Energy Pack", obtained);
-        Assert.Equal(shards + 20, Me.wallet.shardAmount);
+        Assert.Equal(shards + 20, Player.wallet.shardAmount);
         Assert.Matches(@"^2[34]:\d\d:\d\d$", lobby.blessingButtonText.text);
         Assert.False(lobby.blessingButtonGroup.interactable);
         Assert.Equal("1", lobby.blessingCountText.text);
@@ -36,13 +26,13 @@ public class HubTests : LobbyFixture
     [Fact]
     public void Blessing_NotActive_IsRefusedOnce()
     {
-        Me.wallet.blessingStatus.blessingAvailable = false;
+        Player.wallet.blessingStatus.blessingAvailable = false;
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
         Assert.Equal("Not Active", lobby.blessingButtonText.text);
-        int shards = Me.wallet.shardAmount;
+        int shards = Player.wallet.shardAmount;
         Tap("AxieLobbyController.InitiateReceiveBlessing");
         AssertRefused("Blessing not available yet");
-        Assert.Equal(shards, Me.wallet.shardAmount);
+        Assert.Equal(shards, Player.wallet.shardAmount);
     }
 
     [Fact]
@@ -52,7 +42,7 @@ public class HubTests : LobbyFixture
         Assert.Contains("titleText: Dojo Earning Collected", obtained);
         Assert.Contains("30 Shards", obtained);
         Assert.Contains("5 Dojo Points", obtained);
-        Assert.Equal(Me.wallet.shardAmount.ToString(), lobby.shardCount.text);
+        Assert.Equal(Player.wallet.shardAmount.ToString(), lobby.shardCount.text);
         GameServer.GymEarning earning = server.State.gymEarnings.Single(e => e.gymOwnerSessionId == "gos-2");
         Assert.Equal(0, earning.shardEarned);
         earning.shardEarned = 7;
@@ -71,7 +61,7 @@ public class HubTests : LobbyFixture
         string obtained = Show("ObtainedController");
         Assert.Contains("20 Shards", obtained);
         Assert.Contains("1 Energy Pack", obtained);
-        Assert.Equal(1, Me.wallet.AccountQuestClaim.WildHuntBattleWon);
+        Assert.Equal(1, Player.wallet.AccountQuestClaim.WildHuntBattleWon);
         Assert.Empty(Shown<QuestNodeController>());
         Assert.True(quests.emptyNode.activeSelf);
         Assert.False(quests.claimAllCanvasGroup.interactable);
@@ -85,8 +75,8 @@ public class HubTests : LobbyFixture
     {
         Tap("QuestController.ClaimAllQuests");
         Assert.Contains("20 Shards", Show("ObtainedController"));
-        Assert.Equal(1, Me.wallet.AccountQuestClaim.WildHuntBattleWon);
-        Assert.Equal(0, Me.wallet.AccountQuestClaim.DailyLoginStreak);
+        Assert.Equal(1, Player.wallet.AccountQuestClaim.WildHuntBattleWon);
+        Assert.Equal(0, Player.wallet.AccountQuestClaim.DailyLoginStreak);
         Assert.False(Find<QuestController>().claimAllCanvasGroup.interactable);
     }
 
@@ -94,7 +84,7 @@ public class HubTests : LobbyFixture
     public void Quests_AClaimMadeElsewhere_IsRefused()
     {
         Tap("QuestController.DisplayQuestPanel");
-        Me.wallet.AccountQuestClaim.WildHuntBattleWon = 1;
+        Player.wallet.AccountQuestClaim.WildHuntBattleWon = 1;
         Tap("QuestNodeController.ClaimQuest");
         AssertRefused("Quest already claimed");
     }
@@ -108,7 +98,7 @@ public class HubTests : LobbyFixture
         Tap("DailyLoginController.DisplayDailyLoginPanel");
         Tap("DailyLoginNodeController.ClaimQuest");
         Assert.Contains("10 Shards", Show("ObtainedController"));
-        Assert.Equal(1, Me.wallet.AccountQuestClaim.DailyLoginStreak);
+        Assert.Equal(1, Player.wallet.AccountQuestClaim.DailyLoginStreak);
         Assert.True(daily.dailyLoginNodeControllers[0].claimedRoot.activeSelf);
         Assert.Equal(new[] { false, false }, daily.dailyLoginNodeControllers.Select(n => n.rootButton.interactable));
         Assert.False(daily.dailyLoginNotificationRoot.activeSelf);
@@ -125,8 +115,8 @@ public class HubTests : LobbyFixture
         Assert.Contains("20 Shards", Show("ObtainedController"));
         Tap("SeasonRewardController.ClaimAllSeasonQuests");
         Assert.Contains("1 Energy Pack", Show("ObtainedController"));
-        Assert.Equal(2, Me.wallet.AccountQuestClaim.SeasonLevel);
-        Assert.Equal(0, Me.wallet.AccountQuestClaim.PremiumSeasonLevel);
+        Assert.Equal(2, Player.wallet.AccountQuestClaim.SeasonLevel);
+        Assert.Equal(0, Player.wallet.AccountQuestClaim.PremiumSeasonLevel);
         Assert.False(season.claimAllCanvasGroup.interactable);
         Tap("SeasonRewardController.DisplayPurchaseSeasonPass");
         ShopController shop = Find<ShopController>();
@@ -137,7 +127,7 @@ public class HubTests : LobbyFixture
     [Fact]
     public void SeasonWidget_CountsDown_AndItsInfoImageOpens()
     {
-        Me.wallet.AccountStat.latestStageCleared = 10;
+        Player.wallet.AccountStat.latestStageCleared = 10;
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
         SeasonInfoController info = Find<SeasonInfoController>();
         Assert.True(info.seasonInfoPanel.activeSelf);
@@ -160,7 +150,7 @@ public class HubTests : LobbyFixture
         Assert.Contains("2 Energy Pack", obtained);
         Assert.Equal("1", lobby.mailboxAlarmText.text);
         Tap("MailboxNodeController.RemoveMail");
-        Assert.Equal(new[] { "mail-2" }, Me.wallet.accountMails.Select(m => m.id));
+        Assert.Equal(new[] { "mail-2" }, Player.wallet.accountMails.Select(m => m.id));
         Assert.Equal("Maintenance", Shown<MailboxNodeController>().Single().subjectText.text);
     }
 
@@ -168,7 +158,7 @@ public class HubTests : LobbyFixture
     public void Mailbox_AMailCollectedElsewhere_IsRefused()
     {
         Tap("MailboxController.DisplayMailboxPanel");
-        Me.wallet.accountMails[0].collected = 1;
+        Player.wallet.accountMails[0].collected = 1;
         Tap("MailboxNodeController.CollectMail");
         AssertRefused("Mail already collected");
     }
@@ -195,7 +185,7 @@ public class HubTests : LobbyFixture
         Tap("ProfileController.DisplayProfileSelect");
         Tap("ProfileController.SelectProfileIndex 1");
         Tap("ProfileController.SaveProfileIcon");
-        Assert.Equal("icon-2", Me.wallet.profileIconId);
+        Assert.Equal("icon-2", Player.wallet.profileIconId);
         Assert.Equal("icon-2", lobby.profileIcon.profileIconId);
         Assert.False(Find<ProfileController>().profileSelectRoot.activeSelf);
     }
@@ -203,7 +193,7 @@ public class HubTests : LobbyFixture
     [Fact]
     public void Leaderboards_ShowTheirRowsAndTheOwnRow()
     {
-        Me.wallet.AccountStat.explorePoints = 0;
+        Player.wallet.AccountStat.explorePoints = 0;
         foreach (string board in new[] { "Leaderboard", "ValorLeaderboard", "AirdropLeaderboard", "WildExploreLeaderboard", "DojoLeaderboard", "ArenaLeaderboard" })
             Tap("AxieLobbyController.InitiateGet" + board);
         Assert.Equal("Stage 3", Find<WildHuntLeaderboardController>().spawnedNodes[0].latestStageText.text);
@@ -227,13 +217,13 @@ public class HubTests : LobbyFixture
         Tap("ArenaArmoryController.DisplayArenaArmory");
         Tap("ArenaArmoryController.ChangeTeam");
         Tap("TeamSelectController.SelectTeam 1");
-        Assert.Equal("t-p2", Me.wallet.ArenaProfile.arenaProfileDefTeamId);
+        Assert.Equal("t-p2", Player.wallet.ArenaProfile.arenaProfileDefTeamId);
         Assert.Equal("Scout", Find<ArenaArmoryController>().axieList[0].name);
         Tap("ArenaArmoryController.ChangeTeam");
         Tap("TeamSelectController.UpdateTeamName 1");
         Tap("type InputTextController.inputField Arena Squad");
         Tap("InputTextController.ConfirmYes");
-        Assert.Equal("Arena Squad", Me.wallet.accountTeams[1].teamName);
+        Assert.Equal("Arena Squad", Player.wallet.accountTeams[1].teamName);
         Assert.Contains("teamName: Arena Squad", Show("TeamSelectNodeController"));
     }
 

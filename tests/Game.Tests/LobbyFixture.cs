@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 // The shared start of the lobby's job tests: a fresh game-server stand-in in-process (its own seed state per test),
 // the scenes registered as the start registers them, "MainMenu" loaded, signed in through the in-app Sky Mavis sign-in
@@ -10,15 +13,13 @@ using UnityEngine.SceneManagement;
 public abstract class LobbyFixture : IDisposable
 {
     protected readonly GameServer server = GameServer.Start();
-    protected static AxieLobbyController lobby => Engine.FindComponent<AxieLobbyController>(); // the loaded lobby
+    protected GameServer.Account Player => server.Player; // the signed-in account, as the server holds it
+    protected static AxieLobbyController lobby => Find<AxieLobbyController>(); // the loaded lobby
 
     protected LobbyFixture()
     {
         Engine.Reset();
-        CommandLineUtil.args = new[] { "-server", server.Url };
-        Scenes.Register();
-        SceneManager.LoadScene("MainMenu");
-        Engine.RunUntilIdle();
+        Program.Boot(new[] { "-server", server.Url });
         Tap("LoginController.SignInSSO");
         if (SceneManager.GetActiveScene().name != "Lobby") throw new Exception("the lobby did not load: " + Show());
     }
@@ -34,7 +35,33 @@ public abstract class LobbyFixture : IDisposable
         return output.ToString();
     }
 
+    // The lobby's error popup shows the server's refusal.
+    protected static void AssertRefused(string message)
+    {
+        Assert.True(lobby.errorPanel.activeSelf);
+        Assert.Equal(message, lobby.errorText.text);
+    }
+
     protected static T Find<T>() where T : Component => Engine.FindComponent<T>();
+
+    protected static long Now => DateUtil.GetCurrentUnixTimestamp();
+
+    // The cards of a list on screen, in order: the scene's active components of that type, as `tap Type[n]` counts them.
+    protected static List<T> Shown<T>() where T : Component => Engine.Components.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ToList();
+
+    // A tap on the card that shows that data: `tap Type[n].Method` with its place among those shown.
+    protected static void TapCard<T>(Func<T, bool> which, string method) where T : Component
+        => Tap(typeof(T).Name + "[" + Shown<T>().FindIndex(c => which(c)) + "]." + method);
+
+    protected GymObj Gym(string id) => server.State.gyms.First(g => g.id == id);
+
+    // The dojo list at a level (its filter tab), then a tap on that dojo's card: the dojo a challenge or spar is for.
+    protected static void SelectDojo(string gymId, int level = 1)
+    {
+        Tap("DojoChallengeController.LoadChallengeDojoMode");
+        Tap("DojoChallengeController.SelectFilterIndex " + (level - 1));
+        TapCard<DojoChallengeNodeController>(n => n.gymRef.id == gymId, "SelectGym");
+    }
 
     public void Dispose() => server.Stop();
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,11 +55,10 @@ public class LobbyTests : LobbyFixture
         Assert.False(lobby.questButton.activeSelf || lobby.arenaButton.activeSelf || lobby.forgeButton.activeSelf);
         Assert.False(lobby.shardBoostRoot.activeSelf || lobby.xpBoostRoot.activeSelf);
 
-        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         wallet.AccountStat.latestStageCleared = 8;
         wallet.AccountStat.shardMultiplier = 0.5f;
-        wallet.AccountStat.shardBoostEndDate = now + 3600;
-        wallet.AccountStat.expBoostEndDate = now - 60;
+        wallet.AccountStat.shardBoostEndDate = Now + 3600;
+        wallet.AccountStat.expBoostEndDate = Now - 60;
         SignInAgain();
         Assert.True(lobby.questButton.activeSelf && lobby.dojoButton.activeSelf && lobby.arenaButton.activeSelf);
         Assert.False(lobby.forgeButton.activeSelf || lobby.newsButton.activeSelf);
@@ -80,7 +78,7 @@ public class LobbyTests : LobbyFixture
         Tap("wait 0.1");
         Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
         Assert.NotEqual(session, AxieSessionHelper.GetSessionId());
-        Assert.True(lobby.nextSessionCheckDate > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        Assert.True(lobby.nextSessionCheckDate > Now);
 
         // An expired sign-in (the token refused) goes back to "MainMenu".
         server.ExpireSession();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,15 +7,6 @@ using Xunit;
 // mi-4 sold to Mira, mi-5 and mi-7 unsold; Kael's ended mi-6 won by my bid mb-4; ai-m2/ai-m3 equipped in a team.
 public class MarketTests : LobbyFixture
 {
-    // The card of a list that shows that data, tapped as the start taps "Type[n].Method".
-    void TapNode<T>(Func<T, bool> which, string method) where T : Component
-    {
-        List<Component> nodes = Engine.Components.Where(c => c.GetType() == typeof(T)).ToList();
-        Tap(typeof(T).Name + "[" + nodes.FindIndex(c => which((T)c)) + "]." + method);
-    }
-
-    static List<T> Nodes<T>() where T : Component => Engine.Components.OfType<T>().Where(n => n.gameObject.activeInHierarchy).ToList();
-
     MarketplaceItemObj Listing(string id) => server.State.marketplaceItems.First(m => m.id == id);
 
     readonly int gems;
@@ -26,13 +16,13 @@ public class MarketTests : LobbyFixture
     void OpenAuction(string id)
     {
         Tap("MarketplaceModeSelectController.DisplayMarketplaceBuy");
-        TapNode<MarketplaceAuctionItemNodeController>(n => n.marketplaceItemRef?.id == id, "DisplayBidScreen");
+        TapCard<MarketplaceAuctionItemNodeController>(n => n.marketplaceItemRef?.id == id, "DisplayBidScreen");
     }
 
     void SelectToSell(string accountItemId)
     {
         Tap("MarketplaceModeSelectController.DisplayMarketplaceSell");
-        TapNode<MarketplaceSellItemNodeController>(n => n.accountItemRef?.id == accountItemId, "SelectItem");
+        TapCard<MarketplaceSellItemNodeController>(n => n.accountItemRef?.id == accountItemId, "SelectItem");
     }
 
     [Fact]
@@ -55,7 +45,7 @@ public class MarketTests : LobbyFixture
     public void BrowseAuctionsAndFilterByType()
     {
         Tap("MarketplaceModeSelectController.DisplayMarketplaceBuy");
-        List<MarketplaceAuctionItemNodeController> nodes = Nodes<MarketplaceAuctionItemNodeController>();
+        List<MarketplaceAuctionItemNodeController> nodes = Shown<MarketplaceAuctionItemNodeController>();
         Assert.Equal(server.State.marketplaceItems.Where(m => m.status == 1).Select(m => m.id), nodes.Select(n => n.marketplaceItemRef.id));
         MarketplaceAuctionItemNodeController scroll = nodes.First(n => n.marketplaceItemRef.id == "mi-2"), ended = nodes.First(n => n.marketplaceItemRef.id == "mi-6");
         Assert.Equal(("Morph Scroll (Cerastes)", "Seller: Kael", "[Latest Bid: 75 Gem by Mira]", "80"),
@@ -65,9 +55,9 @@ public class MarketTests : LobbyFixture
         Assert.False(ended.timerRoot.activeSelf || ended.placeBidButtonGroup.interactable);
 
         Tap("MarketplaceBuyController.SelectFilterIndex " + AxieDatabaseHelper.GetListableItemTypeIndexByName("MetaCrystal"));
-        Assert.Equal(new[] { "mi-1" }, Nodes<MarketplaceAuctionItemNodeController>().Select(n => n.marketplaceItemRef.id));
+        Assert.Equal(new[] { "mi-1" }, Shown<MarketplaceAuctionItemNodeController>().Select(n => n.marketplaceItemRef.id));
         Tap("MarketplaceBuyController.SelectFilterIndex 0");
-        Assert.Equal(nodes.Count, Nodes<MarketplaceAuctionItemNodeController>().Count);
+        Assert.Equal(nodes.Count, Shown<MarketplaceAuctionItemNodeController>().Count);
     }
 
     [Fact]
@@ -79,7 +69,7 @@ public class MarketTests : LobbyFixture
         Assert.Equal(("Morph Scroll", "[Latest Bid: 75 Gem by Mira]", "80", "Part", "Cerastes"),
             (bid.itemNameText.text, bid.bidStatusText.text, bid.priceText.text, bid.statNameTexts[0].text, bid.statValueTexts[0].text));
         Assert.Equal(new[] { "Kael started auction", "Player placed a bid", "Mira placed a bid" },
-            Nodes<MarketplaceBidHistoryNodeController>().Select(n => n.descText.text));
+            Shown<MarketplaceBidHistoryNodeController>().Select(n => n.descText.text));
 
         // The refresh button stays locked for 30 seconds after the popup opens.
         bid.RefreshPlaceBid();
@@ -122,7 +112,7 @@ public class MarketTests : LobbyFixture
     [Fact]
     public void MyListingMyLeadingBidAndAnEndedAuctionCannotBeBidOn()
     {
-        Listing("mi-7").endDate = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+        Listing("mi-7").endDate = Now + 3600;
         Listing("mi-3").latestBid = server.State.marketplaceBids.First(b => b.bid.id == "mb-4").bid; // mine, leading
         MarketplaceAuctionItemBidController bid = Find<MarketplaceAuctionItemBidController>();
         foreach ((string id, string refusal) in new[] { ("mi-7", "Cannot bid on your own item"), ("mi-3", "You hold the latest bid"), ("mi-6", "Auction has ended") })
@@ -131,8 +121,7 @@ public class MarketTests : LobbyFixture
             Assert.False(bid.bidButtonGroup.interactable);
             // A tap that gets through anyway: the server's refusal shows once, the gems stay.
             Tap("MarketplaceAuctionItemBidController.BidItem");
-            Assert.True(lobby.errorPanel.activeSelf);
-            Assert.Equal(refusal, lobby.errorText.text);
+            AssertRefused(refusal);
             Assert.Equal(gems, server.Player.wallet.gemAmount);
             Tap("AxieLobbyController.HideErrorPanel");
         }
@@ -144,17 +133,17 @@ public class MarketTests : LobbyFixture
         Tap("MarketplaceModeSelectController.DisplayMarketplaceBuy");
         Tap("MarketplaceBuyController.InitializeBidsList");
         Assert.Equal(new[] { ("mb-1", "Bid Lost", true), ("mb-4", "Bid Won", true) },
-            Nodes<MarketplaceBidNodeController>().Select(n => (n.marketplaceItemBidRef.id, n.bidStatusText.text, n.collectButtonGroup.interactable)));
+            Shown<MarketplaceBidNodeController>().Select(n => (n.marketplaceItemBidRef.id, n.bidStatusText.text, n.collectButtonGroup.interactable)));
         int chests = server.Player.wallet.accountItems.Where(i => i.accountItemItemBaseId == "ib-chest").Sum(i => i.quantity);
 
-        TapNode<MarketplaceBidNodeController>(n => n.marketplaceItemBidRef?.id == "mb-4", "CollectBid");
+        TapCard<MarketplaceBidNodeController>(n => n.marketplaceItemBidRef?.id == "mb-4", "CollectBid");
         Assert.Equal(chests + 1, server.Player.wallet.accountItems.Where(i => i.accountItemItemBaseId == "ib-chest").Sum(i => i.quantity));
         Assert.Contains("ObtainedController.obtainedTexts[0]: 1 Primal Chest", Show("ObtainedController"));
-        TapNode<MarketplaceBidNodeController>(n => n.marketplaceItemBidRef?.id == "mb-1", "CollectBid");
+        TapCard<MarketplaceBidNodeController>(n => n.marketplaceItemBidRef?.id == "mb-1", "CollectBid");
         Assert.Equal(gems + 65, server.Player.wallet.gemAmount);
         Assert.Equal((gems + 65).ToString(), lobby.gemCount.text);
         // The list comes back after the reload: both collected, nothing more to collect.
-        Assert.All(Nodes<MarketplaceBidNodeController>(), n => Assert.Equal(("Collected", false), (n.bidStatusText.text, n.collectButtonGroup.interactable)));
+        Assert.All(Shown<MarketplaceBidNodeController>(), n => Assert.Equal(("Collected", false), (n.bidStatusText.text, n.collectButtonGroup.interactable)));
     }
 
     [Fact]
@@ -174,7 +163,7 @@ public class MarketTests : LobbyFixture
         Assert.Equal(("ai-17", 70, 1), (listed.AccountItem.id, listed.price, listed.AccountItem.quantity));
         Assert.Contains("ObtainedController.obtainedTexts[0]: Morph Scroll for 70 Rainbow Gems", Show("ObtainedController"));
         Assert.Equal("4/5", sell.maxListingText.text);
-        Assert.Equal("ON SALE", Nodes<MarketplaceSellItemNodeController>().First(n => n.accountItemRef?.id == "ai-17").itemCount.text);
+        Assert.Equal("ON SALE", Shown<MarketplaceSellItemNodeController>().First(n => n.accountItemRef?.id == "ai-17").itemCount.text);
     }
 
     [Fact]
@@ -188,7 +177,7 @@ public class MarketTests : LobbyFixture
         }
         // Tapped anyway, the server refuses an item in use.
         Tap("MarketplaceSellController.ListItem");
-        Assert.Equal("Unequip this item first", lobby.errorText.text);
+        AssertRefused("Unequip this item first");
         Assert.Equal(3, server.State.marketplaceItems.Count(m => m.AccountWallet.id == "w-player" && m.status == 1));
 
         server.Player.wallet.listLimit = 3;
@@ -219,36 +208,36 @@ public class MarketTests : LobbyFixture
     {
         Tap("MarketplaceModeSelectController.DisplayMarketplaceSell");
         Tap("MarketplaceSellController.InitializeListing");
-        List<MarketplaceListingItemNodeController> nodes = Nodes<MarketplaceListingItemNodeController>();
+        List<MarketplaceListingItemNodeController> nodes = Shown<MarketplaceListingItemNodeController>();
         Assert.Equal(new[] { ("mi-4", "Sold", "35"), ("mi-5", "Expired", "45"), ("mi-7", "Expired", "50") },
             nodes.Select(n => (n.marketplaceItemRef.id, n.statusText.text, n.priceText.text)));
         Assert.Equal(("BIDS (1)", true, false), (nodes[0].viewBidsText.text, nodes[0].viewBidsButton.activeSelf, nodes[0].relistButton.activeSelf));
         Assert.True(nodes[1].relistButton.activeSelf && !nodes[1].viewBidsButton.activeSelf);
 
-        TapNode<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-4", "ViewBids");
-        Assert.Equal(new[] { "Player started auction", "Mira placed a bid" }, Nodes<MarketplaceBidHistoryNodeController>().Select(n => n.descText.text));
+        TapCard<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-4", "ViewBids");
+        Assert.Equal(new[] { "Player started auction", "Mira placed a bid" }, Shown<MarketplaceBidHistoryNodeController>().Select(n => n.descText.text));
         Tap("MarketplaceBidHistoryController.ClosePopup");
 
         // Relist the unsold mi-5: it runs again at the same price.
-        TapNode<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-5", "RelistItem");
+        TapCard<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-5", "RelistItem");
         Assert.Equal("Relist item for sale?", Find<ConfirmationController>().confirmationText.text);
         Tap("ConfirmationController.Confirm");
-        Assert.True(Listing("mi-5").endDate > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-        MarketplaceListingItemNodeController relisted = Nodes<MarketplaceListingItemNodeController>().First(n => n.marketplaceItemRef.id == "mi-5");
+        Assert.True(Listing("mi-5").endDate > Now);
+        MarketplaceListingItemNodeController relisted = Shown<MarketplaceListingItemNodeController>().First(n => n.marketplaceItemRef.id == "mi-5");
         Assert.True(relisted.timerRoot.activeSelf && !relisted.collectButtonGroup.interactable);
         // A running listing is not collected: the tap does nothing.
-        TapNode<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-5", "CollectItem");
+        TapCard<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-5", "CollectItem");
         Assert.Equal(1, Listing("mi-5").status);
 
         // Collect the sale's gems, then take back the unsold chest.
-        TapNode<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-4", "CollectItem");
+        TapCard<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-4", "CollectItem");
         Assert.Equal((gems + 35, 0), (server.Player.wallet.gemAmount, Listing("mi-4").status));
         Assert.DoesNotContain(server.Player.wallet.accountItems, i => i.id == "ai-18");
         Tap("MarketplaceSellController.InitializeListing");
-        TapNode<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-7", "CollectItem");
+        TapCard<MarketplaceListingItemNodeController>(n => n.marketplaceItemRef?.id == "mi-7", "CollectItem");
         Assert.Equal(0, server.Player.wallet.accountItems.First(i => i.id == "ai-m4").onSaleQuantity);
         Assert.Contains("ObtainedController.obtainedTexts[0]: 1 Primal Chest", Show("ObtainedController"));
         Tap("MarketplaceSellController.InitializeListing");
-        Assert.Equal(new[] { "mi-5" }, Nodes<MarketplaceListingItemNodeController>().Select(n => n.marketplaceItemRef.id));
+        Assert.Equal(new[] { "mi-5" }, Shown<MarketplaceListingItemNodeController>().Select(n => n.marketplaceItemRef.id));
     }
 }

@@ -215,7 +215,7 @@ public sealed class OfflineFactAttribute : FactAttribute
 {
     public OfflineFactAttribute()
     {
-        if (NetworkInterface.GetAllNetworkInterfaces().Any(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.OperationalStatus == OperationalStatus.Up))
+        if (NetworkInterface.GetAllNetworkInterfaces().Any(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback)) // even one down or of unknown state (a tunnel)
             Skip = "calls fixed hosts: run it without network (unshare -n)";
     }
 }

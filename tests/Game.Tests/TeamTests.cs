@@ -6,10 +6,6 @@ using Xunit;
 // The team and axie screens (issue 9): each job tapped as its buttons would, from the signed-in lobby.
 public class TeamTests : LobbyFixture
 {
-    static T Nth<T>(int n) where T : Component => Engine.Components.OfType<T>().Where(c => c.gameObject.activeInHierarchy).ElementAt(n);
-
-    GameServer.Account Player => server.Player;
-
     [Fact]
     public void EditTeamSwapsAnAxieAndSavesIt()
     {
@@ -90,14 +86,14 @@ public class TeamTests : LobbyFixture
         SkillSelectController skills = Find<SkillSelectController>();
         Assert.True(skills.levelSelectCanvasGroups[0].interactable);
         Assert.False(skills.levelSelectCanvasGroups[2].interactable); // above the part's level 2: locked
-        Assert.False(Nth<SkillSelectNodeController>(1).selectButtonRoot.activeSelf); // evo 2 not reached: ambered
+        Assert.False(Shown<SkillSelectNodeController>()[1].selectButtonRoot.activeSelf); // evo 2 not reached: ambered
         Tap("SkillSelectController.SelectLevel 1");
         Tap("SkillSelectNodeController[0].SelectSkill");
         Assert.Equal("Lv 1", Find<AxieEquipmentController>().partLevelTexts[1].text);
 
         Tap("AxieEquipmentController.OpenPrimalCoreSelect");
         Tap("PrimalCoreSelectNodeController[0].SelectPrimalCore");
-        Assert.Equal("15%", Nth<AxieSelectedController>(0).primalCoreFactorTexts[0].text);
+        Assert.Equal("15%", Shown<AxieSelectedController>()[0].primalCoreFactorTexts[0].text);
 
         Tap("AxieEquipmentController.OpenMetaSelect");
         Assert.DoesNotContain("MetaSelectNodeController.nameText", Show("MetaSelectNodeController")); // no meta of Bruno's affinity
@@ -177,7 +173,7 @@ public class TeamTests : LobbyFixture
         Tap("AxieStageSelectController.DisplayStageSelect");
         AxieStageSelectController stages = Find<AxieStageSelectController>();
         Assert.Equal("STAGE 2", stages.stageName.text); // the next stage to clear
-        Assert.False(Nth<AxieStageNodeController>(2).activeStageCanvasGroup.interactable); // stage 3 locked
+        Assert.False(Shown<AxieStageNodeController>()[2].activeStageCanvasGroup.interactable); // stage 3 locked
         Tap("AxieStageNodeController[0].SelectStage");
         Assert.Equal("STAGE 1", stages.stageName.text);
         Assert.Equal("Chimera 1", stages.monsterNames[0].text);
@@ -198,6 +194,7 @@ public class TeamTests : LobbyFixture
         Tap("AxieStageSelectController.DisplayStageSelect");
         Assert.False(Find<AxieStageSelectController>().battleButtonCanvasGroup.interactable);
     }
+
     [Fact]
     public void SkillIndexFiltersByClassNameAndLevelAndPages()
     {
@@ -311,7 +308,7 @@ public class TeamTests : LobbyFixture
         Tap("TransfusionController.InitiateAndDisplayTranfusion");
         Assert.False(Find<TransfusionController>().transfuseButtonGroup.interactable);
         Tap("TransfusionController.TransferExp");
-        Assert.Equal("Not enough items", lobby.errorText.text);
+        AssertRefused("Not enough items");
         Assert.Equal(3, Player.wallet.accountAxies[0].level);
     }
 }

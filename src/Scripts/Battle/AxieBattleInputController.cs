@@ -10,13 +10,11 @@ public class AxieBattleInputController : MonoBehaviour
     public bool isAuto;
     public AIType aiType;
     public float aiTimer;
-    public int selectedGem = -1;
 
     public void SetActive(bool active)
     {
         isActive = active;
         aiTimer = 0f;
-        selectedGem = -1;
     }
 
     PlayerState GetPlayer()
@@ -33,23 +31,6 @@ public class AxieBattleInputController : MonoBehaviour
     bool CanAct()
     {
         return enabled && isActive && !battleState.isAnimating && battleState.status == BattleStatus.Started && !battleState.board.isEnded;
-    }
-
-    // a gem tapped: the first selects it, a second adjacent one swaps them
-    public void SelectGem(int index)
-    {
-        if (!CanAct() || IsAI())
-            return;
-        if (selectedGem >= 0 && battleState.board.IsAdjacent(selectedGem, index))
-        {
-            int from = selectedGem;
-            selectedGem = -1;
-            MoveGems(from, index);
-        }
-        else
-        {
-            selectedGem = index;
-        }
     }
 
     // a swipe from one gem to its neighbour

@@ -103,7 +103,6 @@ public class PrimalEnchantController : MonoBehaviour
     {
         if (APIHelper.instance.enchantItemResponse != null && APIHelper.instance.enchantItemResponse.resultCode.Equals("0"))
         {
-            obtainedController.ResetObtainedList();
             obtainedController.SetObtainedList(APIHelper.instance.enchantItemResponse.data);
             obtainedController.SetTitle("Success");
             obtainedController.ActivateShine();

@@ -99,7 +99,7 @@ public class AxieSkillBase : ScriptableObject {
 			PassiveSkillEffectType type = effect.passiveEffectType;
 			bool isRate = type >= PassiveSkillEffectType.IncMaxHealth && type <= PassiveSkillEffectType.IncDefenseRate;
 			string sign = type >= PassiveSkillEffectType.DecHealth && type <= PassiveSkillEffectType.DecMorale ? "Enemy " : "";
-			lines.Add(sign + SplitWords(type.ToString()) + " " + (isRate ? string.Format("{0:0%}", effect.factor) : Mathf.RoundToInt(effect.factor).ToString()));
+			lines.Add(sign + SkillDescHelper.SplitWords(type.ToString()) + " " + (isRate ? string.Format("{0:0%}", effect.factor) : Mathf.RoundToInt(effect.factor).ToString()));
 		}
 		return JoinDesc(lines);
 	}
@@ -107,25 +107,22 @@ public class AxieSkillBase : ScriptableObject {
 	public string GetTriggerSkillEffectDesc() {
 		List<string> lines = new List<string>();
 		foreach (TriggerSkillEffectBase effect in triggerEffects)
-			lines.Add("On " + SplitWords(effect.triggerEventType.ToString()) + ": " + GetActiveEffectDesc(effect.triggerEffectType, effect.factor));
+			lines.Add("On " + SkillDescHelper.SplitWords(effect.triggerEventType.ToString()) + ": " + GetActiveEffectDesc(effect.triggerEffectType, effect.factor));
 		return JoinDesc(lines);
 	}
 
 	// Damage, Shield, Heal, BreakShield and StealHealth are factors of the axie's power; gem effects are counts.
 	static string GetActiveEffectDesc(ActiveSkillEffectType type, float factor) {
 		bool isFactor = type >= ActiveSkillEffectType.Damage && type <= ActiveSkillEffectType.StealHealth;
-		return SplitWords(type.ToString()) + " " + (isFactor ? string.Format("{0:0%}", factor) : Mathf.RoundToInt(factor).ToString());
-	}
-
-	static string SplitWords(string name) {
-		return Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+		return SkillDescHelper.SplitWords(type.ToString()) + " " + (isFactor ? string.Format("{0:0%}", factor) : Mathf.RoundToInt(factor).ToString());
 	}
 
 	static string JoinDesc(List<string> lines) {
 		return lines.Count > 0 ? string.Join("\n", lines) : "None";
 	}
 
-	static void AddStat(StatModifier modifier, string stat, int amount) {
+	// stat: Health, Speed, Skill or Morale
+	internal static void AddStat(StatModifier modifier, string stat, int amount) {
 		if (stat == "Health") modifier.healthModifier += amount;
 		else if (stat == "Speed") modifier.speedModifier += amount;
 		else if (stat == "Skill") modifier.skillModifier += amount;

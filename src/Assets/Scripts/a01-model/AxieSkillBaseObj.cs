@@ -37,8 +37,3 @@ public class AxieSkillBaseObj {
 		return retVal;
 	}
 }
-
-[Serializable]
-public class AxieSkillBaseObjList {
-	public AxieSkillBaseObj[] items;
-}

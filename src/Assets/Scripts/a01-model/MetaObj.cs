@@ -70,8 +70,8 @@ public class MetaObj {
 			string[] stats = name.Substring(4).Split("To");
 			int amount = Mathf.RoundToInt(trait.factor);
 			StatModifier modifier = new StatModifier();
-			AddStat(modifier, stats[0], -amount);
-			AddStat(modifier, stats[1], amount);
+			AxieSkillBase.AddStat(modifier, stats[0], -amount);
+			AxieSkillBase.AddStat(modifier, stats[1], amount);
 			modifiers.Add(modifier);
 		}
 		return modifiers;
@@ -83,7 +83,7 @@ public class MetaObj {
 		foreach (MetaTraitObj trait in traits) {
 			string name = trait.GetMetaTraitType().ToString();
 			if (name.StartsWith("Dec"))
-				AddStat(modifier, name.Substring(3), -Mathf.RoundToInt(trait.factor));
+				AxieSkillBase.AddStat(modifier, name.Substring(3), -Mathf.RoundToInt(trait.factor));
 		}
 		return modifier;
 	}
@@ -101,14 +101,5 @@ public class MetaObj {
 			}
 		}
 		return modifier;
-	}
-
-	private static void AddStat(StatModifier modifier, string stat, int amount) {
-		switch (stat) {
-			case "Health": modifier.healthModifier += amount; break;
-			case "Speed": modifier.speedModifier += amount; break;
-			case "Skill": modifier.skillModifier += amount; break;
-			case "Morale": modifier.moraleModifier += amount; break;
-		}
 	}
 }

@@ -70,7 +70,6 @@ public class LabResearchController : MonoBehaviour
 
         if (APIHelper.instance.useItemResponse != null && APIHelper.instance.useItemResponse.resultCode.Equals("0"))
         {
-            obtainedController.ResetObtainedList();
             obtainedController.SetObtainedList(APIHelper.instance.useItemResponse.data);
             obtainedController.DisplayObtainedPanel();
         }

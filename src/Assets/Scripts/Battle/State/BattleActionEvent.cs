@@ -31,7 +31,7 @@ public class BattleActionEvent : BattleEvent
 
         if (result.breakShieldFactor > 0f && targetPlayer.currentShield > 0)
         {
-            targetPlayer.currentShield -= Mathf.RoundToInt(targetPlayer.currentShield * Mathf.Clamp01(result.breakShieldFactor));
+            targetPlayer.RemoveShield(result.breakShieldFactor);
             Trigger(TriggerEventType.BreakShield, sourcePlayer, targetPlayer);
             Trigger(TriggerEventType.ReceiveShieldBreak, targetPlayer, sourcePlayer);
         }

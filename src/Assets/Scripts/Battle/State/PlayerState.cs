@@ -272,11 +272,10 @@ public class PlayerState : MonoBehaviour
     public void InitiateSkillCast(AxieState axieState)
     {
         BattleState battleState = battleController.battleState;
-        PlayerState targetPlayer = battleState.player1 == this ? battleState.player2 : battleState.player1;
-        BattleActionResult result = axieState.CalculateSkillCastResult(this, targetPlayer, battleState.damageModifier);
+        BattleActionResult result = axieState.CalculateSkillCastResult(this, battleState.targetPlayer, battleState.damageModifier);
         axieState.skillCastCount++;
         axieState.RecalculateSkillRequirement();
-        BattleEventHelper.EnqueueEvent(new SkillCastEvent(axieState, result, this, targetPlayer));
+        BattleEventHelper.EnqueueEvent(new SkillCastEvent(axieState, result, this, battleState.targetPlayer));
     }
 
     // this player is hit: the attacker's accuracy against the team's dodge, its critical chance; defence is applied

@@ -812,24 +812,21 @@ public class AxieDatabaseHelper
     // The tiers of the core bases in order; the first tier has no suffix.
     private static List<string> GetPrimalTiers()
     {
-        List<string> tiers = new List<string>();
+        List<PrimalCoreObj> primalCores = new List<PrimalCoreObj>();
         foreach (PrimalCoreBaseObj primalCoreBase in instance.database.primalCoreBaseObjList)
         {
             PrimalCoreObj primalCoreObj = new PrimalCoreObj();
             primalCoreObj.primalCoreBase = primalCoreBase;
+            primalCores.Add(primalCoreObj);
+        }
+        primalCores.Sort((x, y) => x.GetTierInt().CompareTo(y.GetTierInt()));
+        List<string> tiers = new List<string>();
+        foreach (PrimalCoreObj primalCoreObj in primalCores)
+        {
             if (!tiers.Contains(primalCoreObj.GetTier()))
                 tiers.Add(primalCoreObj.GetTier());
         }
-        tiers.Sort((x, y) => TierOrder(x).CompareTo(TierOrder(y)));
         return tiers;
-    }
-
-    private static int TierOrder(string tier)
-    {
-        PrimalCoreObj primalCoreObj = new PrimalCoreObj();
-        primalCoreObj.primalCoreBase = new PrimalCoreBaseObj();
-        primalCoreObj.primalCoreBase.name = "Core " + tier;
-        return primalCoreObj.GetTierInt();
     }
 
     public static string[] GetPrimalTierFilters()
