@@ -41,6 +41,7 @@ public partial class GameServer
     HttpListener listener;
     readonly Dictionary<string, string> sessions = new Dictionary<string, string>();     // session id -> wallet id
     readonly Dictionary<string, string> accessTokens = new Dictionary<string, string>(); // issued token -> wallet id
+    readonly Dictionary<string, long> expiries = new Dictionary<string, long>(); // session id or access token -> when it ends
     Dictionary<string, Func<Call, object>> routes;
     static readonly HashSet<string> open = new HashSet<string> { "list-settings", "get-all", "check-heartbeat",
         "get-token-account", "get-account-by-token", "get-account-by-access-token" };
@@ -66,11 +67,11 @@ public partial class GameServer
 
     public void Stop() { listener?.Close(); listener = null; }
 
-    // Ends the session named (the next call with it is answered "4"; the client renews it with its access token), or,
-    // with no name, every session and access token: the sign-in has expired and the token calls answer "2".
+    // Lets the session named run out (the next call with it is answered "4"; the client renews it with its access token),
+    // or, with no name, every session and access token: the sign-in has expired and the token calls answer "2".
     public void ExpireSession(string sessionId = null)
     {
-        lock (sessions) { if (sessionId == null) { sessions.Clear(); accessTokens.Clear(); } else sessions.Remove(sessionId); }
+        lock (sessions) foreach (string key in expiries.Keys.ToList()) if (sessionId == null || key == sessionId) expiries[key] = Now - 1;
     }
 
     // Sets a client setting (MIN_VERSION, MAINTENANCE, ...) as ListSettings will answer it.
@@ -119,7 +120,8 @@ public partial class GameServer
             if (!open.Contains(name))
             {
                 string walletId;
-                if (request.Headers["X-Session-Id"] == null || !sessions.TryGetValue(request.Headers["X-Session-Id"], out walletId))
+                if (request.Headers["X-Session-Id"] == null || !sessions.TryGetValue(request.Headers["X-Session-Id"], out walletId)
+                    || expiries[request.Headers["X-Session-Id"]] < Now)
                     throw new Refusal("Session expired", "4");
                 call.account = Acc(walletId);
             }
@@ -134,14 +136,16 @@ public partial class GameServer
         }
     }
 
-    // A new session and access token for the account: what the token calls answer.
+    // A new session and access token for the account: what the token calls answer. Both last the seed's
+    // sessionSeconds; a stored token signed in with again keeps its end.
     GetAccountTokenResponse SignIn(Account account, string token = null)
     {
-        token = token ?? Guid.NewGuid().ToString("N");
-        accessTokens[token] = account.wallet.id;
         long now = Now;
-        Session session = new Session { id = Guid.NewGuid().ToString("N"), status = 1, startDate = now, expiryDate = now + 86400, accountWalletID = account.wallet.id };
+        if (token == null) expiries[token = Guid.NewGuid().ToString("N")] = now + State.sessionSeconds;
+        accessTokens[token] = account.wallet.id;
+        Session session = new Session { id = Guid.NewGuid().ToString("N"), status = 1, startDate = now, expiryDate = now + State.sessionSeconds, accountWalletID = account.wallet.id };
         sessions[session.id] = account.wallet.id;
+        expiries[session.id] = session.expiryDate;
         account.wallet.AccountStat.loginCount++;
         account.wallet.AccountStat.lastLoginDate = now;
         return new GetAccountTokenResponse { data = new GetAccountTokenResponseData { accessToken = token, session = session, accountWallet = account.wallet } };
@@ -153,6 +157,7 @@ public partial class GameServer
         string walletId = launcher && token == State.launcherToken ? State.playerId : null;
         if (token == null || !launcher && !accessTokens.TryGetValue(token, out walletId) || walletId == null)
             throw new Refusal("Invalid token", "2");
+        if (!launcher && expiries[token] < Now) throw new Refusal("Sign-in expired", "2");
         return SignIn(Acc(walletId), launcher ? null : token);
     }
 

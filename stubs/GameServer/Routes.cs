@@ -182,7 +182,7 @@ public partial class GameServer
                 if (won) { c.account.wallet.AccountStat.arenaWon++; c.account.wallet.AccountStat.dailyArenaWon++; }
                 ArenaPointAuditObj off = ArenaResult(c.account, battle, won ? s.arenaPointsPerWin : -s.arenaPointsPerWin);
                 ArenaPointAuditObj def = ArenaResult(battle.opponent, battle, won ? -s.arenaPointsPerWin : s.arenaPointsPerWin);
-                return new EndArenaResponse { data = new EndArenaResponseData { battleSession = battle.session, offTeamArenaResult = off, defTeamArenaResult = def, axpInfo = AxpInfo(c.account) } };
+                return new EndArenaResponse { data = new EndArenaResponseData { battleSession = battle.session, offTeamArenaResult = off, defTeamArenaResult = def, axpInfo = AxpInfo(DefaultTeamAxies(c.account), won) } };
             },
             ["get-arena-history"] = c => new GetArenaHistoryResponse { data = s.arenaHistory.Where(h => h.arenaPointAuditAccountWalletId == c.Q("accountWalletId")).OrderByDescending(h => h.timestamp).ToList() },
 
@@ -218,7 +218,7 @@ public partial class GameServer
             {
                 Battle battle = EndOf(c);
                 if (battle.session.result == 1) { c.account.wallet.AccountStat.challengeWon++; c.account.wallet.AccountStat.dailyChallengeWon++; }
-                return new EndChallengeResponse { data = new EndChallengeResponseData { battleSession = battle.session, axpInfo = AxpInfo(c.account) } };
+                return new EndChallengeResponse { data = new EndChallengeResponseData { battleSession = battle.session, axpInfo = AxpInfo(DefaultTeamAxies(c.account), battle.session.result == 1) } };
             },
             ["set-dojo-master"] = c =>
             {
@@ -372,7 +372,7 @@ public partial class GameServer
                 SpendShards(c.account, meta.shardRequired * quantity);
                 GenericItemResponseData d = Obtained();
                 if (meta.type == "Essence") { GrantItem(c.account, metaItem, quantity, d); return new GenericItemResponse { data = d }; }
-                GrantItem(c.account, metaItem, 1, d, new AccountItemMetadataObjList { items = meta.metaTraitBases.Select(t => new AccountItemMetadataObj { name = t.metaTraitType, value = "Trait", factor = t.minFactor }).ToList() });
+                GrantItem(c.account, metaItem, 1, d, new AccountItemMetadataObjList { items = meta.metaTraitBases.Select(t => new AccountItemMetadataObj { name = t.metaTraitType, value = "Trait", factor = t.minFactor + (float)mergeLuck.NextDouble() * (t.maxFactor - t.minFactor) }).ToList() });
                 return new GenericItemResponse { data = d };
             },
             ["upgrade-meta"] = c =>
@@ -614,6 +614,7 @@ public partial class GameServer
                 ScoutSessionObj scout = ExploreOf(c);
                 GenericItemResponseData d = Obtained();
                 foreach (ExploreLootObj loot in scout.exploreSession.cachedData.lootData) Reward(c.account, loot.itemName, loot.quantity, d);
+                GainAxp(AxieOf(c.account, scout.scoutAxieId), scout.exploreSession.cachedData.mapData.Count(n => n.status == 1 && n.dropType == "Chimera") * s.axpPerChimera);
                 s.scoutSessions.Remove(scout);
                 return new GenericItemResponse { data = d };
             },

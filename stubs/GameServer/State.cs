@@ -14,10 +14,13 @@ public partial class GameServer
         public int listSeconds;          // how long a marketplace listing runs
         public int scoutSeconds;         // how long a scouting takes
         public int battleSeconds;        // how long a battle session lasts
+        public int sessionSeconds;       // how long a sign-in (its session and access token) lasts
         public int scoutEnergyRequired;  // energy a scouting (or rescouting) costs
         public int arenaPointsPerWin;    // arena points won (lost) per arena battle
         public int exploreEnergyRequired; // energy (or honor plates) an explore costs before accessories
         public int blessingShards;       // what a blessing gives
+        public int axpPerWin;            // AXP each axie that fought gains from an arena or dojo win
+        public int axpPerChimera;        // AXP the exploring axie gains for each chimera beaten, paid on harvest
         public string dojoKeeperId;      // the account a given-up dojo goes back to
         public List<ExploreLootObj> blessingItems;
         public List<ExploreMapNodeObj> exploreDrops; // what the explored nodes hold, in turn
@@ -67,7 +70,8 @@ public partial class GameServer
     readonly Dictionary<string, Battle> battles = new Dictionary<string, Battle>();
 
     // Chance in the forges: a meta upgrade succeeds each time its upgrade rates add up to a whole (0.5: every second
-    // try); a merged scroll's part is drawn by the scroll bases' rates from a fixed-seed random.
+    // try); a merged scroll's part (by the scroll bases' rates) and a crafted meta's trait factors (within their
+    // ranges) are drawn from a fixed-seed random.
     float upgradeLuck;
     readonly Random mergeLuck = new Random(1);
 
@@ -305,8 +309,18 @@ public partial class GameServer
         return audit;
     }
 
-    List<AxpInfoObj> AxpInfo(Account account)
-        => DefaultTeamAxies(account).Select(a => new AxpInfoObj { axieId = a.id, currentAxp = a.remainAxp, gainedAxp = 0, axpCap = a.axpCap }).ToList();
+    // What each axie that fought gains: axpPerWin on a win.
+    List<AxpInfoObj> AxpInfo(List<Axie> axies, bool won)
+        => axies.Select(a => new AxpInfoObj { axieId = a.id, currentAxp = a.gainedAxp, gainedAxp = GainAxp(a, won ? State.axpPerWin : 0), axpCap = a.axpCap }).ToList();
+
+    // AXP kept on the axie, up to what it can still gain (remainAxp); answers what was gained.
+    static int GainAxp(Axie axie, int axp)
+    {
+        axp = Math.Min(axp, axie.remainAxp);
+        axie.gainedAxp += axp;
+        axie.remainAxp -= axp;
+        return axp;
+    }
 
     GymObj GymOf(string gymId) => State.gyms.FirstOrDefault(g => g.id == gymId) ?? throw new Refusal("Dojo not found");
 

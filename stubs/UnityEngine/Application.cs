@@ -86,7 +86,8 @@ namespace UnityEngine
     }
 
     // Unity's rules: public and [SerializeField] fields (no properties) of plain data; missing fields keep their
-    // defaults; a null string is written as "" and a null array or list as [].
+    // defaults, but a [Serializable] class, array or list is never left null; a null string is written as "" and a
+    // null array or list as [].
     public static class JsonUtility
     {
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings
@@ -104,7 +105,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
 
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, reading);
+        public static T FromJson<T>(string json)
+        {
+            T value = JsonConvert.DeserializeObject<T>(json, reading);
+            if (value != null) Engine.FillData(value, 0);
+            return value;
+        }
 
         sealed class FieldResolver : DefaultContractResolver
         {

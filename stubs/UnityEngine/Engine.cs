@@ -387,6 +387,19 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer reads data: no [Serializable] class, array or list field is left null, deep.
+        internal static void FillData(object target, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()).Where(f => f.FieldType != typeof(string) && IsData(f.FieldType)))
+            {
+                object value = f.GetValue(target);
+                if (value == null && depth < MaxDepth)
+                    f.SetValue(target, value = f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Create(f.FieldType));
+                if (value is IList items) foreach (object item in items) { if (item != null && IsDataClass(item.GetType())) FillData(item, depth + 1); }
+                else if (value != null && !f.FieldType.IsValueType) FillData(value, depth + 1);
+            }
+        }
+
         static object NewData(Type type, Component owner, int depth)
         {
             if (type == typeof(string)) return "";

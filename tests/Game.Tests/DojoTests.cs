@@ -68,6 +68,16 @@ public class DojoTests : LobbyFixture
     }
 
     [Fact]
+    public void ChallengeRefusedByTheServerShowsItsMessage()
+    {
+        SelectDojo("g-3"); // my own Leaf Dojo
+        Tap("DojoChallengeController.ChallengeDojo");
+        TapCard<DojoAxieSelectNodeController>(n => n.axieRef.id == "1002", "SelectAxie");
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+        AssertRefused("You already own this dojo");
+    }
+
+    [Fact]
     public void MyDojoCollectsItsEarningsAndIsAbandoned()
     {
         server.State.gymEarnings.First(e => e.gymOwnerSessionId == "gos-2").shardEarned = 7;

@@ -80,10 +80,14 @@ public class LobbyTests : LobbyFixture
         Assert.NotEqual(session, AxieSessionHelper.GetSessionId());
         Assert.True(lobby.nextSessionCheckDate > Now);
 
-        // An expired sign-in (the token refused) goes back to "MainMenu".
+        // An expired sign-in (the token refused) goes back to "MainMenu"; Continue then signs in through Sky Mavis anew.
+        string token = AxieSessionHelper.GetAccessToken();
         server.ExpireSession();
         lobby.nextSessionCheckDate = 0;
         Tap("wait 0.1");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Tap("LoginController.Continue");
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+        Assert.NotEqual(token, AxieSessionHelper.GetAccessToken());
     }
 }
