@@ -15,6 +15,7 @@ public static class Scenes
         Engine.SetField(typeof(AxieDetailsController), "axieStates", 0);
         Engine.SetField(typeof(AxieEquipmentController), "axieStates", 0);
         Engine.SetField(typeof(EditTeamController), "axieSelectionControllers", 0); // the team editor's cards, one per axie
+        Engine.SetField(typeof(EditTeamController), "editTeamRoot", self: true); // the editor sits on its screen, hidden until opened
         Engine.SetField(typeof(TeamSelectController), "teamSelectNodeControllers", 0); // one node per team
         Engine.SetField(typeof(EnlistAxieController), "axieCraftSelectionControllers", 0); // one card per axie of the page
         Engine.SetField(typeof(AxieStageSelectController), "focusedStageNode", 0); // the stage and group picked at run time
@@ -33,6 +34,8 @@ public static class Scenes
         Engine.SetField(typeof(PlayerState), "battleController", 0, scene: "Lobby");
         Engine.SetField(typeof(PlayerState), "inputController", 0, scene: "Lobby");
         Engine.SetField(typeof(DojoChallengeController), "selectedGymRef", 0);
+        foreach (string field in new[] { "dojoNameTexts", "trainerMixers" }) // each of the three owned dojos' cards: its name and trainer
+            Engine.SetField(typeof(DojoManageController), field, 3, under: "dojoRoots");
         Engine.SetField(typeof(DojoNodeController), "trainerStarImages", 4); // a trainer's training grade: 0-4 stars
         Engine.SetField(typeof(DojoSelectionController), "trainerStarImages", 4);
         Engine.SetField(typeof(LandExploreMapController), "mapNodeContentRoot", 9); // a map's grid root by its width (lands up to 8 wide)

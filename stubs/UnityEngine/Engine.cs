@@ -21,7 +21,7 @@ namespace UnityEngine
         const int DefaultCount = 3, MaxDepth = 8;
 
         static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]>();
-        static readonly Dictionary<(Type, string, string), (int count, bool own)> fieldSpecs = new Dictionary<(Type, string, string), (int, bool)>();
+        static readonly Dictionary<(Type, string, string), (int count, bool own, bool self, string under)> fieldSpecs = new Dictionary<(Type, string, string), (int, bool, bool, string)>();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> components = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -57,9 +57,11 @@ namespace UnityEngine
         public static void RegisterScene(string name, params Type[] rootComponentTypes) => scenes[name] = rootComponentTypes;
 
         // count: elements of an array or list field (0 leaves a single field null); own: a project MonoBehaviour field
-        // gets a new object of its own instead of the scene's one.
+        // gets a new object of its own instead of the scene's one; self: a GameObject field holds the component's own object;
+        // under: each element sits under the same element of that field (a card's parts under its root).
         // scene: only in that scene (a scene's own setting comes before one for all scenes).
-        public static void SetField(Type owner, string field, int count = 1, bool own = false, string scene = null) => fieldSpecs[(owner, field, scene)] = (count, own);
+        public static void SetField(Type owner, string field, int count = 1, bool own = false, string scene = null, bool self = false, string under = null)
+            => fieldSpecs[(owner, field, scene)] = (count, own, self, under);
 
         // A task (e.g. a sign-in stand-in's call) that RunUntilIdle waits for, as for a web request.
         public static void Track(Task task) { lock (tracked) tracked.Add(task); }
@@ -357,8 +359,8 @@ namespace UnityEngine
                 bool isObject = typeof(Object).IsAssignableFrom(type), objects = element != null && typeof(Object).IsAssignableFrom(element);
                 if (!isObject && !objects && !IsData(type)) continue;
                 object value = f.GetValue(target);
-                (int count, bool own) spec = new[] { activeScene, null }.SelectMany(n => new[] { (target.GetType(), f.Name, n), (f.DeclaringType, f.Name, n) })
-                    .Where(fieldSpecs.ContainsKey).Select(k => fieldSpecs[k]).DefaultIfEmpty((-1, false)).First();
+                (int count, bool own, bool self, string under) spec = new[] { activeScene, null }.SelectMany(n => new[] { (target.GetType(), f.Name, n), (f.DeclaringType, f.Name, n) })
+                    .Where(fieldSpecs.ContainsKey).Select(k => fieldSpecs[k]).DefaultIfEmpty((-1, false, false, null)).First();
                 if (value is Object o ? o : value != null)
                 {
                     if (value is Object existing) taken.Add(existing);
@@ -366,7 +368,7 @@ namespace UnityEngine
                 }
                 else if (isObject)
                 {
-                    Object blank = spec.count == 0 ? null : Blank(type, owner, spec.own, taken, f.Name);
+                    Object blank = spec.self ? owner.gameObject : spec.count == 0 ? null : Blank(type, owner, spec.own, taken, f.Name);
                     if (blank) taken.Add(blank);
                     f.SetValue(target, blank);
                 }
@@ -379,6 +381,13 @@ namespace UnityEngine
                     {
                         object item = objects ? Blank(element, owner, true, null, f.Name + i) : NewData(element, owner, depth);
                         if (item != null) items.Add(item);
+                    }
+                    IList parents = spec.under == null ? null : (IList)target.GetType().GetField(spec.under).GetValue(target);
+                    for (int i = 0; parents != null && i < items.Count && i < parents.Count; i++)
+                    {
+                        GameObject go = items[i] as GameObject ?? ((Component)items[i]).gameObject;
+                        go.transform.parentTransform.children.Remove(go.transform);
+                        SetParent(go, parents[i] as Transform ?? (parents[i] as GameObject ?? ((Component)parents[i]).gameObject).transform);
                     }
                     if (type.IsArray) { var array = Array.CreateInstance(element, items.Count); items.CopyTo(array, 0); f.SetValue(target, array); }
                     else f.SetValue(target, items);

@@ -92,6 +92,25 @@ public class BattleJobTests : LobbyFixture
     }
 
     [Fact]
+    public void ClearingStage10ShowsTheSeasonWidgetCountingDown_ItsInfoImageOpens()
+    {
+        stat.latestStageCleared = 9;
+        Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
+        Assert.False(Find<SeasonInfoController>().seasonInfoPanel.activeSelf);
+        StartWildHunt(10);
+        PlayToTheEnd(s => s.player2);
+        Tap("AxieBattleController.BackToLobby");
+
+        SeasonInfoController info = Find<SeasonInfoController>();
+        Assert.True(info.seasonInfoPanel.activeSelf);
+        Assert.StartsWith("Ends in ", info.seasonTimelineText.text);
+        Assert.Equal("20/200", info.seasonOffExpText.text);
+        Find<InfoPanelController>().HideInfoPanel();
+        Tap("SeasonInfoController.DisplaySeasonInfoImage");
+        Assert.True(Find<InfoPanelController>().infoPanelPopup.activeSelf);
+    }
+
+    [Fact]
     public void ForfeitIsALossThatGoesToTheLobbyOrStartsTheStageAgain()
     {
         int hunts = stat.wildHuntCount, won = stat.wildHuntWon;
@@ -135,6 +154,7 @@ public class BattleJobTests : LobbyFixture
     {
         Tap("AxieLobbyController.InitiateArena");
         Assert.Equal(("Kael", "Headstrong"), (ui.player2Name.text, ui.gameModeName[0].text));
+        Assert.Equal(new[] { "2", "2", "2" }, ui.player2ResourceAmounts.Select(t => t.text)); // headstrong: moon, star and sun to start with
         PlayToTheEnd(s => s.player2);
 
         Assert.True(ui.arenaVictoryPanel.activeSelf && !ui.arenaDefeatPanel.activeSelf);

@@ -99,6 +99,8 @@ public class DojoTests : LobbyFixture
         Assert.Equal("w-kael", Gym("g-3").ownerAccount.id);
         Assert.Equal("Kael", dojo.dojoChallengeNodeControllers.First(n => n.gymRef.id == "g-3").ownerNameText.text);
         Assert.True(dojo.challengeButton.activeSelf);
+        Tap("DojoManageController.DisplayDojoManage"); // opening the screen loads the dojos held
+        Assert.DoesNotContain("Leaf Dojo", Show("DojoManageController"));
     }
 
     void ChooseTrainingPart(int axie, int part)

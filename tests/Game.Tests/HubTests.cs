@@ -125,20 +125,6 @@ public class HubTests : LobbyFixture
     }
 
     [Fact]
-    public void SeasonWidget_CountsDown_AndItsInfoImageOpens()
-    {
-        Player.wallet.AccountStat.latestStageCleared = 10;
-        Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
-        SeasonInfoController info = Find<SeasonInfoController>();
-        Assert.True(info.seasonInfoPanel.activeSelf);
-        Assert.StartsWith("Ends in ", info.seasonTimelineText.text);
-        Assert.Equal("20/200", info.seasonOffExpText.text);
-        Find<InfoPanelController>().HideInfoPanel();
-        Tap("SeasonInfoController.DisplaySeasonInfoImage");
-        Assert.True(Find<InfoPanelController>().infoPanelPopup.activeSelf);
-    }
-
-    [Fact]
     public void Mailbox_CollectThenRemove()
     {
         Assert.Equal("2", lobby.mailboxAlarmText.text);

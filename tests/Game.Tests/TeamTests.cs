@@ -17,8 +17,13 @@ public class TeamTests : LobbyFixture
 
         Tap("EditTeamController.NextClassFilter");
         Assert.Equal("Plant", edit.classFilterText.text);
-        Assert.Equal(new[] { "Fern" }, edit.filteredAxieList.Select(a => a.name));
+        Assert.Equal(new[] { "Fern", "Moss", "Dune", "Nova" }, edit.filteredAxieList.Select(a => a.name));
         Tap("EditTeamController.PrevClassFilter");
+        Tap("EditTeamController.NextLevelFilter"); // the levels of the master data, read when the editor first opens
+        Tap("EditTeamController.NextLevelFilter");
+        Assert.Equal("2", edit.levelFilterText.text);
+        Assert.Equal(new[] { "Fern" }, edit.filteredAxieList.Select(a => a.name)); // Koi is in the team
+        for (int i = 0; i < 4; i++) Tap("EditTeamController.NextLevelFilter"); // 3, 4, 5, back to All
 
         Tap("AxieSelectionController[3].SelectCharacter");
         Assert.Contains("AxieSelectedController.axieName: Scout", Show("AxieSelectedController"));
@@ -128,14 +133,13 @@ public class TeamTests : LobbyFixture
     public void EnlistFiltersDelistsAndSaves()
     {
         EnlistAxieController enlist = Find<EnlistAxieController>();
-        enlist.pageSize = 3; // the scene's page of cards
         Tap("EnlistAxieController.InitializeEnlistAxie");
         Assert.Equal("4 out of 5", enlist.selectionCountText.text);
-        Assert.Equal("1-3 of 4", enlist.pageCountText.text);
-        Tap("EnlistAxieController.NextPage");
-        Assert.Equal("4-4 of 4", enlist.pageCountText.text);
-        Tap("AxieCraftSelectionController[0].DelistAxie");
+        Assert.Equal("1-10 of 12", enlist.pageCountText.text);
+        Tap("AxieCraftSelectionController[3].DelistAxie");
         Assert.Equal("3 out of 5", enlist.selectionCountText.text);
+        Tap("EnlistAxieController.NextPage");
+        Assert.Equal("11-12 of 12", enlist.pageCountText.text);
 
         Tap("EnlistAxieController.NextClass");
         Tap("EnlistAxieController.FilterAxies");
@@ -151,15 +155,13 @@ public class TeamTests : LobbyFixture
     [Fact]
     public void EnlistStopsAtTheLimitAndAsksBeforeSavingNone()
     {
-        Player.wallet.enlistLimit = 3;
-        Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
         Tap("EnlistAxieController.InitializeEnlistAxie");
-        Tap("AxieCraftSelectionController[3].DelistAxie");
-        Tap("AxieCraftSelectionController[3].EnlistAxie");
-        Tap("AxieCraftSelectionController[3].EnlistAxie");
-        Assert.Equal("3 out of 3", Find<EnlistAxieController>().selectionCountText.text);
+        Tap("AxieCraftSelectionController[4].EnlistAxie");
+        Tap("AxieCraftSelectionController[5].EnlistAxie");
+        Assert.Equal("5 out of 5", Find<EnlistAxieController>().selectionCountText.text);
+        Assert.False(Find<EnlistAxieController>().axieCraftSelectionControllers[5].delistButtonRoot.activeSelf); // the limit reached: not enlisted
 
-        for (int i = 0; i < 4; i++) Tap("AxieCraftSelectionController[" + i + "].DelistAxie");
+        for (int i = 0; i < 5; i++) Tap("AxieCraftSelectionController[" + i + "].DelistAxie");
         Tap("EnlistAxieController.InitiateUpdateEnlistAxie");
         Assert.Contains("ConfirmationController.confirmationText: NO AXIES SELECTED, PROCEED?", Show("ConfirmationController"));
         Assert.Equal(4, Player.enlisted.Count);
@@ -261,7 +263,7 @@ public class TeamTests : LobbyFixture
         SpiritTempleController temple = Find<SpiritTempleController>();
         Assert.Equal("Lv 50 Required", temple.rebornButtonText.text); // Bruno is below the max level
         Assert.False(temple.rebornButtonGroup.interactable);
-        Tap("SpiritTempleController.PrevAxie");
+        for (int i = 0; i < 3; i++) Tap("SpiritTempleController.NextAxie"); // Scout
         Assert.Equal("Scout", temple.axieNameText.text);
         Assert.True(temple.rebornButtonGroup.interactable);
         Tap("SpiritTempleController.RefineSpirit");
@@ -279,7 +281,7 @@ public class TeamTests : LobbyFixture
         Player.wallet.shardAmount = 10;
         Tap("AxieLobbyController.RefreshAccountAndReloadLobby");
         Tap("SpiritTempleController.InitiateAndDisplaySpiritTemple");
-        Tap("SpiritTempleController.PrevAxie");
+        for (int i = 0; i < 3; i++) Tap("SpiritTempleController.NextAxie"); // Scout
         Assert.Equal("REBORN", Find<SpiritTempleController>().rebornButtonText.text);
         Assert.False(Find<SpiritTempleController>().rebornButtonGroup.interactable);
     }

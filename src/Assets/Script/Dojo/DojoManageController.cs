@@ -79,6 +79,7 @@ public class DojoManageController : MonoBehaviour
     {
         MasterAudio.PlaySoundAndForget("ButtonClick");
         dojoManagePanel.SetActive(true);
+        InitializeDojoManage();
     }
 
     public void CloseDojoManage()
