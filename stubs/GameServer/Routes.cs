@@ -209,7 +209,7 @@ public partial class GameServer
                 SpendItem(c.account, ItemOfType(c.account, "AuthBadge"), gymBase.challengeCost);
                 gym.nextChallengeDate = Now + gymBase.challengeLock * 60; // locked while the challenge runs
                 BattleSessionObj session = new BattleSessionObj { id = NewId(), expiryDate = Now + s.battleSeconds, hasEnergy = 1 };
-                battles[session.id] = new Battle { session = session, account = c.account, gym = gym };
+                battles[session.id] = new Battle { session = session, account = c.account, gym = gym, axie = string.IsNullOrEmpty(c.D("axieId")) ? null : AxieOf(c.account, c.D("axieId")) };
                 c.account.wallet.AccountStat.challengeCount++;
                 c.account.wallet.AccountStat.dailyDojoChallengeCount++;
                 return new ChallengeDojoResponse { data = new ChallengeDojoResponseData { transactionId = c.D("transactionId"), battleSession = session, gym = gym, offTeam = DefaultTeam(c.account), modes = s.modes } };
@@ -217,21 +217,16 @@ public partial class GameServer
             ["end-challenge"] = c =>
             {
                 Battle battle = EndOf(c);
-                if (battle.session.result == 1) { c.account.wallet.AccountStat.challengeWon++; c.account.wallet.AccountStat.dailyChallengeWon++; }
-                return new EndChallengeResponse { data = new EndChallengeResponseData { battleSession = battle.session, axpInfo = AxpInfo(DefaultTeamAxies(c.account), battle.session.result == 1) } };
+                bool won = battle.session.result == 1;
+                if (won) { c.account.wallet.AccountStat.challengeWon++; c.account.wallet.AccountStat.dailyChallengeWon++; }
+                if (won && battle.axie != null) SetDojoMaster(battle, battle.axie);
+                return new EndChallengeResponse { data = new EndChallengeResponseData { battleSession = battle.session, axpInfo = AxpInfo(battle.axie != null ? new List<Axie> { battle.axie } : DefaultTeamAxies(c.account), won) } };
             },
             ["set-dojo-master"] = c =>
             {
                 Battle battle = BattleOf(c);
                 if (battle.gym == null || battle.session.result != 1) throw new Refusal("Dojo not won");
-                Axie axie = AxieOf(c.account, c.D("axieId"));
-                if (battle.gym.ownerAccount != null) Collect(Acc(battle.gym.ownerAccount.id), battle.gym.gymOwnerSessionId, true);
-                battle.gym.ownerAccount = Mini(c.account);
-                battle.gym.gymOwnerSessionId = NewId();
-                battle.gym.trainer = axie;
-                battle.gym.trainerMetaId = battle.gym.gymTrainerPrimalEffectId = battle.gym.trainerPrimalEnchantKey = battle.gym.trainerSkill = battle.gym.trainerConfig = null; // the old master's
-                battle.gym.trainerMetaAccountItem = null;
-                s.gymEarnings.Add(new GymEarning { gymOwnerSessionId = battle.gym.gymOwnerSessionId });
+                SetDojoMaster(battle, AxieOf(c.account, c.D("axieId")));
                 battles.Remove(battle.session.id);
                 return new SetDojoMasterResponse { data = new SetDojoMasterResponseData { gymObj = battle.gym } };
             },

@@ -65,6 +65,7 @@ public partial class GameServer
         public AxieStage stage;
         public GymObj gym;
         public Account opponent;
+        public Axie axie; // the one axie a dojo is challenged with: its master on a win
     }
 
     readonly Dictionary<string, Battle> battles = new Dictionary<string, Battle>();
@@ -323,6 +324,19 @@ public partial class GameServer
     }
 
     GymObj GymOf(string gymId) => State.gyms.FirstOrDefault(g => g.id == gymId) ?? throw new Refusal("Dojo not found");
+
+    // A won dojo goes to the account, the axie its master; the old owner is paid what the dojo earned.
+    void SetDojoMaster(Battle battle, Axie axie)
+    {
+        GymObj gym = battle.gym;
+        if (gym.ownerAccount != null) Collect(Acc(gym.ownerAccount.id), gym.gymOwnerSessionId, true);
+        gym.ownerAccount = Mini(battle.account);
+        gym.gymOwnerSessionId = NewId();
+        gym.trainer = axie;
+        gym.trainerMetaId = gym.gymTrainerPrimalEffectId = gym.trainerPrimalEnchantKey = gym.trainerSkill = gym.trainerConfig = null; // the old master's
+        gym.trainerMetaAccountItem = null;
+        State.gymEarnings.Add(new GymEarning { gymOwnerSessionId = gym.gymOwnerSessionId });
+    }
 
     // Pays out what a dojo the account holds has earned; abandoning also gives the dojo up.
     CollectGymEarningResponseData Collect(Account account, string gymOwnerSessionId, bool abandon)

@@ -82,7 +82,8 @@ public static class Scenes
         Engine.SetField(typeof(AxieBattleUIController), "inactiveTabs", 4);
     }
 
-    // The lobby's popups, hidden in the scene until the code opens them (the engine stand-in builds every panel active).
+    // The lobby's popups, hidden in the scene until the code opens them (the engine stand-in builds every panel active),
+    // and the buttons that start off (the code only turns them on).
     static readonly string[] hidden = { "AxieLobbyController.connectingPanel", "AxieLobbyController.errorPanel", "AxieLobbyController.messagePanel",
         "AxieLobbyController.voteUsPanel", "AxieLobbyController.xpBoostRoot", "AxieLobbyController.axpBoostRoot", "AxieLobbyController.shardBoostRoot",
         "ArenaModeSelectController.arenaModeSelectPanel", "ConfirmationController.confirmationPanel",
@@ -98,6 +99,7 @@ public static class Scenes
         "AxieEquipmentController.axieEquipmentRoot", "SkillSelectController.skillSelectRoot", "PrimalCoreSelectController.primalCoreSelectRoot",
         "MetaSelectController.metaSelectRoot", "EnlistAxieController.enlistAxiePanel", "AxieCraftLabController.connectingPanel",
         "AxieCraftLabController.errorPanel", "AxieCraftDetailsController.axieCraftDetailsRoot", "AxieStageSelectController.stageSelectRoot", "AxieStageSelectController.popupRoot",
+        "AxieStageSelectController.battleButtonCanvasGroup",
         "SkillIndexController.skillIndexRoot", "SpiritMorphController.spiritMorphPanel",
         "WebPanelController.webPanel",
         // the battle's end screens and popups
@@ -108,7 +110,8 @@ public static class Scenes
         "AxieBattleUIController.arenaVictoryAxpPanel", "AxieBattleUIController.arenaDefeatAxpPanel", "AxieBattleUIController.errorMessagePanel",
         "AxieBattleUIController.popupInfo", "AxieBattleUIController.gameModePopupRoot", "AxieBattleUIController.connectingPanel" };
 
-    // The scene's first root: hides those popups before anything else wakes, as the scene file would have them.
+    // The scene's first root: hides those popups and turns those buttons off before anything else wakes, as the scene
+    // file would have them.
     public class StartHidden : MonoBehaviour
     {
         void Awake()
@@ -116,7 +119,11 @@ public static class Scenes
             foreach (Component c in Engine.Components)
                 foreach (string name in hidden)
                     if (c.GetType().Name == name.Split('.')[0])
-                        ((GameObject)c.GetType().GetField(name.Split('.')[1]).GetValue(c))?.SetActive(false);
+                    {
+                        object field = c.GetType().GetField(name.Split('.')[1]).GetValue(c);
+                        if (field is CanvasGroup button) button.interactable = false;
+                        else ((GameObject)field)?.SetActive(false);
+                    }
         }
     }
 }

@@ -179,17 +179,20 @@ public class BattleJobTests : LobbyFixture
     public void DojoWonMakesTheChosenAxieItsMaster()
     {
         SelectDojo("g-1");
-        Tap("AxieLobbyController.InitiateChallengeDojoSolo 1002");
+        Tap("DojoChallengeController.ChallengeDojo");
+        TapCard<DojoAxieSelectNodeController>(n => n.axieRef.id == "1002", "SelectAxie");
         Assert.Equal("Ember Dojo", ui.player2Name.text);
         PlayToTheEnd(s => s.player2);
-        Assert.True(ui.victoryMasterSelectPanel.activeSelf && !ui.defeatDojoPanel.activeSelf);
 
-        Tap("AxieBattleController.SelectMasterAxie 0");
-        Tap("AxieBattleController.ConfirmMasterAxie");
-        GymObj gym = Gym("g-1");
-        Assert.Equal(("w-player", "1002", 1), (gym.ownerAccount.id, gym.trainer.id, stat.challengeWon));
-        Assert.True(ui.victoryDojoPanel.activeSelf && !ui.victoryMasterSelectPanel.activeSelf);
-        Assert.Equal("Ember Dojo", ui.victoryDojoName.text);
+        Assert.True(ui.victoryDojoPanel.activeSelf && !ui.victoryMasterSelectPanel.activeSelf && !ui.defeatDojoPanel.activeSelf);
+        Assert.Equal(("Ember Dojo", "Player", "Fern"), (ui.victoryDojoPanelName.text, ui.victoryDojoPanelOwnerName.text, ui.victoryDojoPanelAxieName.text));
+        Assert.Equal(("+30", 1), (ui.dojoAxpGainTexts[0].text, stat.challengeWon)); // the axie that fought gains the win's AXP
+
+        Tap("AxieBattleController.BackToLobby");
+        SelectDojo("g-1");
+        DojoChallengeController dojo = Find<DojoChallengeController>();
+        Assert.Equal("Player", dojo.dojoChallengeNodeControllers.First(n => n.gymRef.id == "g-1").ownerNameText.text);
+        Assert.Equal("Fern", dojo.trainerNameText.text);
     }
 
     [Fact]

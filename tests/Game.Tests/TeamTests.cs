@@ -193,6 +193,8 @@ public class TeamTests : LobbyFixture
     {
         Tap("EditTeamController.InitiateChangeTeamPanel");
         Tap("TeamSelectNodeController[2].SelectTeam");
+        Tap("AxieLobbyController.BackToLogin");
+        Tap("LoginController.Continue"); // the lobby loads with the invalid team: its battle button stays as the scene has it
         Tap("AxieStageSelectController.DisplayStageSelect");
         Assert.False(Find<AxieStageSelectController>().battleButtonCanvasGroup.interactable);
     }

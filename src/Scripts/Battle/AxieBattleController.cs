@@ -17,7 +17,7 @@ public class AxieBattleController : MonoBehaviour
 
 	public bool loadingFinished;
 
-	public int defaultedMasterAxieIndex = -1;
+	public int defaultedMasterAxieIndex;
 	public int selectedMasterAxieIndex;
 
 	public BattleStateHeader battleStateHeader;
@@ -1888,7 +1888,7 @@ public class AxieBattleController : MonoBehaviour
 
 		if (AxieSessionHelper.IsDojo())
 		{
-			uiController.DisplayEndChallenge(isVictory);
+			uiController.DisplayEndChallengeSolo(isVictory);
 		}
 		else if (AxieSessionHelper.IsSparDojo() || AxieSessionHelper.IsSparArena())
 		{

@@ -133,9 +133,6 @@ public class AxieStageSelectController : MonoBehaviour {
         if ( AxieSessionHelper.GetDefaultTeam().isValid ) {
             battleButtonCanvasGroup.interactable = true;
             battleButtonCanvasGroup.alpha = 1;
-        } else {
-            battleButtonCanvasGroup.interactable = false;
-            battleButtonCanvasGroup.alpha = 0.5f;
         }
     }
 
