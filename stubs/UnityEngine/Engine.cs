@@ -153,12 +153,14 @@ namespace UnityEngine
 
         internal static void Keep(Object target)
         {
-            Transform t = target is GameObject go ? go.transform : ((Component)target).transform;
+            Transform t = TransformOf(target);
             while (t.parentTransform != null) t = t.parentTransform;
             t.gameObject.kept = true;
         }
 
         // ---- objects and life cycle ----
+
+        static Transform TransformOf(object obj) => obj is GameObject go ? go.transform : ((Component)obj).transform;
 
         internal static void Born(GameObject go)
         {
@@ -247,6 +249,7 @@ namespace UnityEngine
         static void SetParent(GameObject go, Transform parent)
         {
             if (parent == null) return;
+            go.transform.parentTransform?.children.Remove(go.transform);
             go.transform.parentTransform = parent;
             parent.children.Add(go.transform);
         }
@@ -384,11 +387,7 @@ namespace UnityEngine
                     }
                     IList parents = spec.under == null ? null : (IList)target.GetType().GetField(spec.under).GetValue(target);
                     for (int i = 0; parents != null && i < items.Count && i < parents.Count; i++)
-                    {
-                        GameObject go = items[i] as GameObject ?? ((Component)items[i]).gameObject;
-                        go.transform.parentTransform.children.Remove(go.transform);
-                        SetParent(go, parents[i] as Transform ?? (parents[i] as GameObject ?? ((Component)parents[i]).gameObject).transform);
-                    }
+                        SetParent(TransformOf(items[i]).gameObject, TransformOf(parents[i]));
                     if (type.IsArray) { var array = Array.CreateInstance(element, items.Count); items.CopyTo(array, 0); f.SetValue(target, array); }
                     else f.SetValue(target, items);
                 }
