@@ -589,11 +589,13 @@ public partial class GameServer
                 {
                     if (node.status == 2) map.health--;
                     node.status = 1;
-                    if (!string.IsNullOrEmpty(drop.itemName))
+                    bool chimera = drop.dropType == "Chimera"; // kept as the client keeps it: its AXP for the exploring axie
+                    string name = chimera ? "AXP" : drop.itemName;
+                    if (!string.IsNullOrEmpty(name))
                     {
-                        ExploreLootObj loot = map.lootData.FirstOrDefault(l => l.itemName == drop.itemName);
-                        if (loot == null) map.lootData.Add(loot = new ExploreLootObj { itemName = drop.itemName });
-                        loot.quantity += drop.itemQuantity;
+                        ExploreLootObj loot = map.lootData.FirstOrDefault(l => l.itemName == name);
+                        if (loot == null) map.lootData.Add(loot = new ExploreLootObj { itemName = name });
+                        loot.quantity += chimera ? s.axpPerChimera : drop.itemQuantity;
                     }
                 }
                 node.dropType = drop.dropType ?? "";
@@ -608,8 +610,9 @@ public partial class GameServer
             {
                 ScoutSessionObj scout = ExploreOf(c);
                 GenericItemResponseData d = Obtained();
-                foreach (ExploreLootObj loot in scout.exploreSession.cachedData.lootData) Reward(c.account, loot.itemName, loot.quantity, d);
-                GainAxp(AxieOf(c.account, scout.scoutAxieId), scout.exploreSession.cachedData.mapData.Count(n => n.status == 1 && n.dropType == "Chimera") * s.axpPerChimera);
+                List<ExploreLootObj> loots = scout.exploreSession.cachedData.lootData;
+                foreach (ExploreLootObj loot in loots.Where(l => l.itemName != "AXP")) Reward(c.account, loot.itemName, loot.quantity, d);
+                GainAxp(AxieOf(c.account, scout.scoutAxieId), loots.Where(l => l.itemName == "AXP").Sum(l => l.quantity));
                 s.scoutSessions.Remove(scout);
                 return new GenericItemResponse { data = d };
             },

@@ -29,6 +29,7 @@ public static class Scenes
         Engine.SetField(typeof(SkillSelectNodeController), "skillCard", own: true); // each choice has its own card
         Engine.SetField(typeof(AxieSelectedController), "axieStateRef", own: true); // each team card has its axie's state
         Engine.SetField(typeof(AxieSelectionController), "axieStateRef", own: true);
+        Engine.SetField(typeof(AxieSelectionController), "rootObject", self: true); // the card itself, hidden when the list leaves it out
         Engine.SetField(typeof(AxieState), "playerState", 0);
         // The lobby's team stats side (AxieTeamDetailsController.playerState) is no battle side.
         Engine.SetField(typeof(PlayerState), "battleController", 0, scene: "Lobby");

@@ -287,9 +287,19 @@ public class DojoTests : LobbyFixture
         Move(map, 3, 1);
         Assert.Equal(0, server.State.scoutSessions.Single(s => s.id == "sc-1").exploreSession.cachedData.mapData.First(n => n.xPos == 3 && n.yPos == 1).status);
 
+        Move(map, 1, 1); // next to (1, 0): Spirit Dust again
         Move(map, 3, 0); // beaten
         Assert.Equal("That was easy!", map.dialogText.text);
         Assert.Equal("3/4", map.healthText.text);
         Assert.True(map.landExploreMapNodeControllers[3, 1].exploreRoot.activeSelf);
+
+        Tap("LandExploreMapController.CloseLandExploreMapPanelAndRefreshLandExplore");
+        TapSession("sc-1", "ContinueExplore"); // the session as the server keeps it
+        Assert.Equal(new[] { "x4", "1K", "50" }, Shown<LandExploreLootNodeController>().Select(n => n.lootQuantityText.text));
+        int shards = server.Player.wallet.shardAmount, remain = server.Player.wallet.accountAxies.First(a => a.id == "1004").remainAxp;
+        Tap("LandExploreMapController.HarvestExplore");
+        Assert.Equal(shards + 1000, server.Player.wallet.shardAmount);
+        Assert.Contains("4 Spirit Dust", Show("ObtainedController"));
+        Assert.Equal(remain - 20, server.Player.wallet.accountAxies.First(a => a.id == "1004").remainAxp); // the chimera's 50 AXP, capped at the 20 left
     }
 }

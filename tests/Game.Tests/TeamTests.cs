@@ -18,6 +18,7 @@ public class TeamTests : LobbyFixture
         Tap("EditTeamController.NextClassFilter");
         Assert.Equal("Plant", edit.classFilterText.text);
         Assert.Equal(new[] { "Fern", "Moss", "Dune", "Nova" }, edit.filteredAxieList.Select(a => a.name));
+        Assert.Equal(new[] { "Fern", "Moss", "Dune", "Nova" }, Shown<AxieSelectionController>().Select(c => c.axieName.text)); // only they are on screen
         Tap("EditTeamController.PrevClassFilter");
         Tap("EditTeamController.NextLevelFilter"); // the levels of the master data, read when the editor first opens
         Tap("EditTeamController.NextLevelFilter");
@@ -25,7 +26,7 @@ public class TeamTests : LobbyFixture
         Assert.Equal(new[] { "Fern" }, edit.filteredAxieList.Select(a => a.name)); // Koi is in the team
         for (int i = 0; i < 4; i++) Tap("EditTeamController.NextLevelFilter"); // 3, 4, 5, back to All
 
-        Tap("AxieSelectionController[3].SelectCharacter");
+        Tap("AxieSelectionController[1].SelectCharacter"); // Fern, Scout, ...: the team's Bruno and Koi are left out
         Assert.Contains("AxieSelectedController.axieName: Scout", Show("AxieSelectedController"));
         Assert.True(edit.confirmButton.gameObject.activeSelf);
         Tap("EditTeamController.SaveCurrentEditTeam");
@@ -71,7 +72,7 @@ public class TeamTests : LobbyFixture
         Assert.Contains("TeamSelectNodeController.teamName: Hunters", Show("TeamSelectNodeController"));
 
         Tap("TeamCreateController.CreateTeam");
-        foreach (int card in new[] { 0, 1, 3 }) Tap("AxieSelectionController[" + card + "].SelectCharacter");
+        foreach (int card in new[] { 0, 0, 1 }) Tap("AxieSelectionController[" + card + "].SelectCharacter"); // a picked axie leaves the list
         Tap("EditTeamController.SaveCurrentEditTeam");
         Assert.Equal(4, Player.wallet.accountTeams.Count);
         Assert.Equal(Player.wallet.accountTeams[3].id, Player.wallet.accountWalletDefaultTeamId);
