@@ -100,7 +100,7 @@ public static class Scenes
         "AxieEquipmentController.axieEquipmentRoot", "SkillSelectController.skillSelectRoot", "PrimalCoreSelectController.primalCoreSelectRoot",
         "MetaSelectController.metaSelectRoot", "EnlistAxieController.enlistAxiePanel", "AxieCraftLabController.connectingPanel",
         "AxieCraftLabController.errorPanel", "AxieCraftDetailsController.axieCraftDetailsRoot", "AxieStageSelectController.stageSelectRoot", "AxieStageSelectController.popupRoot",
-        "AxieStageSelectController.battleButtonCanvasGroup",
+        "AxieStageSelectController.battleButtonCanvasGroup", "AxieStageSelectController.autoRetryAddButton", "AxieStageSelectController.autoRetryMinusButton",
         "SkillIndexController.skillIndexRoot", "SpiritMorphController.spiritMorphPanel",
         "WebPanelController.webPanel",
         // the battle's end screens and popups
@@ -109,7 +109,13 @@ public static class Scenes
         "AxieBattleUIController.victoryDojoPanel", "AxieBattleUIController.victoryDojoAxpPanel", "AxieBattleUIController.defeatDojoPanel",
         "AxieBattleUIController.sparEndPanel", "AxieBattleUIController.arenaVictoryPanel", "AxieBattleUIController.arenaDefeatPanel",
         "AxieBattleUIController.arenaVictoryAxpPanel", "AxieBattleUIController.arenaDefeatAxpPanel", "AxieBattleUIController.errorMessagePanel",
-        "AxieBattleUIController.popupInfo", "AxieBattleUIController.gameModePopupRoot", "AxieBattleUIController.connectingPanel" };
+        "AxieBattleUIController.popupInfo", "AxieBattleUIController.gameModePopupRoot", "AxieBattleUIController.connectingPanel",
+        // the end screens' buttons that the code turns on: auto retry's (premium), the dojo win's exit
+        "AxieBattleUIController.wildHuntAutoNextButton", "AxieBattleUIController.victoryDojoExitButton",
+        "AxieBattleUIController.wildHuntVictoryAutoRetryAddButton", "AxieBattleUIController.wildHuntVictoryAutoRetryMinusButton",
+        "AxieBattleUIController.wildHuntDefeatAutoRetryAddButton", "AxieBattleUIController.wildHuntDefeatAutoRetryMinusButton",
+        "AxieBattleUIController.arenaVictoryAutoRetryAddButton", "AxieBattleUIController.arenaVictoryAutoRetryMinusButton",
+        "AxieBattleUIController.arenaDefeatAutoRetryAddButton", "AxieBattleUIController.arenaDefeatAutoRetryMinusButton" };
 
     // The scene's first root: hides those popups and turns those buttons off before anything else wakes, as the scene
     // file would have them.

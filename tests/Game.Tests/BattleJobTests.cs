@@ -36,6 +36,14 @@ public class BattleJobTests : LobbyFixture
         Assert.Empty(Engine.Errors);
     }
 
+    // Unpaid: the end screen shows no auto retry control (premium); the exit is the dojo win's.
+    void AssertNoAutoRetryNorDojoExitShown()
+    {
+        string screen = Show("AxieBattleUIController");
+        foreach (string button in new[] { "AutoRetry", "wildHuntAutoNextButton", "victoryDojoExitButton" })
+            Assert.DoesNotContain(button, screen);
+    }
+
     [Fact]
     public void WildHuntWonShowsExpShardsAndTheUnlockedStarter()
     {
@@ -44,6 +52,7 @@ public class BattleJobTests : LobbyFixture
         PlayToTheEnd(s => s.player2);
 
         Assert.True(ui.victoryPanel.activeSelf && !ui.defeatPanel.activeSelf && !ui.victoryNextButton.activeSelf); // Next from stage 8 on
+        AssertNoAutoRetryNorDojoExitShown();
         Assert.Equal(("Stage 2", "60", "10"), (ui.victoryStageText.text, ui.expGainRewardText.text, ui.shardGainRewardText.text));
         Assert.Equal("UNLOCKED AXIE", Find<ObtainedController>().titleText.text);
         Assert.Contains("Bubble", Show("ObtainedController"));
@@ -59,6 +68,7 @@ public class BattleJobTests : LobbyFixture
         PlayToTheEnd(s => s.player1);
         Assert.True(ui.defeatPanel.activeSelf && !ui.victoryPanel.activeSelf);
         Assert.Equal("Stage 1", ui.defeatStageText.text);
+        AssertNoAutoRetryNorDojoExitShown();
         int hunts = stat.wildHuntCount, energy = AxieSessionHelper.GetAvailableEnergy();
 
         Tap("AxieBattleController.AttemptRetryBattle");
@@ -142,6 +152,7 @@ public class BattleJobTests : LobbyFixture
 
         Assert.True(battle.isEnded && ui.endGamePanel.activeSelf); // played to its end without a tap
         Assert.False((battle.isVictory ? ui.wildHuntVictoryAutoRetryButtonGroup : ui.wildHuntDefeatAutoRetryButtonGroup).activeSelf);
+        Assert.DoesNotContain("AutoRetry", Show("AxieBattleUIController"));
         Assert.False(battle.isWaitAutoRetry); // auto retry is a premium feature
 
         stat.autoBattleEndDate = 0; // the time is up: no auto battle without premium
@@ -185,6 +196,7 @@ public class BattleJobTests : LobbyFixture
         PlayToTheEnd(s => s.player2);
 
         Assert.True(ui.victoryDojoPanel.activeSelf && !ui.victoryMasterSelectPanel.activeSelf && !ui.defeatDojoPanel.activeSelf);
+        Assert.True(ui.victoryDojoExitButton.activeSelf);
         Assert.Equal(("Ember Dojo", "Player", "Fern"), (ui.victoryDojoPanelName.text, ui.victoryDojoPanelOwnerName.text, ui.victoryDojoPanelAxieName.text));
         Assert.Equal(("+30", 1), (ui.dojoAxpGainTexts[0].text, stat.challengeWon)); // the axie that fought gains the win's AXP
 

@@ -184,6 +184,7 @@ public class TeamTests : LobbyFixture
 
         Tap("AxieStageSelectController.ToggleAutoRetry");
         Assert.False(stages.autoRetryButtonGroup.activeSelf); // auto retry is premium: unpaid
+        Assert.DoesNotContain("autoRetry", Show("AxieStageSelectController"));
         Tap("AxieStageSelectController.InitiateBattle");
         Assert.Equal("Battle", SceneManager.GetActiveScene().name);
         Assert.Equal(1, Player.wallet.AccountStat.dailyEnergyCount);
