@@ -152,7 +152,7 @@ public class BattleJobTests : LobbyFixture
 
         Assert.True(battle.isEnded && ui.endGamePanel.activeSelf); // played to its end without a tap
         Assert.False((battle.isVictory ? ui.wildHuntVictoryAutoRetryButtonGroup : ui.wildHuntDefeatAutoRetryButtonGroup).activeSelf);
-        Assert.DoesNotContain("AutoRetry", Show("AxieBattleUIController"));
+        AssertNoAutoRetryNorDojoExitShown();
         Assert.False(battle.isWaitAutoRetry); // auto retry is a premium feature
 
         stat.autoBattleEndDate = 0; // the time is up: no auto battle without premium
