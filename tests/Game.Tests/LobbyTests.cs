@@ -90,4 +90,16 @@ public class LobbyTests : LobbyFixture
         Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
         Assert.NotEqual(token, AxieSessionHelper.GetAccessToken());
     }
+
+    // The server gone while the lobby loads (back from a battle): back to the sign-in, not loading for ever.
+    [Fact]
+    public void LobbyLoadingWithTheServerDownGoesBackToLogin()
+    {
+        AxieSessionHelper.SetAxieStage(AxieDatabaseHelper.GetAxieStage(1));
+        Tap("AxieStageSelectController.InitiateBattle");
+        CommandLineUtil.args = new[] { "-server", "http://127.0.0.1:" + SignInTests.ClosedPort() + "/" };
+        Tap("AxieBattleController.BackToLobby");
+        Tap("wait 10");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
 }

@@ -72,7 +72,7 @@ public class SignInTests
         finally { if (setting != "") server.SetClientSetting(setting, old); }
     }
 
-    static int ClosedPort()
+    internal static int ClosedPort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

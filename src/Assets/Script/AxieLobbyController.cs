@@ -279,6 +279,14 @@ public class AxieLobbyController : MonoBehaviour
                     BackToLogin();
                 }
             }
+            else
+            {
+                BackToLogin();
+            }
+        }
+        else
+        {
+            BackToLogin();
         }
     }
 
@@ -841,7 +849,7 @@ public class AxieLobbyController : MonoBehaviour
         profileImage.sprite = ResourceHelper.LoadProfileIconSprite(profileIcon.profileIconId);
         profileImage.enabled = true;
 
-        if (AxieSessionHelper.GetDefaultTeam().isValid)
+        if (AxieSessionHelper.GetDefaultTeam() != null && AxieSessionHelper.GetDefaultTeam().isValid)
         {
             teamError.SetActive(false);
         }
