@@ -210,6 +210,9 @@ public class TeamTests : LobbyFixture
         Assert.Equal("[1/40]", index.skillCountText.text);
         Tap("SkillIndexController.NextPart");
         Assert.Contains("SkillIndexNodeController.skillNameText: Nut Cracker II", Show("SkillIndexNodeController"));
+        Tap("SkillIndexController.SelectLevel 2"); // the same skill at the next level
+        Assert.Equal("[2/40]", index.skillCountText.text);
+        Tap("SkillIndexController.SelectLevel 1");
         Tap("SkillIndexController.NextClassFilter");
         Assert.Equal("Plant", index.classFilterText.text);
         Assert.Equal("[1/10]", index.skillCountText.text);

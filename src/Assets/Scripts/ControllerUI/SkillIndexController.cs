@@ -365,6 +365,11 @@ public class SkillIndexController : MonoBehaviour
     public void SelectLevel(int levelIndex)
     {
         viewLevelIndex = levelIndex;
+        FilterSkillBaseList();
+        if (viewPartIndex >= filteredAxieSkillBaseList.Count)
+        {
+            viewPartIndex = 0;
+        }
         RefreshSkillIndex();
 
         RefreshLevelSelection();
