@@ -173,6 +173,7 @@ public class SkillSelectController : MonoBehaviour
         int skillIndex = int.Parse(skillAndLevelIndex.Substring(0, 1));
         int levelIndex = int.Parse(skillAndLevelIndex.Substring(1, 1));
 
+        useMorphPart = StringUtil.IsNotBlank(partRef.morphPartId) && (skillIndex == 0 || skillIndex == (int) SkillIndex.Morph);
         selectedSkillIndex = skillIndex > 0 ? skillIndex : partRef.evoLevel;
         selectedLevelIndex = levelIndex > 0 ? levelIndex : partRef.level;
 
