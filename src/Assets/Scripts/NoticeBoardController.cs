@@ -128,6 +128,11 @@ public class NoticeBoardController : MonoBehaviour
 
     public void SetNewsSequenceToCurrNews()
     {
+        if (newsEntries == null || newsEntries.Count == 0)
+        {
+            return;
+        }
+
         int sequence = AxieSessionHelper.GetNewsSequence();
 
         if (newsEntries[newsIndex].sequence > sequence)
