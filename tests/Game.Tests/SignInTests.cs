@@ -102,6 +102,22 @@ public class SignInTests
         Assert.False(AxieSessionHelper.instance.loggedIn);
     }
 
+    // Tried again on the same screen, the sign-in's answer is handled once: one token exchange, one login.
+    [Fact]
+    public void SignInTriedAgainAfterARefusalSignsInOnce()
+    {
+        LoginController login = Start();
+        SignInPage.code = "";
+        login.SignInSSO();
+        Engine.RunUntilIdle();
+        SignInPage.code = "signin-code";
+        int logins = server.Player.wallet.AccountStat.loginCount;
+        login.SignInSSO();
+        Engine.RunUntilIdle();
+        AssertSignedIn();
+        Assert.Equal(logins + 1, server.Player.wallet.AccountStat.loginCount);
+    }
+
     [Fact]
     public void ContinueWithStoredTokenOrSignInWhenRefused()
     {

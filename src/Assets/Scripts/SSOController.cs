@@ -26,14 +26,16 @@ public class SSOController : MonoBehaviour
   }
   public void SetupDeeplink()
 	{
-    Application.deepLinkActivated += (deepLink) =>
-    {
-      Debug.Log("Application.deepLinkActivated=" + deepLink);
-      InAppBrowser.ClearCache();
-      InAppBrowser.CloseBrowser();
-      HandleAuthResponse(SSOUtil.ParseQueryString(deepLink));
-    };
+    Application.deepLinkActivated -= OnDeepLinkActivated;
+    Application.deepLinkActivated += OnDeepLinkActivated;
 	}
+  private void OnDeepLinkActivated(string deepLink)
+  {
+    Debug.Log("Application.deepLinkActivated=" + deepLink);
+    InAppBrowser.ClearCache();
+    InAppBrowser.CloseBrowser();
+    HandleAuthResponse(SSOUtil.ParseQueryString(deepLink));
+  }
   public void Auth(string uuid)
   {
 
