@@ -1199,7 +1199,7 @@ public class AxieSessionHelper : MonoBehaviour
         {
             if (teamSetupObj != null)
             {
-                if (teamSetupObj.metaIds.Contains(metaId))
+                if (teamSetupObj.metaIds != null && Array.IndexOf(teamSetupObj.metaIds.Split(','), metaId) >= 0)
                 {
                     return true;
                 }
@@ -1215,7 +1215,7 @@ public class AxieSessionHelper : MonoBehaviour
         {
             if (teamSetupObj != null)
             {
-                if (teamSetupObj.primalCoreIds.Contains(primalCoreId))
+                if (Array.IndexOf(teamSetupObj.primalCoreIds.Split(','), primalCoreId) >= 0)
                 {
                     return true;
                 }
@@ -1376,7 +1376,7 @@ public class AxieSessionHelper : MonoBehaviour
     {
         foreach (TeamSetupObj teamSetupObj in instance.teamList)
         {
-            if (teamSetupObj.primalCoreIds.Contains(primalCoreId))
+            if (Array.IndexOf(teamSetupObj.primalCoreIds.Split(','), primalCoreId) >= 0)
             {
                 return teamSetupObj;
             }
@@ -1410,7 +1410,7 @@ public class AxieSessionHelper : MonoBehaviour
 
         foreach (TeamSetupObj teamSetupObj in instance.teamList)
         {
-            string[] teamParsedMetas = teamSetupObj.metaIds.Split(',');
+            string[] teamParsedMetas = (teamSetupObj.metaIds != null) ? teamSetupObj.metaIds.Split(',') : new string[0];
 
             foreach (string meta in teamParsedMetas)
             {
@@ -1861,7 +1861,7 @@ public class AxieSessionHelper : MonoBehaviour
     {
         List<Axie> defaultTeamAxies = new List<Axie>();
 
-        foreach (string defaultTeamAxieId in GetDefaultTeamAxieIds())
+        foreach (string defaultTeamAxieId in GetDefaultTeamAxieIds() ?? new string[0])
         {
             Axie axie = GetAxieById(defaultTeamAxieId);
             if (axie != null)
@@ -2415,7 +2415,7 @@ public class AxieSessionHelper : MonoBehaviour
         bool sameCores = (currentEditTeam.primalCoreIds.Equals(revertEditTeam.primalCoreIds));
         bool sameConfigs = (currentEditTeam.configs.Equals(revertEditTeam.configs));
         bool sameSkills = (currentEditTeam.skills.Equals(revertEditTeam.skills));
-        bool sameMetas = (currentEditTeam.metaIds.Equals(revertEditTeam.metaIds));
+        bool sameMetas = string.Equals(currentEditTeam.metaIds, revertEditTeam.metaIds);
 
         if (sameAxieIds && sameCores && sameConfigs && sameSkills && sameMetas)
         {
