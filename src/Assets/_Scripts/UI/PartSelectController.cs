@@ -293,6 +293,18 @@ public class PartSelectController : MonoBehaviour
         Part activePart = selectedAxie.parts[partIndex];
         bool isActivePartMorph = StringUtil.IsNotBlank(activePart.morphPartId);
 
+        //fall back to evo level 1 when the active part has no morph
+        if (!isActivePartMorph && evoLevelIndex == 4)
+        {
+            evoLevelIndex = 1;
+            evoLevel1FilterFocused.SetActive(true);
+            evoLevel1FilterSelect.SetActive(false);
+            evoLevel2FilterFocused.SetActive(false);
+            evoLevel2FilterSelect.SetActive(true);
+            evoLevelMorphFilterFocused.SetActive(false);
+            evoLevelMorphFilterSelect.SetActive(false);
+        }
+
         int maxPartLevel = AxieDatabaseHelper.GetMaxPartLevel();
         int activeLevel = activePart.level;
 
