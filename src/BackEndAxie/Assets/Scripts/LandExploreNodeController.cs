@@ -326,13 +326,16 @@ public class LandExploreNodeController : MonoBehaviour
 
                         this.landExploreController = landExploreController;
 
-                        selectedAxieRef.axie = axie;
-                        AxieBase axieBase = axie.axieBase;
-                        selectedAxieRef.CalculateExploreStats(landExploreController.energyRequired,
-                            axieBase.baseStamina, axieBase.baseHeart, accessoryList);
+                        if (axie != null)
+                        {
+                            selectedAxieRef.axie = axie;
+                            AxieBase axieBase = axie.axieBase;
+                            selectedAxieRef.CalculateExploreStats(landExploreController.energyRequired,
+                                axieBase.baseStamina, axieBase.baseHeart, accessoryList);
 
-                        staminaText.text = selectedAxieRef.finalExploreStamina.ToString();
-                        healthText.text = selectedAxieRef.finalExploreHealth.ToString();
+                            staminaText.text = selectedAxieRef.finalExploreStamina.ToString();
+                            healthText.text = selectedAxieRef.finalExploreHealth.ToString();
+                        }
 
                         mapSizeStatText.text = "?";
                         mapStatsRoot.SetActive(true);
