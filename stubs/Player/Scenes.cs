@@ -64,6 +64,8 @@ public static class Scenes
         Engine.SetField(typeof(ScrollForgeController), "levelSelectedRoots", 7);
         foreach (string field in new[] { "filterCategoryFocusedObjects", "filterCategoryUnfocusedObjects" })
             Engine.SetField(typeof(InventoryController), field, 7);
+        foreach (string field in new[] { "statNameTexts", "statValueTexts", "statImages" }) // an item's stat rows: each row's name, value and icon
+            Engine.SetField(typeof(InventoryController), field, 3, under: "statRoots");
 
         // Two sides, each with its own input; the turn state is set at run time; the first input is player 1's.
         Engine.SetField(typeof(BattleState), "player1", own: true);

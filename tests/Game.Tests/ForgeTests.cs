@@ -224,6 +224,7 @@ public class ForgeTests : LobbyFixture
         Tap("InventoryController.UseConsumableItem");
         Assert.True(Find<LabResearchController>().labResearchPanel.activeSelf);
         TapCard<InventoryNodeController>(n => n.accountItemRef?.id == "ai-6", "SelectItem");
+        Assert.Contains("InventoryController.statNameTexts[1]: Level", Show("InventoryController")); // its stat rows
         Tap("InventoryController.UseConsumableItem");
         Assert.True(Find<TransfusionController>().transfusionPanel.activeSelf);
         TapCard<InventoryNodeController>(n => n.accountItemRef?.id == "ai-f3", "SelectItem");

@@ -723,6 +723,8 @@ public class InventoryController : MonoBehaviour
 					statImages[i].sprite = ResourceHelper.LoadStatSprite(itemMetadata.imageUrl);
 					statNameTexts[i].text = itemMetadata.name;
 					statValueTexts[i].text = itemMetadata.value;
+
+					statRoots[i].SetActive(true);
 				}
 			}
 
