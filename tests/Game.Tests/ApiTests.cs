@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 // APIHelper's shared service call (issue 4): an expired session ("4") is refreshed with the stored token and the call
@@ -15,5 +16,21 @@ public class ApiTests : LobbyFixture
         Assert.Equal("0", APIHelper.instance.receiveBlessingResponse.resultCode);
         Assert.Equal(shards + 20, server.Player.wallet.shardAmount);
         Assert.False(lobby.errorPanel.activeSelf);
+    }
+
+    // The account call reads the code of the answer itself: the lobby loaded on an ended session renews it.
+    [Fact]
+    public void ExpiredSessionOnTheAccountCallIsRefreshedAndTheLobbyLoads()
+    {
+        AxieSessionHelper.SetAxieStage(AxieDatabaseHelper.GetAxieStage(1));
+        Tap("AxieStageSelectController.InitiateBattle");
+        Tap("wait 1");
+        string session = AxieSessionHelper.GetSessionId();
+        server.ExpireSession(session);
+        Tap("AxieBattleController.BackToLobby");
+        Tap("wait 3");
+        Assert.NotEqual(session, AxieSessionHelper.GetSessionId());
+        Assert.Empty(Engine.Errors);
+        Assert.Equal("Loading... 100%", lobby.loadingController.loadingText.text);
     }
 }

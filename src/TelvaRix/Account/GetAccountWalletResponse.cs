@@ -2,6 +2,7 @@ using System;
 
 [Serializable]
 public class GetAccountWalletResponse {
+    public string resultCode;
     public GetAccountWalletResponseData data;
 }
 

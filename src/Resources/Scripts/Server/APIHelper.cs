@@ -389,7 +389,7 @@ public partial class APIHelper : MonoBehaviour
                             response.resultMessage = "Exception [" + exc.Message + "]";
                             instance.getAccountWalletResponseWrapper = response;
                         }
-                        if (response != null && response.response != null && response.resultCode != null && response.resultCode.Equals("4"))
+                        if (response != null && response.response != null && response.response.resultCode != null && response.response.resultCode.Equals("4"))
                         {
                             success = false;
                             yield return RefreshSessionIfExpired();
