@@ -71,6 +71,12 @@ public class BattleJobTests : LobbyFixture
         AssertNoAutoRetryNorDojoExitShown();
         int hunts = stat.wildHuntCount, energy = AxieSessionHelper.GetAvailableEnergy();
 
+        // the server gone, the retry fails and can be tapped again
+        string[] args = CommandLineUtil.args;
+        CommandLineUtil.args = new[] { "-server", "http://127.0.0.1:" + SignInTests.ClosedPort() + "/" };
+        Tap("AxieBattleController.AttemptRetryBattle");
+        Tap("wait 10");
+        CommandLineUtil.args = args;
         Tap("AxieBattleController.AttemptRetryBattle");
         Assert.Equal(hunts + 1, stat.wildHuntCount);
         Assert.Equal(energy - 1, AxieSessionHelper.GetAvailableEnergy());

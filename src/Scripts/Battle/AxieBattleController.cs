@@ -1984,6 +1984,11 @@ public class AxieBattleController : MonoBehaviour
 				BackToLogin();
 			}
 		}
+		else
+		{
+			stopAPI = false;
+			uiController.HideConnectingPanel();
+		}
 	}
 
 	public void InitiateArenaCall()
