@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 [Serializable]
 public class Setting {
@@ -25,7 +26,7 @@ public class SettingList {
 
          foreach(var setting in items) {
             float value;
-            if(setting.name.Equals(name) && float.TryParse(setting.value, out value))
+            if(setting.name.Equals(name) && float.TryParse(setting.value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
                 return value;
             
         }
