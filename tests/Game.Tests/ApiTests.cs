@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// APIHelper's shared service call (issue 4): an expired session ("4") is refreshed with the stored token and the call
+// APIHelper's shared service call: an expired session ("4") is refreshed with the stored token and the call
 // is sent again; the user sees only its result.
 public class ApiTests : LobbyFixture
 {

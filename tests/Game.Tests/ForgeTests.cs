@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the forges (meta, primal, spirit, scroll), the inventory, the lab and the shop, from the lobby.
+// The forges (meta, primal, spirit, scroll), the inventory, the lab and the shop, from the lobby.
 public class ForgeTests : LobbyFixture
 {
     AccountItemObj Item(string id) => Player.wallet.accountItems.FirstOrDefault(i => i.id == id);

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The lobby hub's jobs (issue 8): blessing, dojo earnings, quests, daily login, season pass, mail, news, profile icon,
+// The lobby hub's jobs: blessing, dojo earnings, quests, daily login, season pass, mail, news, profile icon,
 // leaderboards, arena history/armory/mode, info image and links; each as the buttons call them, then its refusals.
 public class HubTests : LobbyFixture
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 7: signing in opens the lobby; the lobby shows the account; back to login and the session check.
+// Signing in opens the lobby; the lobby shows the account; back to login and the session check.
 public class LobbyTests : LobbyFixture
 {
     // Back to "MainMenu", then Continue with the stored token: the lobby loads again.

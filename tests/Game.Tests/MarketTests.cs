@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: the marketplace. Seed: Kael's mi-1 (no bids), mi-2 (my lost bid mb-1, Mira leads), Mira's mi-3; mine ended:
+// The marketplace. Seed: Kael's mi-1 (no bids), mi-2 (my lost bid mb-1, Mira leads), Mira's mi-3; mine ended:
 // mi-4 sold to Mira, mi-5 and mi-7 unsold; Kael's ended mi-6 won by my bid mb-4; ai-m2/ai-m3 equipped in a team.
 public class MarketTests : LobbyFixture
 {

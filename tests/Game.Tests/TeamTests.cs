@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The team and axie screens (issue 9): each job tapped as its buttons would, from the signed-in lobby.
+// The team and axie screens: each job tapped as its buttons would, from the signed-in lobby.
 public class TeamTests : LobbyFixture
 {
     [Fact]
