@@ -97,6 +97,10 @@ public class SkillIndexController : MonoBehaviour
         FilterListByTriggerEffect();
         FilterListBySkillName();
 
+        if (viewPartIndex >= filteredAxieSkillBaseList.Count)
+        {
+            viewPartIndex = 0;
+        }
         RefreshFilteredSkillCount();
     }
 
@@ -365,11 +369,6 @@ public class SkillIndexController : MonoBehaviour
     public void SelectLevel(int levelIndex)
     {
         viewLevelIndex = levelIndex;
-        FilterSkillBaseList();
-        if (viewPartIndex >= filteredAxieSkillBaseList.Count)
-        {
-            viewPartIndex = 0;
-        }
         RefreshSkillIndex();
 
         RefreshLevelSelection();
