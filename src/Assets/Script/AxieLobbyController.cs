@@ -284,10 +284,6 @@ public class AxieLobbyController : MonoBehaviour
                 BackToLogin();
             }
         }
-        else
-        {
-            BackToLogin();
-        }
     }
 
     public void InitiateGetAll()
